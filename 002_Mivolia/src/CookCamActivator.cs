@@ -1,0 +1,52 @@
+using UnityEngine;
+
+public class CookCamActivator : MonoBehaviour
+{
+    public static CookCamActivator Instance; 
+    public GameObject fps;
+    public GameObject puzzleCam;
+    public bool showPCam = false;
+    // Use this for initialization
+    void Start()
+    {
+
+    }
+
+    /// <summary>
+    /// Fire1 inside the trigger opens the puzzle camera; fps is then set to the player's object so
+    /// switchCam can later reactivate it.
+    /// </summary>
+    public void OnTriggerStay(Collider col)
+    {
+        if (col.tag != "Player") return;
+        if (Input.GetButtonDown("Fire1"))
+        {
+            if (!showPCam)
+            { 
+                switchCam(true);
+            }
+
+            fps = col.gameObject;
+        }
+    }
+
+    void Update()
+    {
+        if (Input.GetKeyDown(KeyCode.Escape) && showPCam)
+        {
+            switchCam(false);
+        }
+    }
+
+    /// <summary>
+    /// Shows one camera rig and hides the other; the cursor is unlocked while the puzzle camera is
+    /// active.
+    /// </summary>
+    public void switchCam(bool b)
+    {
+        showPCam = b;
+        puzzleCam.SetActive(b);
+        fps.SetActive(!b);
+        Screen.lockCursor = !b;
+    }
+}
