@@ -1,0 +1,9 @@
+namespace Mivolia.VPaint
+{
+	/// <summary>
+	/// A layer of vpaint colours.
+	/// </summary>
+	public class VPaintLayer
+	{
+	}
+}

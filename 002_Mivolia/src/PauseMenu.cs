@@ -1,0 +1,47 @@
+using UnityEngine;
+using System;
+
+/// <summary>
+/// Toggles the pause with the pause key: stops time, frees the cursor and shows the menu.
+/// </summary>
+public class PauseMenu : MonoBehaviour
+{
+	public static PauseMenu Instance;
+	public KeyCode pauseKey = KeyCode.Escape;
+	public GameObject menu;
+	private bool isPaused;
+
+	public event Action<bool> Paused;
+
+	void Awake()
+	{
+		Instance = this;
+	}
+
+	void Start()
+	{
+		if (menu) {
+			menu.SetActive(false);
+		}
+	}
+
+	void Update()
+	{
+		if (Input.GetKeyDown(pauseKey)) {
+			SetPaused(!isPaused);
+		}
+	}
+
+	private void SetPaused(bool pause)
+	{
+		isPaused = pause;
+		Time.timeScale = pause ? 0f : 1f;
+		Screen.lockCursor = !pause;
+		if (menu) {
+			menu.SetActive(pause);
+		}
+		if (Paused != null) {
+			Paused(pause);
+		}
+	}
+}
