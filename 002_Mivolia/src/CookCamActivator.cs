@@ -13,20 +13,19 @@ public class CookCamActivator : MonoBehaviour
     }
 
     /// <summary>
-    /// Fire1 inside the trigger opens the puzzle camera; fps is then set to the player's object so
-    /// switchCam can later reactivate it.
+    /// Fire1 inside the trigger sets fps to the player's object, so switchCam can hide it and later
+    /// reactivate it, and opens the puzzle camera.
     /// </summary>
     public void OnTriggerStay(Collider col)
     {
         if (col.tag != "Player") return;
         if (Input.GetButtonDown("Fire1"))
         {
+            fps = col.gameObject;
             if (!showPCam)
             { 
                 switchCam(true);
             }
-
-            fps = col.gameObject;
         }
     }
 

@@ -164,10 +164,11 @@ public class CookingIngredient : MonoBehaviour
         }
         else
         {
-            // Once the move ends, a queued item reports every frame and keeps its collider off; an
-            // active item reports once and clears isActive.
-            if (destructQueue)
+            // Once the move ends, a queued item reports once and turns its collider off; an active
+            // item reports once and clears isActive.
+            if (destructQueue && isActive)
             {
+                isActive = false;
                 SendMessageUpwards("ObjectPlaced", name, SendMessageOptions.DontRequireReceiver);
                 collider.enabled = false;
             }
