@@ -388,7 +388,7 @@ public class mouseOverBehaviour : MonoBehaviour
 									int debugLogger = boardScript2.array2-1;
 									Debug.Log(debugLogger.ToString());
 									
-									winningArrays[boardScript2.array2-1] = true;
+									winningArrays[hit.transform.GetComponent<boardPosition>().array2-1] = true;
 									
 									morrisStatus = gameStatus.playerRemoving;
 								} 
@@ -431,7 +431,7 @@ public class mouseOverBehaviour : MonoBehaviour
 									int debugLogger = boardScript2.array1-1;
 									Debug.Log(debugLogger.ToString());
 									
-									winningArrays[boardScript2.array1-1] = true;
+									winningArrays[hit.transform.GetComponent<boardPosition>().array1-1] = true;
 									
 									morrisStatus = gameStatus.playerRemoving;
 								}
