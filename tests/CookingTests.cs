@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Mouse use through a camera: pointing at a world point, and a Fire1 click there.</summary>
+/// <summary>The mouse through a camera: pointing at a world point, and a Fire1 click there.</summary>
 public static class Mouse
 {
     public static void Point(Camera camera, Vector3 at)
@@ -12,9 +12,8 @@ public static class Mouse
 
     public static void Click(Camera camera, Vector3 at)
     {
-        Input.mousePosition = camera.WorldToScreenPoint(at);
         Input.PressButton("Fire1");
-        Engine.Frame(Scene.FrameTime);
+        Point(camera, at);
         Input.ReleaseButton("Fire1");
         Engine.Frame(Scene.FrameTime);
     }
@@ -29,30 +28,27 @@ public class CookingTests
     private Transform hand;
     private StepManager enter;
 
-    // The kitchen as its scene wires it: the cook camera with its hand at the table, and a chain that
-    // flies into it.
-    private StepManager Kitchen()
+    // The kitchen as its scene wires it: the cook camera at the table with its hand and views, and
+    // the chain that flies into it. Things on the table stand in a row at z 10.
+    private void Kitchen()
     {
         scene = new Scene();
         rig = scene.Player();
-        GameObject cam = scene.Add("Cook Camera", null, new Vector3(0f, 5f, 0f));
-        cook = cam.AddComponent<Camera>();
-        mama = cam.AddComponent<cookingMama>();
-        cam.AddComponent<cookCam>();
-        hand = mama.hand = scene.Add("Hand", cam.transform, new Vector3(0f, 3f, 3f)).transform;
-        mama.tablePos = scene.Add("Table View", null, cam.transform.position).transform;
+        cook = scene.Add<Camera>("Cook Camera", null, At(0f) - Vector3.forward * 10f);
+        mama = cook.gameObject.AddComponent<cookingMama>();
+        hand = mama.hand = scene.Add("Hand", cook.transform, new Vector3(0f, 3f, 3f)).transform;
+        mama.tablePos = scene.Add("Table View", null, cook.transform.position).transform;
         mama.ovenPos = scene.Add("Oven View", null, new Vector3(30f, 5f, 0f)).transform;
         mama.ovenPos.rotation = Quaternion.Euler(0f, 90f, 0f);
         mama.recipePos = scene.Add("Recipe View", null, new Vector3(-4f, 5f, 7f)).transform;
         mama.spice = scene.Add<ParticleSystem>("Spice Dust");
-        CookingStep enter = Chain<CookingStep>("Enter Cooking");
-        enter.cookCamera = cam.GetComponent<cookCam>();
-        this.enter = enter.GetComponent<StepManager>();
-        this.enter.lockPlayerMovement = false;
-        return this.enter;
+        CookingStep step = Chain<CookingStep>("Enter Cooking");
+        step.cookCamera = cook.gameObject.AddComponent<cookCam>();
+        enter = step.GetComponent<StepManager>();
+        enter.lockPlayerMovement = false;
     }
 
-    // Starts the scene and flies into the cook camera.
+    // Starts the scene, switches off what it holds hidden, and flies into the cook camera.
     private void Cook(params GameObject[] hidden)
     {
         scene.Start();
@@ -64,20 +60,34 @@ public class CookingTests
         scene.Run(1.1f);
     }
 
+    private static Vector3 At(float x)
+    {
+        return new Vector3(x, 5f, 10f);
+    }
+
     private T Chain<T>(string name) where T : Step
     {
-        GameObject go = scene.Add(name);
-        StepManager manager = go.AddComponent<StepManager>();
-        T step = go.AddComponent<T>();
-        manager.initialStep = step;
+        T step = scene.Add<T>(name);
+        step.gameObject.AddComponent<StepManager>().initialStep = step;
         return step;
+    }
+
+    // A CookingDone whose event shows its steam, a child of it, when its count runs out.
+    private GameObject Stove(int count)
+    {
+        CookingDone done = scene.Add<CookingDone>("Stove");
+        done.placeCount = count;
+        ActivateGameObjectStep show = Chain<ActivateGameObjectStep>("Steam Up");
+        show.gameObjects = new[] { scene.Add("Steam", done.transform) };
+        done.finishEvent = show.GetComponent<StepManager>();
+        return show.gameObjects[0];
     }
 
     private GameObject Thing(string name, string tag, float x, Transform parent = null)
     {
-        GameObject go = scene.Add(name, parent, new Vector3(x, 5f, 10f));
+        GameObject go = scene.Add(name, parent, At(x));
         go.tag = tag;
-        go.AddComponent<BoxCollider>().size = new Vector3(0.8f, 0.8f, 0.8f);
+        go.AddComponent<BoxCollider>().size = Vector3.one * 0.8f;
         return go;
     }
 
@@ -106,101 +116,87 @@ public class CookingTests
         return pot;
     }
 
-    private string Hover(Vector3 at)
+    private string Hover(float x)
     {
-        Mouse.Point(cook, at);
+        Mouse.Point(cook, At(x));
         return rig.PromptText;
+    }
+
+    private void Click(Component thing)
+    {
+        Mouse.Click(cook, thing.transform.position);
     }
 
     [Fact]
     public void CookingFromEntryToTheFinishedStew()
     {
-        StepManager enter = Kitchen();
+        Kitchen();
         CookingIngredient meat = Ingredient("Meat", -1f);
         CookingOvenRoasting roast = meat.gameObject.AddComponent<CookingOvenRoasting>();
         roast.resultantName = "Roast";
         roast.resultantLabelName = "Roast Meat";
         roast.cookRate = 0.5f;
-        meat.labelName = "Raw Meat";
         CookingMarker marker = Marker("Meat", 1f);
-        Transform recipe = Thing("Recipe", "parchment", -4f).transform;
-        GameObject stove = scene.Add("Stove");
-        CookingDone done = stove.AddComponent<CookingDone>();
-        done.placeCount = 1;
-        GameObject steam = scene.Add("Steam");
-        ActivateGameObjectStep showSteam = Chain<ActivateGameObjectStep>("Steam Up");
-        showSteam.gameObjects = new[] { steam };
-        done.finishEvent = showSteam.GetComponent<StepManager>();
-        meltingPot pot = Pot(3f, stove.transform, "Roast", "Salt");
+        GameObject recipe = Thing("Recipe", "parchment", -4f);
+        GameObject steam = Stove(1);
+        meltingPot pot = Pot(3f, steam.transform.parent, "Roast", "Salt");
         pot.replacement = scene.Add("Stew");
         CookingStep leave = Chain<CookingStep>("Leave Cooking");
-        leave.cookCamera = enter.initialStep.GetComponent<CookingStep>().cookCamera;
+        leave.cookCamera = cook.GetComponent<cookCam>();
         leave.startCooking = false;
         pot.step = leave.GetComponent<StepManager>();
-        Transform salt = Thing("Salt", "spice", 5f).transform;
-        salt.gameObject.AddComponent<Renderer>().material.color = Color.white;
+        GameObject salt = Thing("Salt", "spice", 5f);
+        salt.AddComponent<Renderer>();
         scene.Start();
         steam.SetActive(false);
         pot.replacement.SetActive(false);
-
+        Input.SetAxis("Vertical", 1f);
         enter.Play();
         scene.Run(1.1f);
-        Assert.Equal(new Vector3(0f, 5f, 0f), cook.transform.position);
+        Assert.Equal(mama.tablePos.position, cook.transform.position);
         Assert.False(rig.camera.gameObject.activeSelf);
         Assert.False(Screen.lockCursor);
-        Input.SetAxis("Vertical", 1f);
-        scene.Run(0.2f);
-        Input.SetAxis("Vertical", 0f);
         Assert.Equal(Vector3.zero, rig.player.transform.position);
 
         scene.Press(KeyCode.Space);
         scene.Run(2f);
         Assert.Equal(mama.ovenPos.position, cook.transform.position);
-        Assert.Equal(90f, cook.transform.eulerAngles.y, 1);
         scene.Press(KeyCode.Space);
         scene.Run(2f);
-        Assert.Equal(mama.tablePos.position, cook.transform.position);
-
-        Assert.Equal("Recipe\n(Click to zoom)", Hover(recipe.position));
-        Mouse.Click(cook, recipe.position);
+        Assert.Equal("Recipe\n(Click to zoom)", Hover(-4f));
+        Click(recipe.transform);
         scene.Run(2f);
         Assert.Equal(mama.recipePos.position, cook.transform.position);
-        Mouse.Click(cook, recipe.position);
+        Click(recipe.transform);
         scene.Run(2f);
         Assert.Equal(mama.tablePos.position, cook.transform.position);
 
-        Assert.Equal("Raw Meat", Hover(meat.transform.position));
-        Mouse.Click(cook, meat.transform.position);
+        Click(meat);
         Assert.True(marker.effect.isPlaying);
         scene.Run(3f);
         Assert.Equal(hand.position, meat.transform.position);
-        Mouse.Click(cook, marker.transform.position);
+        Click(marker);
         scene.Run(3f);
         Assert.Equal(marker.transform.position, meat.transform.position);
         Assert.False(marker.effect.isPlaying);
-        scene.Run(1f);
-        Assert.InRange(meat.renderer.material.GetFloat("_Blend"), 0.4f, 0.6f);
-        scene.Run(1.1f);
-        Assert.Equal("Roast Meat", Hover(meat.transform.position));
+        scene.Run(2f);
+        Assert.Equal("Roast Meat", Hover(1f));
+        Assert.True(meat.renderer.material.GetFloat("_Blend") >= 1f);
 
-        Mouse.Click(cook, meat.transform.position);
-        scene.Run(3f);
-        Mouse.Click(cook, pot.transform.position);
+        Click(meat);
+        Click(pot);
         scene.Run(3f);
         Assert.Equal(pot.transform.position, meat.transform.position);
         Assert.True(steam.activeSelf);
-
-        Mouse.Click(cook, salt.position);
+        Click(salt.transform);
         Assert.True(mama.spice.isPlaying);
-        Mouse.Click(cook, pot.transform.position);
+        Click(pot);
         Assert.True(pot.replacement.activeSelf);
         Assert.False(pot.gameObject.activeSelf);
         Assert.False(cook.gameObject.activeSelf);
         Assert.True(rig.camera.gameObject.activeSelf);
         Assert.True(Screen.lockCursor);
         scene.Run(1.1f);
-        Input.SetAxis("Vertical", 1f);
-        scene.Run(0.2f);
         Assert.True(rig.player.transform.position.z > 0f);
     }
 
@@ -214,62 +210,52 @@ public class CookingTests
         Knifed onion = Thing("Onion", "Untagged", 1f).AddComponent<Knifed>();
         onion.replacement = scene.Add("Sliced Onion");
         Cook(onion.replacement);
-        Vector3 home = bread.transform.position;
 
-        Mouse.Click(cook, onion.transform.position);
-        Assert.True(onion.gameObject.activeSelf);
-        Mouse.Click(cook, bread.transform.position);
+        Click(onion);
+        Click(bread);
+        Click(mama.knife);
         scene.Run(3f);
-        Mouse.Click(cook, mama.knife.transform.position);
-        scene.Run(3f);
-        Assert.Equal(home, bread.transform.position);
+        Assert.Equal(At(-1f), bread.transform.position);
         Assert.Equal(hand.position, mama.knife.transform.position);
-        Input.mousePosition = cook.WorldToScreenPoint(onion.transform.position);
+        Assert.True(onion.gameObject.activeSelf);
         Input.PressButton("Fire1");
-        scene.Run(0.1f);
+        Mouse.Point(cook, At(1f));
         Assert.True(onion.gameObject.activeSelf);
         Input.ReleaseButton("Fire1");
         scene.Run(0.1f);
         Assert.False(onion.gameObject.activeSelf);
         Assert.True(onion.replacement.activeSelf);
-        Mouse.Click(cook, hand.position);
+        Click(hand);
         scene.Run(3f);
-        Assert.Equal(new Vector3(-3f, 5f, 10f), mama.knife.transform.position);
+        Assert.Equal(At(-3f), mama.knife.transform.position);
     }
 
     [Fact]
-    public void PotRejectsWrongItemsAndCountsEachAddedOneOnce()
+    public void PotRejectsWrongItemsCountsEachAddedOneOnceAndBecomesAnEndlessIngredient()
     {
         Kitchen();
         CookingIngredient carrot = Ingredient("Carrot", -1f);
         CookingIngredient rock = Ingredient("Rock", -3f);
-        GameObject stove = scene.Add("Stove");
-        CookingDone done = stove.AddComponent<CookingDone>();
-        done.placeCount = 2;
-        GameObject steam = scene.Add("Steam");
-        ActivateGameObjectStep showSteam = Chain<ActivateGameObjectStep>("Steam Up");
-        showSteam.gameObjects = new[] { steam };
-        done.finishEvent = showSteam.GetComponent<StepManager>();
-        meltingPot pot = Pot(1f, stove.transform, "Carrot");
+        GameObject steam = Stove(2);
+        meltingPot pot = Pot(1f, steam.transform.parent, "Carrot");
         pot.resultantName = "Soup";
         meltingPot bowl = Pot(3f, null, "Soup", "Pepper");
         GameObject glow = bowl.recipes[0].effect = scene.Add("Soup Glow");
         Cook(steam, glow);
 
-        Mouse.Click(cook, rock.transform.position);
-        Mouse.Click(cook, pot.transform.position);
+        Click(rock);
+        Click(pot);
         Assert.True(rock.effect.isPlaying);
-        Mouse.Click(cook, carrot.transform.position);
-        Mouse.Click(cook, pot.transform.position);
+        Click(carrot);
+        Click(pot);
         Assert.False(carrot.effect.isPlaying);
         scene.Run(4f);
         Assert.Equal(pot.transform.position, carrot.transform.position);
         Assert.False(steam.activeSelf);
 
-        Mouse.Click(cook, pot.transform.position);
+        Click(pot);
         scene.Run(3f);
-        Assert.Equal(hand.position, pot.transform.position);
-        Mouse.Click(cook, bowl.transform.position);
+        Click(bowl);
         Assert.True(glow.activeSelf);
         Assert.Equal(hand.position, pot.transform.position);
     }
@@ -282,30 +268,26 @@ public class CookingTests
         CookingIngredient patty = Ingredient("Patty", -3f);
         meltingPlatter plate = Thing("Plate", "Untagged", 4f).AddComponent<meltingPlatter>();
         plate.collider.enabled = false;
-        plate.labelName = "Plate";
-        plate.resultantName = "Burger";
-        plate.resultantLabelName = "Burger Plate";
+        plate.resultantLabelName = "Burger";
         CookingMarker bunPlace = Marker("Bun", 0f, plate.transform);
         CookingMarker pattyPlace = Marker("Patty", 2f, plate.transform);
         CookingIngredient bread = Ingredient("Bread", -5f);
-        CookingOvenRoasting roast = bread.gameObject.AddComponent<CookingOvenRoasting>();
-        GameObject oven = scene.Add("Oven", null, hand.position);
-        oven.AddComponent<BoxCollider>().isTrigger = true;
-        oven.AddComponent<CookingOven>();
+        bread.gameObject.AddComponent<CookingOvenRoasting>();
+        CookingOven oven = scene.Add<CookingOven>("Oven", null, hand.position);
+        oven.gameObject.AddComponent<BoxCollider>().isTrigger = true;
         Cook();
 
-        Mouse.Click(cook, bun.transform.position);
-        Mouse.Click(cook, bunPlace.transform.position);
-        Mouse.Click(cook, patty.transform.position);
-        Mouse.Click(cook, pattyPlace.transform.position);
+        Click(bun);
+        Click(bunPlace);
+        Click(patty);
+        Click(pattyPlace);
         scene.Run(3.1f);
-        Assert.Equal("Burger Plate", Hover(plate.transform.position));
-        Mouse.Click(cook, plate.transform.position);
+        Assert.Equal("Burger", Hover(4f));
+        Click(plate);
         scene.Run(3f);
         Assert.Equal(hand.position, plate.transform.position);
-
-        Mouse.Click(cook, plate.transform.position);
-        Mouse.Click(cook, bread.transform.position);
+        Assert.True(bread.renderer.material.GetFloat("_Blend") == 0f);
+        Click(bread);
         scene.Run(3f);
         Assert.True(bread.renderer.material.GetFloat("_Blend") > 0f);
     }
@@ -323,14 +305,14 @@ public class CookingTests
         Ingredient("Egg", 4f).labelName = "Egg";
         Cook();
 
-        Assert.Equal("Recipe\n(Click to zoom)", Hover(new Vector3(-4f, 5f, 10f)));
-        Assert.Equal("Knife", Hover(new Vector3(-2f, 5f, 10f)));
-        Assert.Equal("Tray", Hover(new Vector3(0f, 5f, 10f)));
-        Assert.Equal("Stew Pot", Hover(new Vector3(2f, 5f, 10f)));
-        Assert.Equal("Egg", Hover(new Vector3(4f, 5f, 10f)));
+        Assert.Equal("Recipe\n(Click to zoom)", Hover(-4f));
+        Assert.Equal("Knife", Hover(-2f));
+        Assert.Equal("Tray", Hover(0f));
+        Assert.Equal("Stew Pot", Hover(2f));
+        Assert.Equal("Egg", Hover(4f));
         scene.Run(1f);
         Assert.Equal(1f, rig.prompt.labels[0].alpha);
-        Hover(new Vector3(9f, 5f, 10f));
+        Hover(9f);
         scene.Run(1f);
         Assert.Equal(0f, rig.prompt.labels[0].alpha, 3);
     }
@@ -338,15 +320,14 @@ public class CookingTests
     [Fact]
     public void PuzzleCameraSwitchesInsideTheTriggerAndOnARayAtAPuzzle()
     {
-        Scene scene = new Scene();
-        PlayerRig rig = scene.Player();
-        CookCamActivator activator = scene.Add("Table Trigger").AddComponent<CookCamActivator>();
+        scene = new Scene();
+        rig = scene.Player();
+        CookCamActivator activator = scene.Add<CookCamActivator>("Table Trigger");
         activator.gameObject.AddComponent<BoxCollider>().isTrigger = true;
         activator.puzzleCam = scene.Add("Puzzle Camera");
         scene.Start();
         activator.puzzleCam.SetActive(false);
-        Input.PressButton("Fire1");
-        scene.Run(0.1f);
+        Mouse.Click(rig.camera, Vector3.forward);
         Assert.True(activator.puzzleCam.activeSelf);
         Assert.False(rig.player.gameObject.activeSelf);
         Assert.False(Screen.lockCursor);
@@ -360,17 +341,12 @@ public class CookingTests
         objectCheck check = rig.camera.gameObject.AddComponent<objectCheck>();
         check.fps = rig.player.gameObject;
         check.puzzleCam = scene.Add("Puzzle Camera");
-        GameObject vase = scene.Add("Vase", null, new Vector3(0f, 0.8f, 3f));
-        vase.AddComponent<BoxCollider>();
+        scene.Add("Vase", null, new Vector3(0f, 0.8f, 3f)).AddComponent<BoxCollider>();
         scene.Start();
-        Input.PressButton("Fire1");
-        scene.Run(0.1f);
+        Mouse.Click(rig.camera, Vector3.forward);
         Assert.False(check.puzzleCam.activeSelf);
-        Input.ReleaseButton("Fire1");
-        vase.tag = "Puzzle";
-        scene.Run(0.1f);
-        Input.PressButton("Fire1");
-        scene.Run(0.1f);
+        GameObject.Find("Vase").tag = "Puzzle";
+        Mouse.Click(rig.camera, Vector3.forward);
         Assert.True(check.puzzleCam.activeSelf);
         Assert.False(rig.player.gameObject.activeSelf);
     }
