@@ -14,21 +14,17 @@ public class BoardGameTests
     private static readonly int[,] Rows = { { 0, 3, 6, 0 }, { 1, 3, 5, 1 }, { 2, 3, 4, 2 }, { 0, 1, 2, 3 }, { 4, 5, 6, 3 }, { 2, 3, 4, 4 }, { 1, 3, 5, 5 }, { 0, 3, 6, 6 } };
 
     private Scene scene;
-    private PlayerRig rig;
     private mouseOverBehaviour board;
     private Camera cam;
     private UILabel label;
     private GameObject question;
     private UIPanel panel;
-    private StepManager enter;
     private readonly List<boardPosition[]> lines = new List<boardPosition[]>();
 
     // The board as its scene wires it: 24 spots linked along their lines, nine chips a side, the
     // label, one question panel, and the chains that fly in and out.
-    private void Board()
+    private StepManager Board()
     {
-        scene = new Scene();
-        rig = scene.Player(new Vector3(0f, 0f, -3f));
         board = scene.Add<mouseOverBehaviour>("Board Camera");
         cam = board.gameObject.AddComponent<Camera>();
         board.nGUILabel = (label = scene.Add<UILabel>("Board Label")).gameObject;
@@ -42,28 +38,24 @@ public class BoardGameTests
             {
                 int a = Rows[line % 8, i], b = Rows[line % 8, 3];
                 int key = line < 8 ? a * 7 + b : b * 7 + a;
-                if (!spots.ContainsKey(key))
+                if (!spots.TryGetValue(key, out three[i]))
                 {
-                    spots[key] = scene.Add<boardPosition>("Spot", null, new Vector3(key / 7 - 3f, key % 7 - 3f, 10f));
-                    spots[key].tag = "Board Piece";
-                    spots[key].gameObject.AddComponent<BoxCollider>().size = Vector3.one * 0.6f;
-                    spots[key].nGUIQuestion = question;
+                    three[i] = spots[key] = scene.Add<boardPosition>("Spot", null, new Vector3(key / 7 - 3f, key % 7 - 3f, 10f));
+                    three[i].tag = "Board Piece";
+                    three[i].gameObject.AddComponent<BoxCollider>().size = Vector3.one * 0.6f;
+                    three[i].nGUIQuestion = question;
                 }
-                three[i] = spots[key];
                 three[i].array1 = line < 8 ? line + 1 : three[i].array1;
                 three[i].array2 = line < 8 ? three[i].array2 : line + 1;
-            }
-            for (int i = 0; i < 2; i++)
-            {
-                if (line < 8)
+                if (i > 0 && line < 8)
                 {
-                    three[i].east = three[i + 1].gameObject;
-                    three[i + 1].west = three[i].gameObject;
+                    three[i - 1].east = three[i].gameObject;
+                    three[i].west = three[i - 1].gameObject;
                 }
-                else
+                else if (i > 0)
                 {
-                    three[i].north = three[i + 1].gameObject;
-                    three[i + 1].south = three[i].gameObject;
+                    three[i - 1].north = three[i].gameObject;
+                    three[i].south = three[i - 1].gameObject;
                 }
             }
             lines.Add(three);
@@ -79,8 +71,8 @@ public class BoardGameTests
         board.enemyChips = Chips("Enemy Piece", 7f);
         panel = scene.Add<UIPanel>("Board Panel");
         Camera gui = scene.Add<Camera>("GUI Camera");
-        enter = Fly("Sit At The Board", true, gui);
-        board.triggeredStepManager = Fly("Leave The Board", false, gui);
+        board.triggeredStepManager = Fly(false, gui);
+        return Fly(true, gui);
     }
 
     private GameObject[] Chips(string tag, float x)
@@ -94,14 +86,14 @@ public class BoardGameTests
         }).ToArray();
     }
 
-    private StepManager Fly(string name, bool into, Camera gui)
+    private StepManager Fly(bool into, Camera gui)
     {
-        StepManager manager = scene.Add<StepManager>(name);
-        MorrisStep step = manager.gameObject.AddComponent<MorrisStep>();
+        MorrisStep step = scene.Add<MorrisStep>(into ? "Sit At The Board" : "Leave The Board");
         step.morrisCamera = board;
         step.guiCamera = gui;
         step.guiPanel = panel;
         step.startMorris = into;
+        StepManager manager = step.gameObject.AddComponent<StepManager>();
         manager.initialStep = step;
         return manager;
     }
@@ -111,15 +103,19 @@ public class BoardGameTests
         return lines.Any(l => l.Contains(to) && l.All(s => s == to || (s != from && s.Vacancy == "P")));
     }
 
-    private boardPosition SpotOf(GameObject chip)
+    private static boardPosition Spot(GameObject chip)
     {
-        return chip.GetComponent<playerPosition>().boardSpot.GetComponent<boardPosition>();
+        return (chip.GetComponent<playerPosition>() ? chip.GetComponent<playerPosition>().boardSpot : chip).GetComponent<boardPosition>();
     }
 
+    // A bot plays the board side until the game ends; after each of its turns the label must ask
+    // for a removal exactly when the turn closed a line.
     [Fact]
     public void GameRunsFromTheFlightInToGameOverAndBack()
     {
-        Board();
+        scene = new Scene();
+        PlayerRig rig = scene.Player(new Vector3(0f, 0f, -3f));
+        StepManager enter = Board();
         scene.Start();
         question.SetActive(false);
         Random.seed = 1;
@@ -129,8 +125,7 @@ public class BoardGameTests
         scene.Run(0.6f);
         Assert.Equal(Vector3.zero, cam.transform.position);
         Assert.InRange(panel.alpha, 0.95f, 1f);
-        Assert.False(rig.camera.gameObject.activeSelf);
-        Assert.False(Screen.lockCursor);
+        Assert.False(rig.camera.gameObject.activeSelf || Screen.lockCursor);
 
         HashSet<boardPosition> answered = new HashSet<boardPosition>();
         bool cancelled = false;
@@ -140,7 +135,7 @@ public class BoardGameTests
             bool mill = false;
             if (label.text == Place)
             {
-                boardPosition to = board.boardChips.Select(g => g.GetComponent<boardPosition>()).Where(s => s.Vacancy == "V").OrderBy(s => !Completes(s, null)).First();
+                boardPosition to = board.boardChips.Select(Spot).Where(s => s.Vacancy == "V").OrderBy(s => !Completes(s, null)).First();
                 mill = Completes(to, null);
                 Mouse.Click(cam, to.transform.position);
                 Assert.Equal(!answered.Contains(to), question.activeSelf);
@@ -158,10 +153,12 @@ public class BoardGameTests
             }
             else if (label.text == Move)
             {
-                var moves = from chip in board.playerChips where chip.GetComponent<playerPosition>().isPlaced
-                            from next in SpotOf(chip).adjacent where next.GetComponent<boardPosition>().Vacancy == "V"
-                            select new { chip, to = next.GetComponent<boardPosition>(), mill = Completes(next.GetComponent<boardPosition>(), SpotOf(chip)) };
-                var move = moves.OrderBy(m => !m.mill).ThenBy(m => Completes(SpotOf(m.chip), null) == (turn % 3 != 0)).First();
+                // A closing move first; otherwise every third turn one that opens a line, else one
+                // that keeps them.
+                var move = (from chip in board.playerChips.Where(c => c.GetComponent<playerPosition>().isPlaced)
+                            from next in Spot(chip).adjacent.Select(Spot).Where(s => s.Vacancy == "V")
+                            orderby !Completes(next, Spot(chip)), Completes(Spot(chip), null) == (turn % 3 != 0)
+                            select new { chip, next, mill = Completes(next, Spot(chip)) }).First();
                 mill = move.mill;
                 Mouse.Click(cam, move.chip.transform.position);
                 if (!cancelled)
@@ -170,7 +167,7 @@ public class BoardGameTests
                     cancelled = label.text == Move;
                     Mouse.Click(cam, move.chip.transform.position);
                 }
-                Mouse.Click(cam, move.to.transform.position);
+                Mouse.Click(cam, move.next.transform.position);
             }
             string during = label.text;
             scene.Run(30f, () => label.text != during && !label.text.StartsWith("Correct"));
@@ -181,8 +178,7 @@ public class BoardGameTests
         Assert.Equal(Over, label.text);
         Assert.True(board.playerChips.Count(c => c.activeSelf) < 3 || board.enemyChips.Count(c => c.activeSelf) < 3);
         scene.Run(1.1f);
-        Assert.True(rig.camera.gameObject.activeSelf);
+        Assert.True(rig.camera.gameObject.activeSelf && Screen.lockCursor);
         Assert.Equal(0f, panel.alpha);
-        Assert.True(Screen.lockCursor);
     }
 }

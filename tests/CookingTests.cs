@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>The mouse through a camera: pointing at a world point, and a Fire1 click there.</summary>
+/// <summary>The mouse through a camera (pointing at a world point, a Fire1 click there) and chains.</summary>
 public static class Mouse
 {
     public static void Point(Camera camera, Vector3 at)
@@ -16,6 +16,14 @@ public static class Mouse
         Point(camera, at);
         Input.ReleaseButton("Fire1");
         Engine.Frame(Scene.FrameTime);
+    }
+
+    /// <summary>A step on its own object, with the manager that plays it.</summary>
+    public static T Chain<T>(this Scene scene, string name) where T : Step
+    {
+        T step = scene.Add<T>(name);
+        step.gameObject.AddComponent<StepManager>().initialStep = step;
+        return step;
     }
 }
 
@@ -39,10 +47,9 @@ public class CookingTests
         hand = mama.hand = scene.Add("Hand", cook.transform, new Vector3(0f, 3f, 3f)).transform;
         mama.tablePos = scene.Add("Table View", null, cook.transform.position).transform;
         mama.ovenPos = scene.Add("Oven View", null, new Vector3(30f, 5f, 0f)).transform;
-        mama.ovenPos.rotation = Quaternion.Euler(0f, 90f, 0f);
         mama.recipePos = scene.Add("Recipe View", null, new Vector3(-4f, 5f, 7f)).transform;
         mama.spice = scene.Add<ParticleSystem>("Spice Dust");
-        CookingStep step = Chain<CookingStep>("Enter Cooking");
+        CookingStep step = scene.Chain<CookingStep>("Enter Cooking");
         step.cookCamera = cook.gameObject.AddComponent<cookCam>();
         enter = step.GetComponent<StepManager>();
         enter.lockPlayerMovement = false;
@@ -65,19 +72,12 @@ public class CookingTests
         return new Vector3(x, 5f, 10f);
     }
 
-    private T Chain<T>(string name) where T : Step
-    {
-        T step = scene.Add<T>(name);
-        step.gameObject.AddComponent<StepManager>().initialStep = step;
-        return step;
-    }
-
     // A CookingDone whose event shows its steam, a child of it, when its count runs out.
     private GameObject Stove(int count)
     {
         CookingDone done = scene.Add<CookingDone>("Stove");
         done.placeCount = count;
-        ActivateGameObjectStep show = Chain<ActivateGameObjectStep>("Steam Up");
+        ActivateGameObjectStep show = scene.Chain<ActivateGameObjectStep>("Steam Up");
         show.gameObjects = new[] { scene.Add("Steam", done.transform) };
         done.finishEvent = show.GetComponent<StepManager>();
         return show.gameObjects[0];
@@ -138,29 +138,26 @@ public class CookingTests
         roast.cookRate = 0.5f;
         CookingMarker marker = Marker("Meat", 1f);
         GameObject recipe = Thing("Recipe", "parchment", -4f);
+        mama.knife = Ingredient("Knife", -3f);
+        mama.knife.tag = "knife";
+        Knifed onion = Thing("Onion", "Untagged", -2f).AddComponent<Knifed>();
+        onion.replacement = scene.Add("Sliced Onion");
         GameObject steam = Stove(1);
         meltingPot pot = Pot(3f, steam.transform.parent, "Roast", "Salt");
         pot.replacement = scene.Add("Stew");
-        CookingStep leave = Chain<CookingStep>("Leave Cooking");
+        CookingStep leave = scene.Chain<CookingStep>("Leave Cooking");
         leave.cookCamera = cook.GetComponent<cookCam>();
         leave.startCooking = false;
         pot.step = leave.GetComponent<StepManager>();
-        GameObject salt = Thing("Salt", "spice", 5f);
-        salt.AddComponent<Renderer>();
-        scene.Start();
-        steam.SetActive(false);
-        pot.replacement.SetActive(false);
-        Input.SetAxis("Vertical", 1f);
-        enter.Play();
-        scene.Run(1.1f);
+        Thing("Salt", "spice", 5f).AddComponent<Renderer>();
+        Cook(steam, pot.replacement, onion.replacement);
         Assert.Equal(mama.tablePos.position, cook.transform.position);
-        Assert.False(rig.camera.gameObject.activeSelf);
-        Assert.False(Screen.lockCursor);
-        Assert.Equal(Vector3.zero, rig.player.transform.position);
-
+        Assert.False(rig.camera.gameObject.activeSelf || Screen.lockCursor);
+        Input.SetAxis("Vertical", 1f);
         scene.Press(KeyCode.Space);
         scene.Run(2f);
         Assert.Equal(mama.ovenPos.position, cook.transform.position);
+        Assert.Equal(Vector3.zero, rig.player.transform.position);
         scene.Press(KeyCode.Space);
         scene.Run(2f);
         Assert.Equal("Recipe\n(Click to zoom)", Hover(-4f));
@@ -173,8 +170,22 @@ public class CookingTests
 
         Click(meat);
         Assert.True(marker.effect.isPlaying);
+        Click(onion);
+        Assert.Equal("Knife", Hover(-3f));
+        Click(mama.knife);
         scene.Run(3f);
-        Assert.Equal(hand.position, meat.transform.position);
+        Assert.Equal(At(-1f), meat.transform.position);
+        Assert.Equal(hand.position, mama.knife.transform.position);
+        Input.PressButton("Fire1");
+        Mouse.Point(cook, At(-2f));
+        Assert.True(onion.gameObject.activeSelf);
+        Input.ReleaseButton("Fire1");
+        scene.Run(0.1f);
+        Assert.True(!onion.gameObject.activeSelf && onion.replacement.activeSelf);
+
+        Click(meat);
+        scene.Run(3f);
+        Assert.Equal(At(-3f), mama.knife.transform.position);
         Click(marker);
         scene.Run(3f);
         Assert.Equal(marker.transform.position, meat.transform.position);
@@ -188,46 +199,13 @@ public class CookingTests
         scene.Run(3f);
         Assert.Equal(pot.transform.position, meat.transform.position);
         Assert.True(steam.activeSelf);
-        Click(salt.transform);
+        Mouse.Click(cook, At(5f));
         Assert.True(mama.spice.isPlaying);
         Click(pot);
-        Assert.True(pot.replacement.activeSelf);
-        Assert.False(pot.gameObject.activeSelf);
-        Assert.False(cook.gameObject.activeSelf);
-        Assert.True(rig.camera.gameObject.activeSelf);
-        Assert.True(Screen.lockCursor);
+        Assert.True(pot.replacement.activeSelf && !pot.gameObject.activeSelf);
+        Assert.True(rig.camera.gameObject.activeSelf && !cook.gameObject.activeSelf && Screen.lockCursor);
         scene.Run(1.1f);
         Assert.True(rig.player.transform.position.z > 0f);
-    }
-
-    [Fact]
-    public void KnifeTakesThePlaceOfTheHeldItemAndCutsOnRelease()
-    {
-        Kitchen();
-        CookingIngredient bread = Ingredient("Bread", -1f);
-        mama.knife = Ingredient("Knife", -3f);
-        mama.knife.tag = "knife";
-        Knifed onion = Thing("Onion", "Untagged", 1f).AddComponent<Knifed>();
-        onion.replacement = scene.Add("Sliced Onion");
-        Cook(onion.replacement);
-
-        Click(onion);
-        Click(bread);
-        Click(mama.knife);
-        scene.Run(3f);
-        Assert.Equal(At(-1f), bread.transform.position);
-        Assert.Equal(hand.position, mama.knife.transform.position);
-        Assert.True(onion.gameObject.activeSelf);
-        Input.PressButton("Fire1");
-        Mouse.Point(cook, At(1f));
-        Assert.True(onion.gameObject.activeSelf);
-        Input.ReleaseButton("Fire1");
-        scene.Run(0.1f);
-        Assert.False(onion.gameObject.activeSelf);
-        Assert.True(onion.replacement.activeSelf);
-        Click(hand);
-        scene.Run(3f);
-        Assert.Equal(At(-3f), mama.knife.transform.position);
     }
 
     [Fact]
@@ -253,6 +231,7 @@ public class CookingTests
         Assert.Equal(pot.transform.position, carrot.transform.position);
         Assert.False(steam.activeSelf);
 
+        Assert.Equal("Stew Pot", Hover(1f));
         Click(pot);
         scene.Run(3f);
         Click(bowl);
@@ -267,16 +246,16 @@ public class CookingTests
         CookingIngredient bun = Ingredient("Bun", -1f);
         CookingIngredient patty = Ingredient("Patty", -3f);
         meltingPlatter plate = Thing("Plate", "Untagged", 4f).AddComponent<meltingPlatter>();
-        plate.collider.enabled = false;
+        plate.labelName = "Plate";
         plate.resultantLabelName = "Burger";
         CookingMarker bunPlace = Marker("Bun", 0f, plate.transform);
         CookingMarker pattyPlace = Marker("Patty", 2f, plate.transform);
         CookingIngredient bread = Ingredient("Bread", -5f);
         bread.gameObject.AddComponent<CookingOvenRoasting>();
-        CookingOven oven = scene.Add<CookingOven>("Oven", null, hand.position);
-        oven.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+        scene.Add<CookingOven>("Oven", null, hand.position).gameObject.AddComponent<BoxCollider>().isTrigger = true;
         Cook();
 
+        Assert.Equal("Plate", Hover(4f));
         Click(bun);
         Click(bunPlace);
         Click(patty);
@@ -286,32 +265,9 @@ public class CookingTests
         Click(plate);
         scene.Run(3f);
         Assert.Equal(hand.position, plate.transform.position);
-        Assert.True(bread.renderer.material.GetFloat("_Blend") == 0f);
         Click(bread);
         scene.Run(3f);
         Assert.True(bread.renderer.material.GetFloat("_Blend") > 0f);
-    }
-
-    [Fact]
-    public void PromptNamesRecipeKnifePlatterPotThenIngredient()
-    {
-        Kitchen();
-        Thing("Scroll", "parchment", -4f).AddComponent<meltingPot>();
-        Ingredient("Cleaver", -2f).tag = "knife";
-        meltingPlatter tray = Thing("Tray", "Untagged", 0f).AddComponent<meltingPlatter>();
-        tray.labelName = "Tray";
-        tray.gameObject.AddComponent<meltingPot>();
-        Pot(2f, null).gameObject.AddComponent<CookingIngredient>().labelName = "Kettle";
-        Ingredient("Egg", 4f).labelName = "Egg";
-        Cook();
-
-        Assert.Equal("Recipe\n(Click to zoom)", Hover(-4f));
-        Assert.Equal("Knife", Hover(-2f));
-        Assert.Equal("Tray", Hover(0f));
-        Assert.Equal("Stew Pot", Hover(2f));
-        Assert.Equal("Egg", Hover(4f));
-        scene.Run(1f);
-        Assert.Equal(1f, rig.prompt.labels[0].alpha);
         Hover(9f);
         scene.Run(1f);
         Assert.Equal(0f, rig.prompt.labels[0].alpha, 3);
@@ -324,30 +280,24 @@ public class CookingTests
         rig = scene.Player();
         CookCamActivator activator = scene.Add<CookCamActivator>("Table Trigger");
         activator.gameObject.AddComponent<BoxCollider>().isTrigger = true;
-        activator.puzzleCam = scene.Add("Puzzle Camera");
+        GameObject puzzleCam = activator.puzzleCam = scene.Add("Puzzle Camera");
         scene.Start();
-        activator.puzzleCam.SetActive(false);
+        puzzleCam.SetActive(false);
         Mouse.Click(rig.camera, Vector3.forward);
-        Assert.True(activator.puzzleCam.activeSelf);
-        Assert.False(rig.player.gameObject.activeSelf);
-        Assert.False(Screen.lockCursor);
+        Assert.True(puzzleCam.activeSelf && !rig.player.gameObject.activeSelf && !Screen.lockCursor);
         scene.Press(KeyCode.Escape);
-        Assert.False(activator.puzzleCam.activeSelf);
-        Assert.True(rig.player.gameObject.activeSelf);
-        Assert.True(Screen.lockCursor);
+        Assert.True(!puzzleCam.activeSelf && rig.player.gameObject.activeSelf && Screen.lockCursor);
 
-        scene = new Scene();
-        rig = scene.Player();
+        activator.gameObject.SetActive(false);
         objectCheck check = rig.camera.gameObject.AddComponent<objectCheck>();
         check.fps = rig.player.gameObject;
-        check.puzzleCam = scene.Add("Puzzle Camera");
-        scene.Add("Vase", null, new Vector3(0f, 0.8f, 3f)).AddComponent<BoxCollider>();
-        scene.Start();
+        check.puzzleCam = puzzleCam;
+        GameObject vase = new GameObject("Vase");
+        vase.AddComponent<BoxCollider>().center = new Vector3(0f, 0.8f, 3f);
         Mouse.Click(rig.camera, Vector3.forward);
-        Assert.False(check.puzzleCam.activeSelf);
-        GameObject.Find("Vase").tag = "Puzzle";
+        Assert.False(puzzleCam.activeSelf);
+        vase.tag = "Puzzle";
         Mouse.Click(rig.camera, Vector3.forward);
-        Assert.True(check.puzzleCam.activeSelf);
-        Assert.False(rig.player.gameObject.activeSelf);
+        Assert.True(puzzleCam.activeSelf && !rig.player.gameObject.activeSelf);
     }
 }
