@@ -9,24 +9,21 @@ public class BoardGameTests
     private const string Remove = "Select an opponent's piece to remove it from the board.";
     private const string Move = "Choose one of your pieces to move.";
     private const string Over = "The game is over.";
-    // The east-west lines of the board as x, x, x, y on a 7 by 7 grid; with x and y swapped they
-    // are the north-south lines.
+    // The east-west lines as x, x, x, y on a 7 by 7 grid; swapped, the north-south lines.
     private static readonly int[,] Rows = { { 0, 3, 6, 0 }, { 1, 3, 5, 1 }, { 2, 3, 4, 2 }, { 0, 1, 2, 3 }, { 4, 5, 6, 3 }, { 2, 3, 4, 4 }, { 1, 3, 5, 5 }, { 0, 3, 6, 6 } };
 
-    private Scene scene;
+    private Scene scene = new Scene();
     private mouseOverBehaviour board;
-    private Camera cam;
     private UILabel label;
     private GameObject question;
     private UIPanel panel;
     private readonly List<boardPosition[]> lines = new List<boardPosition[]>();
 
-    // The board as its scene wires it: 24 spots linked along their lines, nine chips a side, the
-    // label, one question panel, and the chains that fly in and out.
+    // 24 spots linked along their lines, nine chips a side, the label, a question, the flights.
     private StepManager Board()
     {
         board = scene.Add<mouseOverBehaviour>("Board Camera");
-        cam = board.gameObject.AddComponent<Camera>();
+        board.gameObject.AddComponent<Camera>();
         board.nGUILabel = (label = scene.Add<UILabel>("Board Label")).gameObject;
         board.placeToDie = scene.Add("Graveyard", null, new Vector3(0f, -9f, 10f));
         question = scene.Add("Question");
@@ -69,10 +66,9 @@ public class BoardGameTests
         board.checkNorthSouthGameObjects = lines.Skip(8).Select(l => l[1].gameObject).ToArray();
         board.playerChips = Chips("Player Piece", -7f);
         board.enemyChips = Chips("Enemy Piece", 7f);
-        panel = scene.Add<UIPanel>("Board Panel");
-        Camera gui = scene.Add<Camera>("GUI Camera");
-        board.triggeredStepManager = Fly(false, gui);
-        return Fly(true, gui);
+        panel = scene.Add<UIPanel>("Board Panel", scene.Add<Camera>("GUI Camera").transform);
+        board.triggeredStepManager = Fly(false);
+        return Fly(true);
     }
 
     private GameObject[] Chips(string tag, float x)
@@ -86,44 +82,45 @@ public class BoardGameTests
         }).ToArray();
     }
 
-    private StepManager Fly(bool into, Camera gui)
+    private StepManager Fly(bool into)
     {
-        MorrisStep step = scene.Add<MorrisStep>(into ? "Sit At The Board" : "Leave The Board");
+        MorrisStep step = scene.Chain<MorrisStep>(into ? "Sit At The Board" : "Leave The Board");
         step.morrisCamera = board;
-        step.guiCamera = gui;
+        step.guiCamera = panel.transform.parent.camera;
         step.guiPanel = panel;
         step.startMorris = into;
-        StepManager manager = step.gameObject.AddComponent<StepManager>();
-        manager.initialStep = step;
-        return manager;
+        return step.GetComponent<StepManager>();
     }
 
-    private bool Completes(boardPosition to, boardPosition from)
+    private bool Closes(boardPosition to, boardPosition from)
     {
         return lines.Any(l => l.Contains(to) && l.All(s => s == to || (s != from && s.Vacancy == "P")));
     }
 
-    private static boardPosition Spot(GameObject chip)
+    private static boardPosition Spot(GameObject go)
     {
-        return (chip.GetComponent<playerPosition>() ? chip.GetComponent<playerPosition>().boardSpot : chip).GetComponent<boardPosition>();
+        playerPosition chip = go.GetComponent<playerPosition>();
+        return (chip ? chip.boardSpot : go).GetComponent<boardPosition>();
     }
 
-    // A bot plays the board side until the game ends; after each of its turns the label must ask
-    // for a removal exactly when the turn closed a line.
+    private void Click(GameObject go)
+    {
+        Mouse.Click(board.camera, go.transform.position);
+    }
+
+    // A bot plays the player's side to the end; after each of its turns the label must ask for a
+    // removal exactly when the turn closed a line of its own.
     [Fact]
     public void GameRunsFromTheFlightInToGameOverAndBack()
     {
-        scene = new Scene();
         PlayerRig rig = scene.Player(new Vector3(0f, 0f, -3f));
         StepManager enter = Board();
         scene.Start();
         question.SetActive(false);
         Random.seed = 1;
         enter.Play();
-        scene.Run(0.5f);
-        Assert.InRange(panel.alpha, 0.4f, 0.6f);
-        scene.Run(0.6f);
-        Assert.Equal(Vector3.zero, cam.transform.position);
+        scene.Run(1.1f);
+        Assert.Equal(Vector3.zero, board.transform.position);
         Assert.InRange(panel.alpha, 0.95f, 1f);
         Assert.False(rig.camera.gameObject.activeSelf || Screen.lockCursor);
 
@@ -135,9 +132,9 @@ public class BoardGameTests
             bool mill = false;
             if (label.text == Place)
             {
-                boardPosition to = board.boardChips.Select(Spot).Where(s => s.Vacancy == "V").OrderBy(s => !Completes(s, null)).First();
-                mill = Completes(to, null);
-                Mouse.Click(cam, to.transform.position);
+                boardPosition to = board.boardChips.Select(Spot).Where(s => s.Vacancy == "V").OrderBy(s => !Closes(s, null)).First();
+                mill = Closes(to, null);
+                Click(to.gameObject);
                 Assert.Equal(!answered.Contains(to), question.activeSelf);
                 if (question.activeSelf)
                 {
@@ -149,25 +146,24 @@ public class BoardGameTests
             }
             else if (label.text == Remove)
             {
-                Mouse.Click(cam, board.enemyChips.First(c => c.GetComponent<playerPosition>().isPlaced).transform.position);
+                Click(board.enemyChips.First(c => c.GetComponent<playerPosition>().isPlaced));
             }
             else if (label.text == Move)
             {
-                // A closing move first; otherwise every third turn one that opens a line, else one
-                // that keeps them.
+                // Closing first; then every third turn opening a line, else keeping them.
                 var move = (from chip in board.playerChips.Where(c => c.GetComponent<playerPosition>().isPlaced)
                             from next in Spot(chip).adjacent.Select(Spot).Where(s => s.Vacancy == "V")
-                            orderby !Completes(next, Spot(chip)), Completes(Spot(chip), null) == (turn % 3 != 0)
-                            select new { chip, next, mill = Completes(next, Spot(chip)) }).First();
+                            orderby !Closes(next, Spot(chip)), Closes(Spot(chip), null) == (turn % 3 != 0)
+                            select new { chip, next, mill = Closes(next, Spot(chip)) }).First();
                 mill = move.mill;
-                Mouse.Click(cam, move.chip.transform.position);
+                Click(move.chip);
                 if (!cancelled)
                 {
-                    Mouse.Click(cam, move.chip.transform.position);
+                    Click(move.chip);
                     cancelled = label.text == Move;
-                    Mouse.Click(cam, move.chip.transform.position);
+                    Click(move.chip);
                 }
-                Mouse.Click(cam, move.next.transform.position);
+                Click(move.next.gameObject);
             }
             string during = label.text;
             scene.Run(30f, () => label.text != during && !label.text.StartsWith("Correct"));

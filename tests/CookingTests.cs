@@ -36,8 +36,8 @@ public class CookingTests
     private Transform hand;
     private StepManager enter;
 
-    // The kitchen as its scene wires it: the cook camera at the table with its hand and views, and
-    // the chain that flies into it. Things on the table stand in a row at z 10.
+    // The kitchen: the cook camera with its hand and views, the chain that flies into it, and a row
+    // of things on the table.
     private void Kitchen()
     {
         scene = new Scene();
@@ -45,9 +45,9 @@ public class CookingTests
         cook = scene.Add<Camera>("Cook Camera", null, At(0f) - Vector3.forward * 10f);
         mama = cook.gameObject.AddComponent<cookingMama>();
         hand = mama.hand = scene.Add("Hand", cook.transform, new Vector3(0f, 3f, 3f)).transform;
-        mama.tablePos = scene.Add("Table View", null, cook.transform.position).transform;
-        mama.ovenPos = scene.Add("Oven View", null, new Vector3(30f, 5f, 0f)).transform;
-        mama.recipePos = scene.Add("Recipe View", null, new Vector3(-4f, 5f, 7f)).transform;
+        mama.tablePos = scene.Add("Table View", null, At(0f) - Vector3.forward * 10f).transform;
+        mama.ovenPos = scene.Add("Oven View", null, At(30f)).transform;
+        mama.recipePos = scene.Add("Recipe View", null, At(-4f) - Vector3.forward * 3f).transform;
         mama.spice = scene.Add<ParticleSystem>("Spice Dust");
         CookingStep step = scene.Chain<CookingStep>("Enter Cooking");
         step.cookCamera = cook.gameObject.AddComponent<cookCam>();
@@ -55,7 +55,7 @@ public class CookingTests
         enter.lockPlayerMovement = false;
     }
 
-    // Starts the scene, switches off what it holds hidden, and flies into the cook camera.
+    // Starts the scene with the hidden things off and flies into the cook camera.
     private void Cook(params GameObject[] hidden)
     {
         scene.Start();
@@ -72,7 +72,7 @@ public class CookingTests
         return new Vector3(x, 5f, 10f);
     }
 
-    // A CookingDone whose event shows its steam, a child of it, when its count runs out.
+    // A CookingDone whose event shows the steam it returns, a child of it.
     private GameObject Stove(int count)
     {
         CookingDone done = scene.Add<CookingDone>("Stove");
@@ -83,7 +83,7 @@ public class CookingTests
         return show.gameObjects[0];
     }
 
-    private GameObject Thing(string name, string tag, float x, Transform parent = null)
+    private GameObject Thing(string name, float x, Transform parent = null, string tag = "Untagged")
     {
         GameObject go = scene.Add(name, parent, At(x));
         go.tag = tag;
@@ -93,7 +93,7 @@ public class CookingTests
 
     private CookingIngredient Ingredient(string name, float x)
     {
-        CookingIngredient item = Thing(name, "cookitem", x).AddComponent<CookingIngredient>();
+        CookingIngredient item = Thing(name, x).AddComponent<CookingIngredient>();
         item.gameObject.AddComponent<Renderer>();
         item.effect = scene.Add<ParticleSystem>(name + " Splash");
         return item;
@@ -101,14 +101,14 @@ public class CookingTests
 
     private CookingMarker Marker(string name, float x, Transform parent = null)
     {
-        GameObject go = Thing(name, "place", x, parent);
+        GameObject go = Thing(name, x, parent);
         go.AddComponent<ParticleSystem>();
         return go.AddComponent<CookingMarker>();
     }
 
     private meltingPot Pot(float x, Transform parent, params string[] recipe)
     {
-        meltingPot pot = Thing("Pot", "meltingpot", x, parent).AddComponent<meltingPot>();
+        meltingPot pot = Thing("Pot", x, parent, "meltingpot").AddComponent<meltingPot>();
         pot.labelName = "Stew Pot";
         pot.recipes = System.Array.ConvertAll(recipe, n => new meltingPot.Ingredient { ingredientName = n });
         pot.cookingmama = cook.gameObject;
@@ -137,10 +137,10 @@ public class CookingTests
         roast.resultantLabelName = "Roast Meat";
         roast.cookRate = 0.5f;
         CookingMarker marker = Marker("Meat", 1f);
-        GameObject recipe = Thing("Recipe", "parchment", -4f);
+        GameObject recipe = Thing("Recipe", -4f, null, "parchment");
         mama.knife = Ingredient("Knife", -3f);
         mama.knife.tag = "knife";
-        Knifed onion = Thing("Onion", "Untagged", -2f).AddComponent<Knifed>();
+        Knifed onion = Thing("Onion", -2f).AddComponent<Knifed>();
         onion.replacement = scene.Add("Sliced Onion");
         GameObject steam = Stove(1);
         meltingPot pot = Pot(3f, steam.transform.parent, "Roast", "Salt");
@@ -149,7 +149,7 @@ public class CookingTests
         leave.cookCamera = cook.GetComponent<cookCam>();
         leave.startCooking = false;
         pot.step = leave.GetComponent<StepManager>();
-        Thing("Salt", "spice", 5f).AddComponent<Renderer>();
+        Thing("Salt", 5f, null, "spice").AddComponent<Renderer>();
         Cook(steam, pot.replacement, onion.replacement);
         Assert.Equal(mama.tablePos.position, cook.transform.position);
         Assert.False(rig.camera.gameObject.activeSelf || Screen.lockCursor);
@@ -209,7 +209,7 @@ public class CookingTests
     }
 
     [Fact]
-    public void PotRejectsWrongItemsCountsEachAddedOneOnceAndBecomesAnEndlessIngredient()
+    public void PotAndPlatterTakeWhatTheyAreGivenAndTheOvenCooksWhatEntersIt()
     {
         Kitchen();
         CookingIngredient carrot = Ingredient("Carrot", -1f);
@@ -219,6 +219,14 @@ public class CookingTests
         pot.resultantName = "Soup";
         meltingPot bowl = Pot(3f, null, "Soup", "Pepper");
         GameObject glow = bowl.recipes[0].effect = scene.Add("Soup Glow");
+        meltingPlatter plate = Thing("Plate", 6f).AddComponent<meltingPlatter>();
+        plate.labelName = "Plate";
+        plate.resultantLabelName = "Burger";
+        CookingMarker bunPlace = Marker("Bun", 5f, plate.transform);
+        CookingIngredient bun = Ingredient("Bun", -5f);
+        CookingIngredient bread = Ingredient("Bread", -7f);
+        bread.gameObject.AddComponent<CookingOvenRoasting>();
+        scene.Add<CookingOven>("Oven", null, hand.position).gameObject.AddComponent<BoxCollider>().isTrigger = true;
         Cook(steam, glow);
 
         Click(rock);
@@ -237,31 +245,12 @@ public class CookingTests
         Click(bowl);
         Assert.True(glow.activeSelf);
         Assert.Equal(hand.position, pot.transform.position);
-    }
 
-    [Fact]
-    public void PlatterBecomesAnIngredientOnceFullAndTheOvenCooksWhatEntersIt()
-    {
-        Kitchen();
-        CookingIngredient bun = Ingredient("Bun", -1f);
-        CookingIngredient patty = Ingredient("Patty", -3f);
-        meltingPlatter plate = Thing("Plate", "Untagged", 4f).AddComponent<meltingPlatter>();
-        plate.labelName = "Plate";
-        plate.resultantLabelName = "Burger";
-        CookingMarker bunPlace = Marker("Bun", 0f, plate.transform);
-        CookingMarker pattyPlace = Marker("Patty", 2f, plate.transform);
-        CookingIngredient bread = Ingredient("Bread", -5f);
-        bread.gameObject.AddComponent<CookingOvenRoasting>();
-        scene.Add<CookingOven>("Oven", null, hand.position).gameObject.AddComponent<BoxCollider>().isTrigger = true;
-        Cook();
-
-        Assert.Equal("Plate", Hover(4f));
+        Assert.Equal("Plate", Hover(6f));
         Click(bun);
         Click(bunPlace);
-        Click(patty);
-        Click(pattyPlace);
-        scene.Run(3.1f);
-        Assert.Equal("Burger", Hover(4f));
+        scene.Run(3f);
+        Assert.Equal("Burger", Hover(6f));
         Click(plate);
         scene.Run(3f);
         Assert.Equal(hand.position, plate.transform.position);

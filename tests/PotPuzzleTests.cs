@@ -10,8 +10,7 @@ public class PotPuzzleTests
     private PotPuzzle puzzle;
     private PuzzleShard[] shards = new PuzzleShard[6];
 
-    // The vase room: the pot with six shards just off their goals, its camera and view, and the two
-    // prompts.
+    // The pot with six shards just off their goals, its camera and view, and the two prompts.
     private void Room()
     {
         scene = new Scene();
@@ -41,16 +40,14 @@ public class PotPuzzleTests
         return prompt;
     }
 
-    // Grabs the shard under the mouse and drags it by the mouse axes for the given frames.
-    private void Drag(PuzzleShard shard, float x, float y, int frames)
+    // Grabs the shard under the mouse and drags it up or down by the mouse for ten frames.
+    private void Drag(PuzzleShard shard, float up)
     {
         Input.mousePosition = puzzle.puzzleCam.WorldToScreenPoint(shard.transform.position);
         Input.Press(KeyCode.Mouse0);
         Engine.Frame(Scene.FrameTime);
-        Input.SetAxis("Mouse X", x);
-        Input.SetAxis("Mouse Y", y);
-        scene.Run(frames * Scene.FrameTime);
-        Input.SetAxis("Mouse X", 0f);
+        Input.SetAxis("Mouse Y", up);
+        scene.Run(10 * Scene.FrameTime);
         Input.SetAxis("Mouse Y", 0f);
         Input.Release(KeyCode.Mouse0);
         Engine.Frame(Scene.FrameTime);
@@ -90,19 +87,19 @@ public class PotPuzzleTests
         thanks.activate = false;
         puzzle.finishEvent = thanks.GetComponent<StepManager>();
         scene.Start();
-        puzzle.hideBibulusHintTrigger.gameObject.SetActive(false);
         hint.ShowHint("Find the six vase shards", pickups);
+        UILabel shardText = puzzle.shardPrompt.labels[0];
         scene.Run(0.5f);
-        Assert.Equal("0 / 6 Vase Shards Collected", puzzle.shardPrompt.labels[0].text);
+        Assert.Equal("0 / 6 Vase Shards Collected", shardText.text);
         Assert.Equal(6, trackers.GetComponentsInChildren<HintTracker>().Count(t => t.image.color.a > 0.9f));
 
         Input.SetAxis("Vertical", 1f);
         scene.Run(0.85f);
-        Assert.Equal("2 / 6 Vase Shards Collected", puzzle.shardPrompt.labels[0].text);
+        Assert.Equal("2 / 6 Vase Shards Collected", shardText.text);
         scene.Run(3f, () => rig.player.transform.position.z > 8f);
         Input.SetAxis("Vertical", 0f);
         scene.Run(0.5f);
-        Assert.Equal("Return to Bibulus", puzzle.shardPrompt.labels[0].text);
+        Assert.Equal("Return to Bibulus", shardText.text);
         HintTracker shown = trackers.GetComponentsInChildren<HintTracker>().Single(t => t.image.color.a > 0f);
         Assert.Equal(rig.camera.WorldToScreenPoint(objective.position), shown.transform.position);
 
@@ -117,11 +114,11 @@ public class PotPuzzleTests
         Input.SetAxis("Mouse X", 0f);
         Input.Release(KeyCode.Space);
         Assert.Equal(-30f, Mathf.DeltaAngle(0f, puzzle.pot.transform.eulerAngles.y), 1);
-        Drag(shards[1], 0f, 1f, 10);
+        Drag(shards[1], 1f);
         Assert.Equal(1f, Vector3.Distance(shards[1].center.position, puzzle.center.position), 3);
         foreach (PuzzleShard shard in shards)
         {
-            Drag(shard, 0f, -Mathf.Sign(shard.goalPos.y), 10);
+            Drag(shard, -Mathf.Sign(shard.goalPos.y));
             Assert.Equal(shard.goalPos, shard.transform.localPosition);
         }
         Assert.True(Screen.lockCursor);
