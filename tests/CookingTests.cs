@@ -213,7 +213,9 @@ public class CookingTests
     {
         Kitchen();
         CookingIngredient carrot = Ingredient("Carrot", -1f);
-        CookingIngredient rock = Ingredient("Rock", -3f);
+        CookingIngredient bun = Ingredient("Bun", -3f);
+        bun.gameObject.AddComponent<CookingOvenRoasting>();
+        scene.Add<CookingOven>("Oven", null, hand.position).gameObject.AddComponent<BoxCollider>().isTrigger = true;
         GameObject steam = Stove(2);
         meltingPot pot = Pot(1f, steam.transform.parent, "Carrot");
         pot.resultantName = "Soup";
@@ -223,15 +225,13 @@ public class CookingTests
         plate.labelName = "Plate";
         plate.resultantLabelName = "Burger";
         CookingMarker bunPlace = Marker("Bun", 5f, plate.transform);
-        CookingIngredient bun = Ingredient("Bun", -5f);
-        CookingIngredient bread = Ingredient("Bread", -7f);
-        bread.gameObject.AddComponent<CookingOvenRoasting>();
-        scene.Add<CookingOven>("Oven", null, hand.position).gameObject.AddComponent<BoxCollider>().isTrigger = true;
         Cook(steam, glow);
 
-        Click(rock);
+        Click(bun);
+        scene.Run(3f);
+        Assert.True(bun.renderer.material.GetFloat("_Blend") > 0f);
         Click(pot);
-        Assert.True(rock.effect.isPlaying);
+        Assert.True(bun.effect.isPlaying);
         Click(carrot);
         Click(pot);
         Assert.False(carrot.effect.isPlaying);
@@ -254,9 +254,6 @@ public class CookingTests
         Click(plate);
         scene.Run(3f);
         Assert.Equal(hand.position, plate.transform.position);
-        Click(bread);
-        scene.Run(3f);
-        Assert.True(bread.renderer.material.GetFloat("_Blend") > 0f);
         Hover(9f);
         scene.Run(1f);
         Assert.Equal(0f, rig.prompt.labels[0].alpha, 3);
