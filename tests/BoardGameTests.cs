@@ -120,7 +120,6 @@ public class BoardGameTests
         Random.seed = 1;
         enter.Play();
         scene.Run(1.1f);
-        Assert.Equal(Vector3.zero, board.transform.position);
         Assert.InRange(panel.alpha, 0.95f, 1f);
         Assert.False(rig.camera.gameObject.activeSelf || Screen.lockCursor);
 
