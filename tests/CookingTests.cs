@@ -54,7 +54,7 @@ public class CookingTests
         enter.lockPlayerMovement = false;
     }
 
-    // Starts the scene, hides these and flies into the cook camera.
+    // Starts the scene, hides these, and flies in.
     private void Cook(params GameObject[] hidden)
     {
         scene.Start();
