@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -19,6 +20,17 @@ public sealed class Scene
     {
         Engine.Clear();
         AudioSource.played.Clear();
+        // Each test starts the game afresh, so the game's static fields go back to their first values.
+        foreach (Type type in typeof(Player).Assembly.GetTypes())
+        {
+            foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+            {
+                if (!field.IsLiteral && !field.IsInitOnly && !type.ContainsGenericParameters)
+                {
+                    field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
+                }
+            }
+        }
     }
 
     /// <summary>A new object, switched off until Start when it is a root.</summary>
