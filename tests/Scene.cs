@@ -19,7 +19,6 @@ public sealed class Scene
     public Scene()
     {
         Engine.Clear();
-        AudioSource.played.Clear();
         // Each test starts the game afresh, so the game's static fields go back to their first values.
         foreach (Type type in typeof(Player).Assembly.GetTypes())
         {

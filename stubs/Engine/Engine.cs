@@ -84,6 +84,7 @@ namespace UnityEngine
             PlayerPrefs.DeleteAll();
             Physics.Reset();
             GUI.Reset();
+            AudioSource.played.Clear();
         }
 
         // The enabled behaviours of active objects, as they stand when the pass begins.
