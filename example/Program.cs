@@ -35,7 +35,6 @@ public static class Program
         GameObject promptObject = Add("Main Prompt", null, Vector3.zero);
         promptObject.tag = "MainPrompt";
         GUIPrompt prompt = promptObject.AddComponent<GUIPrompt>();
-        prompt.sprites = new UISprite[0];
         prompt.labels = new[] { Add("Label", promptObject.transform, Vector3.zero).AddComponent<UILabel>() };
         interaction.mainPrompt = prompt;
         Add("Pause Menu", null, Vector3.zero).AddComponent<PauseMenu>();
@@ -55,9 +54,6 @@ public static class Program
         fisherman.AddComponent<BoxCollider>().size = new Vector3(1f, 2f, 1f);
         NPC npc = fisherman.AddComponent<NPC>();
         npc.prompt = "Talk";
-        npc.items = new Item[0];
-        npc.itemEvents = new StepManager[0];
-        npc.takeItem = new bool[0];
         GameObject talk = Add("Talk", fisherman.transform, fisherman.transform.position);
         StepManager manager = talk.AddComponent<StepManager>();
         npc.events = new[] { manager };
