@@ -78,13 +78,13 @@ public class Popup : MonoBehaviour
     {
         popupText.text = text;
         // Background is the text size plus the saved margin, never smaller than its starting size.
-        float width = popupText.rectTransform.GetWidth() + widthDifference;
+        float width = popupText.preferredWidth + widthDifference;
         if (width < minWidth)
         {
             width = minWidth;
         }
         popupBackground.rectTransform.SetWidth(width);
-        float height = popupText.rectTransform.GetHeight() + heightDifference;
+        float height = popupText.preferredHeight + heightDifference;
         if (height < minHeight)
         {
             height = minHeight;

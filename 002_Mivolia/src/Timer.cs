@@ -216,9 +216,9 @@ public class Timer
 	
 	// this sets a new random time
 	public void Refresh() {
+		currentTime -= totalTime;
 		// update our next time
 		totalTime = UnityEngine.Random.Range( minTotalTime, maxTotalTime );
-		currentTime -= totalTime;
 
 		// cap it at zero
 		if( currentTime < 0 ) currentTime = 0;
@@ -227,12 +227,12 @@ public class Timer
 	// this carries over any excess time
 	public void Refresh( float time ) {
 		// update our next time
-		currentTime -= time;
+		currentTime -= totalTime;
 		
 		// cap it at zero
 		if( currentTime < 0 ) currentTime = 0;
 		
-		// Any excess carries over to the new length. For example, currentTime 5.5 with time 5
+		// Any excess carries over to the new length. For example, currentTime 5.5 after a run of 5
 		// leaves 0.5.
 		totalTime = time;
 		minTotalTime = time;
