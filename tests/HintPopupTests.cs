@@ -151,6 +151,9 @@ public class HintPopupTests
         Assert.Equal("", hint.hintText.text);
         hint.trackerManager.TrackTarget(b);
         Assert.Single(hint.trackerManager.GetComponentsInChildren<HintTracker>());
+        // The freed tracker now serves another caller, and the faded hint leaves it alone.
+        scene.Run(1f);
+        Assert.Equal(0.8f, Marker(hint, b), 3);
     }
 
     [Fact]

@@ -89,6 +89,7 @@ public class Hint : MonoBehaviour
                 {
                     trackers[i].StopTracking();
                 }
+                trackers.Clear();
             }
             UpdateAlpha();
         }
@@ -226,6 +227,7 @@ public class Hint : MonoBehaviour
             {
                 trackers[i].StopTracking(0f, true);
             }
+            trackers.Clear();
         }
         isDisplaying = false;
     }

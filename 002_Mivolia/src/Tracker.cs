@@ -50,6 +50,7 @@ public abstract class Tracker : MonoBehaviour
     {
         this.target = target;
         isStopping = false;
+        Alpha = 1f;
     }
 
     public void StopTracking()

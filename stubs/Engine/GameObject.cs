@@ -78,6 +78,33 @@ namespace UnityEngine
             isActiveSelf = value;
         }
 
+        // A RectTransform takes the place of the plain Transform, with its pose, parent and children.
+        private void ReplaceTransform(Transform replacement)
+        {
+            Transform old = ownTransform;
+            ownTransform = replacement;
+            if (old == null)
+            {
+                return;
+            }
+            replacement.localPosition = old.localPosition;
+            replacement.localRotation = old.localRotation;
+            replacement.localScale = old.localScale;
+            Transform parent = old.parent;
+            if (parent != null)
+            {
+                parent.children[parent.children.IndexOf(old)] = replacement;
+                replacement.SetParentSilently(parent);
+            }
+            foreach (Transform child in old.children)
+            {
+                child.SetParentSilently(replacement);
+                replacement.children.Add(child);
+            }
+            components.Remove(old);
+            old.destroyed = true;
+        }
+
         // A component added with no defaults and no messages, for a copy being made.
         internal Component AddBareComponent(Type type)
         {
@@ -117,7 +144,7 @@ namespace UnityEngine
             component.owner = this;
             if (component is Transform)
             {
-                ownTransform = (Transform)component;
+                ReplaceTransform((Transform)component);
             }
             Serializer.ApplyDefaults(component);
             components.Add(component);

@@ -19,6 +19,11 @@ namespace UnityEngine
             set { SetParent(value, true); }
         }
 
+        internal void SetParentSilently(Transform newParent)
+        {
+            parentTransform = newParent;
+        }
+
         public void SetParent(Transform newParent)
         {
             SetParent(newParent, true);
