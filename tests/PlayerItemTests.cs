@@ -1,7 +1,9 @@
 using UnityEngine;
 using Xunit;
 
-static class Build
+namespace PlayerJobs;
+
+static class PlayerBuild
 {
     // A chain of one step, wired as a scene has it.
     public static T Chain<T>(this Scene scene, out StepManager manager) where T : Step
@@ -218,6 +220,27 @@ public class PlayerItemTests
         Assert.Equal(new[] { 0f, 1f, 1f }, new[] { firstCount.total, secondCount.total, givenCount.total });
         Assert.True(cup == null);
         Assert.False(cup.itemDestination.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void NpcAnswersAListedItemByItsPlaceAndKeepsItUnlessTakeItem()
+    {
+        Scene scene = new Scene();
+        PlayerRig rig = scene.Player(new Vector3(3f, 0f, 0f));
+        NPC npc = scene.Box<NPC>(new Vector3(0f, 0.8f, 0.6f), 0.2f);
+        StepManager talk, given;
+        Counter talked = scene.Counted(out talk), gave = scene.Counted(out given);
+        npc.events = new[] { talk };
+        Item cup = scene.Box<Item>(new Vector3(3f, 0.8f, 0.6f), 0.2f);
+        npc.items = new[] { scene.Box<Item>(new Vector3(9f, 0f, 0f), 0.2f), cup };
+        npc.itemEvents = new[] { talk, given };
+        npc.takeItem = new[] { true, false };
+        scene.Start();
+        scene.Press(KeyCode.E);
+        rig.Place(0f);
+        scene.Press(KeyCode.E);
+        Assert.Equal(new[] { 0f, 1f }, new[] { talked.total, gave.total });
+        Assert.Equal(rig.hand, cup.transform.parent);
     }
 
     [Fact]

@@ -2,6 +2,8 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
+namespace PlayerJobs;
+
 public class TriggerDoorTests
 {
     // The player with a TalkPopup and its trigger, an NPC beside it that follows it to z.
@@ -52,8 +54,7 @@ public class TriggerDoorTests
     public void TalkPopupTriggerHidesThePopupInsideItOnce()
     {
         Scene scene = new Scene();
-        PlayerRig rig;
-        System.Action<float> walk = Talker(scene, out rig);
+        System.Action<float> walk = Talker(scene, out _);
         scene.Box<TalkPopupTrigger>(new Vector3(0f, 0f, 20f), 2f, true);
         scene.Start();
         walk(20f);
@@ -144,10 +145,168 @@ public class TriggerDoorTests
         tag.tag = "DoorOpener";
         scene.Start();
         scene.Run(1f);
-        Assert.True(Build.Turned(door.leftDoor, 0f));
+        Assert.True(PlayerBuild.Turned(door.leftDoor, 0f));
         chain.Play();
         scene.Run(3f);
-        Assert.True(Build.Turned(door.leftDoor, -90f) && Build.Turned(door.rightDoor, 90f));
+        Assert.True(PlayerBuild.Turned(door.leftDoor, -90f) && PlayerBuild.Turned(door.rightDoor, 90f));
+    }
+
+    [Fact]
+    public void DoorOpensShowsFurnitureAndClosesAndHidesItWhenThePlayerLeaves()
+    {
+        Scene scene = new Scene();
+        PlayerRig rig = scene.Player(new Vector3(0f, 0f, -5f));
+        DoorFurnitureTrigger door = Door(scene);
+        scene.Start();
+        Assert.False(door.roomFurniture.activeSelf);
+        rig.Place(0f);
+        scene.Run(3f);
+        Assert.True(PlayerBuild.Turned(door.leftDoor, -90f) && PlayerBuild.Turned(door.rightDoor, 90f));
+        Assert.True(door.roomFurniture.activeSelf);
+        rig.Place(0f, 5f);
+        scene.Run(3f);
+        Assert.True(PlayerBuild.Turned(door.leftDoor, 0f) && PlayerBuild.Turned(door.rightDoor, 0f));
+        Assert.False(door.roomFurniture.activeSelf);
+    }
+
+    [Fact]
+    public void RoomFurnitureStaysWhileThePlayerIsInTheRoomOrTheDoorIsOpen()
+    {
+        Scene scene = new Scene();
+        PlayerRig rig = scene.Player(new Vector3(0f, 0f, 5f));
+        DoorFurnitureTrigger door = Door(scene);
+        FurnitureTrigger room = scene.Box<FurnitureTrigger>(new Vector3(0f, 0f, -5f), 4f, true);
+        room.furniture = door.roomFurniture;
+        room.doors = new[] { door };
+        door.roomFurniture = null;
+        door.roomFurnitureTrigger = room;
+        door.openKey = KeyCode.F;
+        scene.Start();
+        rig.Place(0f);
+        scene.Run(1f);
+        Assert.False(room.furniture.activeSelf);
+        scene.Press(KeyCode.F);
+        Assert.True(room.furniture.activeSelf);
+        rig.Place(0f, -5f);
+        scene.Run(3f);
+        Assert.True(PlayerBuild.Turned(door.leftDoor, 0f));
+        Assert.True(room.furniture.activeSelf);
+        rig.Place(0f, 5f);
+        Assert.False(room.furniture.activeSelf);
+    }
+
+    [Fact]
+    public void DoorStepAndTheStreamerSetWhetherTheDoorMayOpen()
+    {
+        Scene scene = new Scene();
+        scene.Player();
+        DoorFurnitureTrigger door = Door(scene);
+        door.canOpen = false;
+        scene.Add<AssetStreamerManager>("Streamer").areas = 30;
+        StepManager chain;
+        scene.Chain<DoorStep>(out chain).door = door;
+        scene.Start();
+        scene.Run(0.4f);
+        Assert.True(PlayerBuild.Turned(door.leftDoor, 0f));
+        scene.Run(3f);
+        Assert.True(PlayerBuild.Turned(door.leftDoor, -90f));
+        chain.Play();
+        scene.Run(3f);
+        Assert.True(PlayerBuild.Turned(door.leftDoor, 0f));
+    }
+
+    [Fact]
+    public void BackupDoorSwingsOpenAndShutAndHidesTheFurniture()
+    {
+        Scene scene = new Scene();
+        PlayerRig rig = scene.Player(new Vector3(0f, 0f, -5f));
+        DoorFurnitureTriggerBackup door = scene.Box<DoorFurnitureTriggerBackup>(Vector3.zero, 2f, true);
+        door.leftDoor = scene.Add("Left", door.transform).transform;
+        door.rightDoor = scene.Add("Right", door.transform).transform;
+        door.leftOpenRotation = new Vector3(0f, -90f, 0f);
+        door.rightOpenRotation = new Vector3(0f, 90f, 0f);
+        door.roomFurniture = scene.Add("Furniture");
+        scene.Start();
+        door.roomFurniture.SetActive(false);
+        rig.Place(0f);
+        scene.Run(3f);
+        Assert.True(PlayerBuild.Turned(door.leftDoor, -90f) && PlayerBuild.Turned(door.rightDoor, 90f));
+        Assert.True(door.roomFurniture.activeSelf);
+        rig.Place(0f, 5f);
+        scene.Run(3f);
+        Assert.True(PlayerBuild.Turned(door.leftDoor, 0f) && PlayerBuild.Turned(door.rightDoor, 0f));
+        Assert.False(door.roomFurniture.activeSelf);
+    }
+
+    private static void Fire(Scene scene)
+    {
+        Input.PressButton("Fire1");
+        Engine.Frame(Scene.FrameTime);
+        Input.ReleaseButton("Fire1");
+        scene.Run(3f);
+    }
+
+    [Fact]
+    public void InteractRaySwingsADoorOpenAndShutInTurn()
+    {
+        Scene scene = new Scene();
+        PlayerRig rig = scene.Player();
+        rig.camera.gameObject.AddComponent<InteractScript>();
+        DoorOpen door = scene.Box<DoorOpen>(new Vector3(0f, 0.8f, 2f), 1f);
+        door.openRotation = new Vector3(0f, 80f, 0f);
+        scene.Start();
+        Fire(scene);
+        Assert.True(PlayerBuild.Turned(door.transform, 80f));
+        Fire(scene);
+        Assert.True(PlayerBuild.Turned(door.transform, 0f));
+    }
+
+    [Fact]
+    public void InteractRayWithinThreeUnitsShowsTheInspectedObjectAndDropsIt()
+    {
+        Scene scene = new Scene();
+        PlayerRig rig = scene.Player(new Vector3(0f, 0f, -1f));
+        rig.camera.gameObject.AddComponent<InteractScript>();
+        inspectActivate inspect = scene.Box<inspectActivate>(new Vector3(0f, 0.8f, 3f), 1f);
+        inspect.gameObject.AddComponent<Rigidbody>().isKinematic = true;
+        inspect.go = scene.Add("Note");
+        scene.Start();
+        inspect.go.SetActive(false);
+        Fire(scene);
+        Assert.False(inspect.go.activeSelf);
+        rig.Place(0f);
+        Fire(scene);
+        Assert.True(inspect.go.activeSelf);
+        Assert.True(inspect.transform.position.y < 0f);
+    }
+
+    [Fact]
+    public void ProximityCheckSwitchesFurnitureOffBeyondItsLimit()
+    {
+        Scene scene = new Scene();
+        PlayerRig rig = scene.Player();
+        GameObject chair = scene.Add<ProximityCheckFurniture>("Chair", null, new Vector3(0f, 0f, 4f)).gameObject;
+        scene.Start();
+        scene.Run(0.1f);
+        Assert.True(chair.activeSelf);
+        rig.Place(0f, -2f);
+        Assert.False(chair.activeSelf);
+    }
+
+    [Fact]
+    public void OcclusionCullingShowsOrHidesByTheHeadingAtEntryAndExit()
+    {
+        Scene scene = new Scene();
+        PlayerRig rig = scene.Player(new Vector3(0f, 0f, -5f));
+        SimpleOclussionCulling zone = scene.Box<SimpleOclussionCulling>(Vector3.zero, 2f, true);
+        zone.objects = new[] { scene.Add("Hall") };
+        scene.Start();
+        Assert.False(zone.objects[0].activeSelf);
+        rig.Place(0f);
+        Assert.True(zone.objects[0].activeSelf);
+        rig.player.transform.rotation = Quaternion.Euler(0f, 150f, 0f);
+        rig.Place(0f, 5f);
+        Assert.False(zone.objects[0].activeSelf);
     }
 
     private static DoorFurnitureTrigger Door(Scene scene)
