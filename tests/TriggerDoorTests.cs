@@ -115,6 +115,8 @@ public class TriggerDoorTests
         SpatialStepTrigger zone = scene.Box<SpatialStepTrigger>(new Vector3(0f, 0f, 10f), 2f, true);
         zone.onExit = true;
         zone.totalStayTime = 1f;
+        // With no key set a stay plays at once, so the timed zone has a key that is not pressed.
+        zone.triggerKey = KeyCode.G;
         zone.deactivateOnTrigger = false;
         SpatialStepTrigger keyed = scene.Box<SpatialStepTrigger>(new Vector3(0f, 0f, 20f), 2f, true);
         keyed.triggerKey = KeyCode.F;

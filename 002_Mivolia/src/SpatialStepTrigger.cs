@@ -67,8 +67,9 @@ public class SpatialStepTrigger : MonoBehaviour
                     }
                 }
 
-                // With the default KeyCode.None no key press plays it.
-                if (Input.GetKeyDown(triggerKey) == true)
+                // With the default KeyCode.None this fires on the first stay frame, so the trigger
+                // plays as soon as the player is inside.
+                if (triggerKey == KeyCode.None || Input.GetKeyDown(triggerKey) == true)
                 {
                     PlayStepManager();
                 }
