@@ -97,11 +97,6 @@ public sealed class AnswersServer : IDisposable
             status = 404;
             reply = "Not found: " + request.Url.AbsolutePath;
         }
-        else if (request.HttpMethod != "POST")
-        {
-            status = 405;
-            reply = "addAnswers.php takes a POST";
-        }
         else
         {
             string body;
