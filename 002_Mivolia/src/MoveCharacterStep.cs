@@ -144,7 +144,7 @@ public class MoveCharacterStep : Step
 							direction.y = 0;
 							direction.Normalize();
 							direction = direction * moveSpeed * Time.deltaTime;
-							direction.y = vertVel;
+							direction.y = vertVel * Time.deltaTime;
 							controller.Move(direction);
 						} else {
 							target = waypoint.nextWaypoint.gameObject;
@@ -163,7 +163,7 @@ public class MoveCharacterStep : Step
 				} else {
 					direction.Normalize();
 					direction = direction * moveSpeed * Time.deltaTime;
-					direction.y = vertVel;
+					direction.y = vertVel * Time.deltaTime;
 					controller.Move(direction);
 				}
 				break;
