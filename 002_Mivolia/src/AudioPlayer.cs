@@ -147,7 +147,7 @@ public class AudioPlayer : MonoBehaviour
 			//Gets percent^2.
 			percent = percent*percent;
 			//Uses the squared percent for the volume calc.
-			audioSource.volume = curVolume * percent;
+			audioSource.volume = curVolume * (1 - percent);
 		
 		break;
 		}

@@ -49,6 +49,8 @@ public class ReverbStep : Step
 		this.reverb.decayHFRatio = this.decayHFRatio;
 		this.reverb.reflectionsLevel = this.reflectionsLevel;
 		this.reverb.reflectionsDelay = this.reflectionsDelay;
+		this.reverb.reverbLevel = this.reverbLevel;
+		this.reverb.reverbDelay = this.reverbDelay;
 		this.reverb.hfReference = this.hfReference;
 		// The lfReference field feeds the filter's lFReference property.
 		this.reverb.lFReference = this.lfReference;

@@ -164,6 +164,8 @@ namespace UnityEngine
         public float decayHFRatio = 0.5f;
         public float reflectionsLevel = -10000f;
         public float reflectionsDelay;
+        public float reverbLevel;
+        public float reverbDelay = 0.04f;
         public float hfReference = 5000f;
         public float lFReference = 250f;
         public float diffusion = 100f;
