@@ -31,11 +31,9 @@ public class CameraRotateStep : Step
         }
     }
 
-    /// <summary>
-    /// curTime is never reset, so a second run of this step finishes at once.
-    /// </summary>
     public override void StartStep()
     {
+        curTime = 0.0f;
         initialRot = cam.transform.rotation; // get initial rotation of camera
 
         if (matchTargetRotation == true)

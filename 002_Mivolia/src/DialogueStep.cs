@@ -57,8 +57,6 @@ public class DialogueStep : Step
 			}
 		}
 		cam = Camera.main;
-		// The post-speech buffer counts down from this copy, so it is set once here and not reset
-		// in StartStep.
 		bufferTime = buffer;
 	}
 	
@@ -149,6 +147,7 @@ public class DialogueStep : Step
 		textIndex = 0;
 		curTime = 0;
 		curLookAtTime = 0;
+		bufferTime = buffer;
 		if (text.Length > 0) {
 			// Each line gets an equal share, e.g. 6 seconds over 3 lines shows each for 2 seconds.
 			subtitle.Display(text[textIndex], totalTime/text.Length);

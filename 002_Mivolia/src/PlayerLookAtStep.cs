@@ -53,11 +53,9 @@ public class PlayerLookAtStep : Step
         }
     }
 
-    /// <summary>
-    /// curTime is never reset here, so a repeated run ends immediately.
-    /// </summary>
     public override void StartStep()
     {
+        curTime = 0.0f;
         // The start combines the camera's pitch with the player's yaw, matching how the two are
         // split in LookAtTarget.
         initialRot = Quaternion.Euler(cam.transform.rotation.eulerAngles.x, player.transform.rotation.eulerAngles.y, 0.0f); // get initial rotation of camera

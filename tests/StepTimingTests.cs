@@ -1,0 +1,71 @@
+using UnityEngine;
+using Xunit;
+
+// Steps whose chain is played again must take their full time on every run.
+public class StepTimingTests
+{
+    // Plays the chain from the start and counts the seconds until it ends.
+    public static float Play(StepManager manager, float alreadyRun = 0f)
+    {
+        float seconds = alreadyRun;
+        while (StepManager.IsPlaying && seconds < 20f)
+        {
+            Engine.Frame(Scene.FrameTime);
+            seconds += Scene.FrameTime;
+        }
+        return seconds;
+    }
+
+    [Fact]
+    public void TurningStepsTakeTheirTimeOnEveryRun()
+    {
+        Scene scene = new Scene();
+        PlayerRig rig = scene.Player();
+        Transform target = scene.Add("Target", null, new Vector3(5f, 0.8f, 0f)).transform;
+        StepManager rotateChain = scene.Add<StepManager>("Rotate Chain");
+        CameraRotateStep rotate = rotateChain.gameObject.AddComponent<CameraRotateStep>();
+        rotate.turnToTarget = target;
+        rotate.totalTime = 0.5f;
+        rotateChain.initialStep = rotate;
+        StepManager lookChain = scene.Add<StepManager>("Look Chain");
+        PlayerLookAtStep look = lookChain.gameObject.AddComponent<PlayerLookAtStep>();
+        look.turnToTarget = target;
+        look.totalTime = 0.5f;
+        lookChain.initialStep = look;
+        scene.Start();
+
+        Transform cam = rig.camera.transform;
+        foreach (StepManager chain in new[] { rotateChain, lookChain, rotateChain, lookChain })
+        {
+            rig.player.transform.rotation = Quaternion.identity;
+            cam.rotation = Quaternion.identity;
+            chain.Play();
+            scene.Run(0.25f);
+            Assert.InRange(Vector3.Angle(cam.forward, Vector3.right), 30f, 60f);
+            Assert.InRange(Play(chain, 0.25f), 0.48f, 0.55f);
+            Assert.True(Vector3.Angle(cam.forward, Vector3.right) < 0.5f);
+        }
+    }
+
+    [Fact]
+    public void DialogueWaitsItsBufferOnEveryRun()
+    {
+        Scene scene = new Scene();
+        scene.Player();
+        SubtitleManager subtitles = DialogueTests.Subtitles(scene);
+        StepManager chain = scene.Add<StepManager>("Chain");
+        DialogueStep dialogue = chain.gameObject.AddComponent<DialogueStep>();
+        dialogue.text = new[] { "Welcome." };
+        dialogue.totalTime = 1f;
+        dialogue.buffer = 0.5f;
+        chain.initialStep = dialogue;
+        scene.Start();
+
+        for (int run = 0; run < 2; run++)
+        {
+            chain.Play();
+            Assert.Equal("Welcome.", subtitles.text.text);
+            Assert.InRange(Play(chain), 1.48f, 1.55f);
+        }
+    }
+}
