@@ -1,8 +1,40 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
 public class DialogueTests
 {
+    public static AudioClip Clip(string name, float seconds = 1f)
+    {
+        return AudioClip.Create(name, (int)(seconds * 100), 1, 100, false);
+    }
+
+    static int Heard(AudioClip clip)
+    {
+        return AudioSource.played.Count(c => c == clip);
+    }
+
+    // The dialogue box as its prefab wires it, shown at y -200 and hidden at y -400; a line holds six characters.
+    static DialogueBox Box(Scene scene)
+    {
+        DialogueBox box = scene.Add<DialogueBox>("Dialogue Box", null, new Vector3(0f, -200f, 0f));
+        Transform t = box.transform;
+        box.dialogueLabel = scene.Add<UILabel>("Dialogue", t);
+        box.dialogueLabel.font = scene.Add<UIFont>("Font", t);
+        box.dialogueLabel.lineWidth = 60;
+        box.speakerLabel = scene.Add<UILabel>("Speaker", t);
+        box.dialogueBackgroundSprite = scene.Add<UISprite>("Dialogue Background", t);
+        box.speakerBackgroundSprite = scene.Add<UISprite>("Speaker Background", t);
+        box.advanceArrowSprite = scene.Add<UISprite>("Advance", t);
+        box.backArrowSprite = scene.Add<UISprite>("Back", t);
+        box.forwardArrowSprite = scene.Add<UISprite>("Forward", t);
+        box.hiddenPosition = scene.Add("Hidden", null, new Vector3(0f, -400f, 0f));
+        box.blipMaleClip = Clip("blip");
+        box.music = new[] { Clip("theme") };
+        scene.Add<AudioPlayer>("Music Player");
+        return box;
+    }
+
     // What a DialogueStep finds in its scene: the pause menu, the "Dialogue Player" and the subtitles.
     public static SubtitleManager Subtitles(Scene scene)
     {
@@ -12,5 +44,248 @@ public class DialogueTests
         subtitles.text = scene.Add<UILabel>("Subtitle", subtitles.transform);
         subtitles.background = scene.Add<UISprite>("Subtitle Background", subtitles.transform);
         return subtitles;
+    }
+
+    [Fact]
+    public void BoxSlidesInTypesTheLineAndSlidesOut()
+    {
+        Scene scene = new Scene();
+        DialogueBox box = Box(scene);
+        scene.Start();
+        UILabel label = box.dialogueLabel;
+
+        box.Display("Ann", "{m0}Hi, you there.");
+        scene.Run(0.5f);
+        Assert.InRange(box.transform.position.y, -310f, -290f);
+        Assert.Equal(0f, label.alpha);
+        scene.Run(0.6f, () => label.text != "");
+        Assert.Equal(-200f, box.transform.position.y);
+        Assert.Equal("H", label.text);
+        Assert.Equal(1f, label.alpha);
+        Assert.Equal("Ann", box.speakerLabel.text);
+        Assert.Equal(1, Heard(box.music[0]));
+        scene.Run(0.2f, () => label.text == "Hi,");
+        scene.Run(0.18f);
+        Assert.Equal("Hi,", label.text);
+        scene.Run(0.05f);
+        Assert.Equal("Hi, ", label.text);
+        Assert.False(box.IsFinishedTyping);
+        scene.Run(2f, () => box.IsFinishedTyping);
+        Assert.Equal("Hi, \nyou \nthere.", label.text);
+        Assert.InRange(Heard(box.blipMaleClip), 3, 9);
+
+        box.Display("Ann", "Second line here.");
+        scene.Run(0.1f);
+        scene.Press(KeyCode.Mouse0);
+        Assert.True(box.IsFinishedTyping);
+        Assert.Equal("Second line here.", label.text);
+
+        box.Hide();
+        Assert.Equal(0f, label.alpha);
+        scene.Run(0.5f);
+        Assert.InRange(box.transform.position.y, -310f, -290f);
+        scene.Run(0.55f);
+        Assert.Equal(-400f, box.transform.position.y);
+        Assert.Equal(0f, box.dialogueBackgroundSprite.alpha);
+    }
+
+    [Fact]
+    public void EmptyLineSkipsTypingAndMusicPastTheListIsDropped()
+    {
+        Scene scene = new Scene();
+        DialogueBox box = Box(scene);
+        scene.Start();
+
+        box.Display("Ann", "");
+        scene.Run(1.05f);
+        Assert.True(box.IsFinishedTyping);
+        Assert.Equal("", box.dialogueLabel.text);
+        scene.Run(0.3f);
+        Assert.True(box.advanceArrowSprite.alpha > 0.5f);
+
+        box.Display("Ann", "{m1}Go.");
+        scene.Run(1f, () => box.IsFinishedTyping);
+        Assert.Equal("Go.", box.dialogueLabel.text);
+        Assert.Equal(0, AudioSource.played.Count(c => c.name == "theme"));
+    }
+
+    // A chain of the given steps, played by a manager, for the player rig of the scene.
+    static StepManager Chain(Scene scene, params Step[] steps)
+    {
+        StepManager manager = scene.Add<StepManager>("Chain");
+        for (int i = 0; i + 1 < steps.Length; i++)
+        {
+            steps[i].nextStep = steps[i + 1];
+        }
+        manager.initialStep = steps[0];
+        return manager;
+    }
+
+    // A step that switches on a marker, to tell where the chain went on.
+    static ActivateGameObjectStep Branch(Scene scene)
+    {
+        ActivateGameObjectStep step = scene.Add<ActivateGameObjectStep>("Branch");
+        GameObject marker = scene.Add("Marker", step.transform);
+        marker.SetActive(false);
+        step.gameObjects = new[] { marker };
+        return step;
+    }
+
+    static bool Taken(Step branch)
+    {
+        return ((ActivateGameObjectStep)branch).gameObjects[0].activeSelf;
+    }
+
+    // The box shows a line, fully typed, as it stands when a step takes over.
+    static DialogueBox ShownBox(Scene scene)
+    {
+        DialogueBox box = Box(scene);
+        scene.Start();
+        box.Display("Ann", "Hi.");
+        scene.Run(2f, () => box.IsFinishedTyping);
+        return box;
+    }
+
+    [Fact]
+    public void InstructionFadesInWaitsForAKeyAndFadesOut()
+    {
+        Scene scene = new Scene();
+        scene.Player();
+        InstructionStep step = scene.Add<InstructionStep>("Instruction");
+        step.text = "Press any key";
+        step.backgroundSprite = scene.Add<UISprite>("Background", step.transform);
+        step.textLabel = scene.Add<UILabel>("Text", step.transform);
+        StepManager chain = Chain(scene, step);
+        DialogueBox box = ShownBox(scene);
+        UILabel text = step.textLabel;
+        Assert.False(text.gameObject.activeSelf);
+
+        chain.Play();
+        Assert.Equal(-400f, box.transform.position.y);
+        Assert.Equal("", box.dialogueLabel.text);
+        scene.Run(0.2f);
+        Assert.Equal("Press any key", text.text);
+        Assert.InRange(text.alpha, 0.3f, 0.6f);
+        scene.Press(KeyCode.Space);
+        scene.Run(1f);
+        Assert.Equal(1f, text.alpha);
+        Assert.Equal(1f, step.backgroundSprite.alpha);
+        Assert.True(StepManager.IsPlaying);
+        scene.Press(KeyCode.Return);
+        Assert.InRange(text.alpha, 0.8f, 1f);
+        Assert.InRange(StepTimingTests.RunToEnd(chain), 0.4f, 0.55f);
+        Assert.False(text.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void ObjectionShowsForASecondAndClearsTheBox()
+    {
+        Scene scene = new Scene();
+        scene.Player();
+        ObjectionStep step = scene.Add<ObjectionStep>("Objection");
+        step.objectionLabel = scene.Add<UILabel>("Objection Label", step.transform);
+        step.objectionSound = Clip("objection");
+        Step next = Branch(scene);
+        StepManager chain = Chain(scene, step, next);
+        DialogueBox box = ShownBox(scene);
+
+        chain.Play();
+        Assert.Equal(1f, step.objectionLabel.alpha);
+        Assert.Equal(1, Heard(step.objectionSound));
+        Assert.Equal("", box.dialogueLabel.text);
+        Assert.Equal(-400f, box.transform.position.y);
+        Assert.InRange(StepTimingTests.RunToEnd(chain), 0.98f, 1.05f);
+        Assert.Equal(0f, step.objectionLabel.alpha);
+        Assert.True(Taken(next));
+    }
+
+    // Three statements with their objections; the music player is the scene's second AudioPlayer.
+    static TestimonyStep Testimony(Scene scene)
+    {
+        scene.Player();
+        scene.Add<AudioPlayer>("Dialogue Player");
+        TestimonyStep step = scene.Add<TestimonyStep>("Testimony");
+        step.gameObject.AddComponent<AudioSource>();
+        step.speaker = "Ann";
+        step.testimonyDialogue = new[] { "One.", "Two.", "Three." };
+        step.objectionSteps = new Step[] { Branch(scene), Branch(scene), Branch(scene) };
+        step.testimonyIndicators = new[] { scene.Add<UISprite>("Indicator", step.transform, new Vector3(0f, 100f, 0f)) };
+        step.testimonyIndicatorHiddenPositions = new[] { scene.Add("Indicator Hidden", step.transform, new Vector3(0f, 200f, 0f)).transform };
+        step.objectionLabel = scene.Add<UILabel>("Objection Label", step.transform);
+        step.testimonyMusic = Clip("testimony", 60f);
+        step.objectionMusic = new[] { Clip("objection 0"), null, Clip("objection 2") };
+        step.objectionSound = Clip("objection");
+        step.dialogueBox = Box(scene);
+        step.musicPlayer = scene.Add<AudioPlayer>("Testimony Music");
+        return step;
+    }
+
+    // Presses the key once the box has typed its statement.
+    static string Page(Scene scene, TestimonyStep step, KeyCode key)
+    {
+        scene.Run(2f, () => step.dialogueBox.IsFinishedTyping);
+        string shown = step.dialogueBox.dialogueLabel.text;
+        scene.Press(key);
+        return shown;
+    }
+
+    [Fact]
+    public void TestimonyPagesStatementsAndObjects()
+    {
+        Scene scene = new Scene();
+        TestimonyStep step = Testimony(scene);
+        StepManager chain = Chain(scene, step);
+        scene.Start();
+        UILabel line = step.dialogueBox.dialogueLabel;
+        UISprite indicator = step.testimonyIndicators[0];
+
+        chain.Play();
+        Assert.Equal(1, Heard(step.testimonyMusic));
+        scene.Run(0.25f);
+        Assert.InRange(indicator.transform.position.y, 140f, 160f);
+        Assert.InRange(indicator.alpha, 0.4f, 0.6f);
+        Assert.Equal("One.", Page(scene, step, KeyCode.RightArrow));
+        Assert.Equal("Two.", Page(scene, step, KeyCode.D));
+        Assert.Equal("Three.", Page(scene, step, KeyCode.A));
+        Assert.Equal(100f, indicator.transform.position.y);
+        Assert.Equal("Two.", Page(scene, step, KeyCode.Space));
+        Assert.Equal(1f, step.objectionLabel.alpha);
+        Assert.Equal(1, Heard(step.objectionSound));
+        Assert.False(step.musicPlayer.IsPlaying);
+        Assert.False(indicator.gameObject.activeSelf);
+        Assert.InRange(StepTimingTests.RunToEnd(chain), 0.95f, 1.05f);
+        Assert.Equal(0f, step.objectionLabel.alpha);
+        Assert.True(Taken(step.objectionSteps[1]));
+        Assert.False(Taken(step.objectionSteps[0]));
+    }
+
+    [Fact]
+    public void TestimonyStopsAtEitherEndAndResumesAfterTheObjection()
+    {
+        Scene scene = new Scene();
+        TestimonyStep step = Testimony(scene);
+        StepManager chain = Chain(scene, step);
+        scene.Start();
+
+        chain.Play();
+        Assert.Equal("One.", Page(scene, step, KeyCode.LeftArrow));
+        Assert.Equal("One.", Page(scene, step, KeyCode.Space));
+        StepTimingTests.RunToEnd(chain);
+        scene.Run(0.1f);
+        Assert.Equal(1, Heard(step.objectionMusic[0]));
+        Assert.True(Taken(step.objectionSteps[0]));
+
+        chain.Play();
+        Assert.Equal("Two.", Page(scene, step, KeyCode.RightArrow));
+        Assert.Equal("Three.", Page(scene, step, KeyCode.RightArrow));
+        Assert.Equal("Three.", Page(scene, step, KeyCode.Space));
+        StepTimingTests.RunToEnd(chain);
+        scene.Run(0.1f);
+        Assert.Equal(1, Heard(step.objectionMusic[2]));
+        Assert.True(Taken(step.objectionSteps[2]));
+
+        chain.Play();
+        Assert.Equal("One.", Page(scene, step, KeyCode.Space));
+        StepTimingTests.RunToEnd(chain);
     }
 }

@@ -4,11 +4,11 @@ using Xunit;
 // Steps whose chain is played again must take their full time on every run.
 public class StepTimingTests
 {
-    // Plays the chain from the start and counts the seconds until it ends.
-    public static float Play(StepManager manager, float alreadyRun = 0f)
+    // Runs frames until the chain ends; the seconds it took, counting those already run.
+    public static float RunToEnd(StepManager manager, float alreadyRun = 0f)
     {
         float seconds = alreadyRun;
-        while (StepManager.IsPlaying && seconds < 20f)
+        while (manager.playingSteps && seconds < 20f)
         {
             Engine.Frame(Scene.FrameTime);
             seconds += Scene.FrameTime;
@@ -42,7 +42,7 @@ public class StepTimingTests
             chain.Play();
             scene.Run(0.25f);
             Assert.InRange(Vector3.Angle(cam.forward, Vector3.right), 30f, 60f);
-            Assert.InRange(Play(chain, 0.25f), 0.48f, 0.55f);
+            Assert.InRange(RunToEnd(chain, 0.25f), 0.48f, 0.55f);
             Assert.True(Vector3.Angle(cam.forward, Vector3.right) < 0.5f);
         }
     }
@@ -65,7 +65,7 @@ public class StepTimingTests
         {
             chain.Play();
             Assert.Equal("Welcome.", subtitles.text.text);
-            Assert.InRange(Play(chain), 1.48f, 1.55f);
+            Assert.InRange(RunToEnd(chain), 1.48f, 1.55f);
         }
     }
 }

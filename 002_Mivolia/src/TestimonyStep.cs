@@ -153,7 +153,6 @@ public class TestimonyStep : Step {
 		dialogueBox.HideImmediately();
 		
 		// If no AudioPlayer is found, the current music keeps playing.
-		AudioPlayer musicPlayer = (AudioPlayer)FindObjectOfType(typeof(AudioPlayer));
 		if(musicPlayer) {
 			if(objectionMusic[testimonyIndex]) {
 				musicPlayer.Play(objectionMusic[testimonyIndex]);
