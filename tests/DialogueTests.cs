@@ -9,6 +9,11 @@ public class DialogueTests
         return AudioClip.Create(name, (int)(seconds * 100), 1, 100, false);
     }
 
+    static float RunToEnd(StepManager chain, float alreadyRun = 0f)
+    {
+        return StepTimingTests.RunToEnd(chain, alreadyRun);
+    }
+
     static int Heard(AudioClip clip)
     {
         return AudioSource.played.Count(c => c == clip);
@@ -173,7 +178,7 @@ public class DialogueTests
         Assert.True(StepManager.IsPlaying);
         scene.Press(KeyCode.Return);
         Assert.InRange(text.alpha, 0.8f, 1f);
-        Assert.InRange(StepTimingTests.RunToEnd(chain), 0.4f, 0.55f);
+        Assert.InRange(RunToEnd(chain), 0.4f, 0.55f);
         Assert.False(text.gameObject.activeSelf);
     }
 
@@ -194,7 +199,7 @@ public class DialogueTests
         Assert.Equal(1, Heard(step.objectionSound));
         Assert.Equal("", box.dialogueLabel.text);
         Assert.Equal(-400f, box.transform.position.y);
-        Assert.InRange(StepTimingTests.RunToEnd(chain), 0.98f, 1.05f);
+        Assert.InRange(RunToEnd(chain), 0.98f, 1.05f);
         Assert.Equal(0f, step.objectionLabel.alpha);
         Assert.True(Taken(next));
     }
@@ -253,7 +258,7 @@ public class DialogueTests
         Assert.Equal(1, Heard(step.objectionSound));
         Assert.False(step.musicPlayer.IsPlaying);
         Assert.False(indicator.gameObject.activeSelf);
-        Assert.InRange(StepTimingTests.RunToEnd(chain), 0.95f, 1.05f);
+        Assert.InRange(RunToEnd(chain), 0.95f, 1.05f);
         Assert.Equal(0f, step.objectionLabel.alpha);
         Assert.True(Taken(step.objectionSteps[1]));
         Assert.False(Taken(step.objectionSteps[0]));
@@ -270,7 +275,7 @@ public class DialogueTests
         chain.Play();
         Assert.Equal("One.", Page(scene, step, KeyCode.LeftArrow));
         Assert.Equal("One.", Page(scene, step, KeyCode.Space));
-        StepTimingTests.RunToEnd(chain);
+        RunToEnd(chain);
         scene.Run(0.1f);
         Assert.Equal(1, Heard(step.objectionMusic[0]));
         Assert.True(Taken(step.objectionSteps[0]));
@@ -279,13 +284,194 @@ public class DialogueTests
         Assert.Equal("Two.", Page(scene, step, KeyCode.RightArrow));
         Assert.Equal("Three.", Page(scene, step, KeyCode.RightArrow));
         Assert.Equal("Three.", Page(scene, step, KeyCode.Space));
-        StepTimingTests.RunToEnd(chain);
+        RunToEnd(chain);
         scene.Run(0.1f);
         Assert.Equal(1, Heard(step.objectionMusic[2]));
         Assert.True(Taken(step.objectionSteps[2]));
 
         chain.Play();
         Assert.Equal("One.", Page(scene, step, KeyCode.Space));
-        StepTimingTests.RunToEnd(chain);
+        RunToEnd(chain);
+    }
+
+    [Fact]
+    public void ClickedChoiceHidesTheButtonsAndTakesItsBranch()
+    {
+        Scene scene = new Scene();
+        scene.Player();
+        MultipleChoiceStep step = scene.Add<MultipleChoiceStep>("Choice");
+        step.choiceButtons = new MultipleChoiceButton[2];
+        for (int i = 0; i < 2; i++)
+        {
+            step.choiceButtons[i] = scene.Add<MultipleChoiceButton>("Button", step.transform);
+            scene.Add<UISprite>("Sprite", step.choiceButtons[i].transform);
+            scene.Add<UILabel>("Label", step.choiceButtons[i].transform);
+        }
+        step.choiceSteps = new Step[] { Branch(scene), Branch(scene) };
+        StepManager chain = Chain(scene, step);
+        scene.Start();
+        GameObject second = step.choiceButtons[1].gameObject;
+        Assert.False(second.activeSelf);
+
+        chain.Play();
+        Assert.True(second.activeSelf);
+        Assert.Equal(1f, second.GetComponentInChildren<UILabel>().alpha);
+        Assert.False(Screen.lockCursor);
+        second.SendMessage("OnClick");
+        step.choiceButtons[0].SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+        RunToEnd(chain);
+        Assert.False(second.activeSelf);
+        Assert.True(Screen.lockCursor);
+        Assert.True(Taken(step.choiceSteps[1]));
+        Assert.False(Taken(step.choiceSteps[0]));
+    }
+
+    // Four boxes under the question; entry 5 (boxes 0 and 2) leads on, the others end the chain.
+    [Fact]
+    public void CheckChoiceTakesTheEntryOfItsTwoTickedBoxes()
+    {
+        Scene scene = new Scene();
+        scene.Player();
+        CheckChoiceStep step = scene.Add<CheckChoiceStep>("Check Choice");
+        step.speaker = "Ann";
+        step.dialogue = "Pick two.";
+        step.choiceCheckboxes = new UICheckbox[4];
+        for (int i = 0; i < 4; i++)
+        {
+            step.choiceCheckboxes[i] = scene.Add<UICheckbox>("Box", step.transform);
+        }
+        step.choiceButton = scene.Add<CheckChoiceButton>("Submit", step.transform);
+        step.background = scene.Add<UISprite>("Background", step.transform);
+        step.choiceSteps = new Step[16];
+        step.choiceSteps[5] = Branch(scene);
+        StepManager chain = Chain(scene, step);
+        DialogueBox box = Box(scene);
+        scene.Start();
+        GameObject button = step.choiceButton.gameObject;
+
+        chain.Play();
+        scene.Run(1.2f);
+        Assert.Equal("Pick", box.dialogueLabel.text);
+        Assert.False(step.choiceCheckboxes[3].gameObject.activeSelf);
+        scene.Run(1f, () => box.IsFinishedTyping);
+        scene.Run(0.05f);
+        Assert.True(step.choiceCheckboxes[3].gameObject.activeSelf);
+        Assert.True(step.background.gameObject.activeSelf);
+        step.choiceCheckboxes[0].isChecked = true;
+        button.SendMessage("OnClick");
+        scene.Run(0.1f);
+        Assert.True(button.activeSelf);
+        step.choiceCheckboxes[2].isChecked = true;
+        button.SendMessage("OnClick");
+        RunToEnd(chain);
+        Assert.False(button.activeSelf);
+        Assert.False(step.choiceCheckboxes[0].gameObject.activeSelf);
+        Assert.True(Taken(step.choiceSteps[5]));
+    }
+
+    static DialogueStep Dialogue(Scene scene, float totalTime, params string[] text)
+    {
+        DialogueStep step = scene.Add<DialogueStep>("Dialogue");
+        step.totalTime = totalTime;
+        step.text = text;
+        return step;
+    }
+
+    static SnackBarStep SnackBar(Scene scene, SubtitleManager subtitles, bool activate)
+    {
+        SnackBarStep step = scene.Add<SnackBarStep>("Snack Bar");
+        step.subtitleManager = subtitles;
+        step.activate = activate;
+        return step;
+    }
+
+    [Fact]
+    public void DialogueShowsEachLineInTurnThenWaitsItsBuffer()
+    {
+        Scene scene = new Scene();
+        scene.Player();
+        SubtitleManager subtitles = Subtitles(scene);
+        DialogueStep lines = Dialogue(scene, 3f, "One", "Two", "Three");
+        lines.buffer = 0.5f;
+        DialogueStep after = Dialogue(scene, 1f, "After", "Later");
+        after.waitUntilFinished = false;
+        StepManager chain = Chain(scene, SnackBar(scene, subtitles, true), lines, SnackBar(scene, subtitles, false), after);
+        scene.Start();
+        UILabel text = subtitles.text;
+
+        chain.Play();
+        scene.Run(0.1f);
+        Assert.Equal("One", text.text);
+        Assert.InRange(text.alpha, 0.4f, 0.6f);
+        Assert.Equal(text.alpha, subtitles.background.alpha);
+        scene.Run(0.4f);
+        Assert.Equal(1f, text.alpha);
+        scene.Run(0.4f);
+        Assert.InRange(text.alpha, 0.4f, 0.6f);
+        scene.Run(0.2f);
+        Assert.Equal("Two", text.text);
+        scene.Run(1f);
+        Assert.Equal("Three", text.text);
+        scene.Run(1f);
+        Assert.False(text.gameObject.activeSelf);
+        Assert.InRange(RunToEnd(chain, 3.1f), 3.48f, 3.55f);
+        Assert.Equal("After", text.text);
+        scene.Run(0.6f);
+        Assert.Equal("Later", text.text);
+        Assert.True(text.alpha > 0.3f);
+        Assert.Equal(0f, subtitles.background.alpha);
+        scene.Run(0.5f);
+        Assert.False(text.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void VoiceClipSetsTheTimeAndPlaysThroughTheDialoguePlayer()
+    {
+        Scene scene = new Scene();
+        scene.Player();
+        Subtitles(scene);
+        DialogueStep step = Dialogue(scene, 5f, "Hello");
+        step.dialogueClip = Clip("voice", 2f);
+        StepManager chain = Chain(scene, step);
+        scene.Start();
+
+        chain.Play();
+        Assert.Equal(1, Heard(step.dialogueClip));
+        Assert.True(GameObject.Find("Dialogue Player").audio.isPlaying);
+        Assert.InRange(RunToEnd(chain), 1.98f, 2.05f);
+    }
+
+    [Fact]
+    public void SpeakerTurnsAndEmotesWhileThePlayerLooksAtIt()
+    {
+        Scene scene = new Scene();
+        PlayerRig rig = scene.Player();
+        Subtitles(scene);
+        MythosAnimator speaker = scene.Add<MythosAnimator>("Ann", null, new Vector3(3f, 0f, 3f));
+        Animator animator = scene.Add<Animator>("Body", speaker.transform, new Vector3(3f, 0f, 3f));
+        scene.Add("LookAt", speaker.transform, new Vector3(3f, 1.6f, 3f));
+        DialogueStep step = Dialogue(scene, 1f, "Hello");
+        step.speaker = speaker;
+        step.emote = EmoteState.Talk;
+        step.turnToTarget = rig.camera.transform;
+        step.lookAtSpeaker = true;
+        step.totalLookAtTime = 1f;
+        StepManager chain = Chain(scene, step);
+        scene.Start();
+        Transform body = rig.player.transform;
+
+        chain.Play();
+        scene.Run(0.5f);
+        Assert.InRange(speaker.transform.eulerAngles.y, 268f, 272f);
+        Assert.InRange(body.eulerAngles.y, 20f, 25f);
+        Assert.Equal(0, animator.GetInteger("Emote"));
+        scene.Run(0.55f);
+        Assert.Equal((int)EmoteState.Talk, animator.GetInteger("Emote"));
+        Assert.InRange(speaker.transform.eulerAngles.y, 224f, 226f);
+        Assert.True(Vector3.Angle(speaker.transform.up, Vector3.up) < 0.1f);
+        Assert.InRange(body.eulerAngles.y, 44.9f, 45.1f);
+        Assert.InRange(rig.camera.transform.eulerAngles.x, 349f, 350f);
+        Assert.InRange(rig.camera.transform.eulerAngles.y, 44.9f, 45.1f);
+        Assert.InRange(RunToEnd(chain, 1.05f), 1.73f, 1.8f);
     }
 }
