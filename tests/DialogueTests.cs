@@ -474,4 +474,83 @@ public class DialogueTests
         Assert.InRange(rig.camera.transform.eulerAngles.y, 44.9f, 45.1f);
         Assert.InRange(RunToEnd(chain, 1.05f), 1.73f, 1.8f);
     }
+
+    // Moves the mouse for one frame.
+    static void Mouse(float x, float y)
+    {
+        Input.SetAxis("Mouse X", x);
+        Input.SetAxis("Mouse Y", y);
+        Engine.Frame(Scene.FrameTime);
+        Input.SetAxis("Mouse X", 0f);
+        Input.SetAxis("Mouse Y", 0f);
+    }
+
+    [Fact]
+    public void ClickOnThePointedTargetTakesThat()
+    {
+        Scene scene = new Scene();
+        PlayerRig rig = scene.Player();
+        Transform cam = rig.camera.transform;
+        PointStep step = scene.Add<PointStep>("Point");
+        step.origin = scene.Add("Origin", null, new Vector3(0f, 1f, 5f));
+        step.target = scene.Add<BoxCollider>("Target", null, new Vector3(0f, 1f, 10f));
+        scene.Add<BoxCollider>("Crate", null, new Vector3(3f, 1f, 8f));
+        GameObject label = scene.Add("Take That", step.transform);
+        step.takeThatLabel = label.AddComponent<UILabel>();
+        step.takeThatSound = Clip("take that");
+        StepManager chain = Chain(scene, step);
+        scene.Start();
+
+        rig.player.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
+        chain.Play();
+        Assert.True(Vector3.Distance(cam.position, step.origin.transform.position) < 0.001f);
+        Mouse(0f, 50f);
+        Assert.InRange(Vector3.Angle(cam.forward, Vector3.forward), 59.9f, 60.1f);
+        Mouse(22.5f, -30f);
+        scene.Press(KeyCode.Mouse0);
+        Assert.False(label.activeSelf);
+        Mouse(-22.5f, 0f);
+        scene.Press(KeyCode.Mouse0);
+        Assert.True(label.activeSelf);
+        Assert.Equal(1, Heard(step.takeThatSound));
+        Assert.InRange(RunToEnd(chain), 0.95f, 1f);
+        Assert.False(label.activeSelf);
+        Assert.False(Screen.lockCursor);
+    }
+
+    [Fact]
+    public void QuickTimeCountsSpacedPressesThenPutsTheCameraBack()
+    {
+        Scene scene = new Scene();
+        Transform cam = scene.Player().camera.transform;
+        QuickTimeStep step = scene.Add<QuickTimeStep>("Quick Time");
+        step.numOfKeyPresses = 2;
+        step.totalDelayTime = 0.5f;
+        step.quickTimeActionKey = KeyCode.E;
+        step.quickTimePrompt = scene.Add<GUIPrompt>("Prompt");
+        UILabel prompt = scene.Add<UILabel>("Press E", step.quickTimePrompt.transform);
+        step.quickTimePrompt.labels = new[] { prompt };
+        step.playerShakeCamera = cam.GetComponent<Camera>();
+        step.leftCameraRotation = scene.Add("Left").transform;
+        step.leftCameraRotation.rotation = Quaternion.Euler(0f, -10f, 0f);
+        step.rightCameraRotation = scene.Add("Right").transform;
+        step.rightCameraRotation.rotation = Quaternion.Euler(0f, 10f, 0f);
+        step.totalShakeTime = 0.4f;
+        StepManager chain = Chain(scene, step);
+        scene.Start();
+
+        chain.Play();
+        scene.Run(0.2f);
+        Assert.InRange(prompt.alpha, 0.15f, 0.25f);
+        Assert.InRange(cam.eulerAngles.y, 349.5f, 350.5f);
+        scene.Press(KeyCode.E);
+        scene.Press(KeyCode.E);
+        scene.Run(0.6f);
+        Assert.True(chain.playingSteps);
+        scene.Press(KeyCode.E);
+        Assert.InRange(RunToEnd(chain), 0.45f, 0.52f);
+        Assert.True(Quaternion.Angle(cam.rotation, Quaternion.identity) < 0.01f);
+        scene.Run(1.1f);
+        Assert.Equal(0f, prompt.alpha);
+    }
 }

@@ -72,10 +72,10 @@ public class PointStep : Step
 				Quaternion yQuaternion = Quaternion.AngleAxis (rotationY, -Vector3.right);
 				// Mouse offsets apply on top of the origin's rotation and restart from zero each
 				// activation.
-				Quaternion rot = origin.transform.localRotation * xQuaternion * yQuaternion;
+				Quaternion rot = origin.transform.rotation * xQuaternion * yQuaternion;
 				// Zero the roll after combining yaw and pitch so the horizon stays level.
 				rot.eulerAngles = new Vector3( rot.eulerAngles.x, rot.eulerAngles.y, 0 );
-				cam.transform.localRotation = rot;
+				cam.transform.rotation = rot;
 				
 				RaycastHit hit;
 				if( Input.GetKeyDown( KeyCode.Mouse0 ) )
