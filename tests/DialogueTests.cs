@@ -4,7 +4,7 @@ using Xunit;
 
 public class DialogueTests
 {
-    public static AudioClip Clip(string name, float seconds = 1f)
+    static AudioClip Clip(string name, float seconds = 1f)
     {
         return AudioClip.Create(name, (int)(seconds * 100), 1, 100, false);
     }
