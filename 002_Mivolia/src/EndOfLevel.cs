@@ -82,7 +82,7 @@ public class EndOfLevel : MonoBehaviour
         // Throws if currentLevelName was never set in the inspector.
         titleText.text = "END OF " + currentLevelName.ToUpper();
         canvasGroup.alpha = 0f;
-        button.interactable = true;
+        button.interactable = false;
     }
 
     void Update()
