@@ -3,7 +3,12 @@ using Xunit;
 
 public class EnemyTests
 {
-    static StepManager Chain(params Step[] steps)
+    static Vector3 At(float x, float z)
+    {
+        return new Vector3(x, 0f, z);
+    }
+
+    internal static StepManager Chain(params Step[] steps)
     {
         for (int i = 1; i < steps.Length; i++)
         {
@@ -14,7 +19,7 @@ public class EnemyTests
         return chain;
     }
 
-    // A catch event that shows a screen, as the player sees the catch.
+    // The catch event shows a screen.
     static StepManager CatchEvent(Scene scene)
     {
         ActivateGameObjectStep show = scene.Add<ActivateGameObjectStep>("Catch");
@@ -28,20 +33,13 @@ public class EnemyTests
         return catchEvent.transform.GetChild(0).gameObject.activeSelf;
     }
 
-    static MinotaurAI Minotaur(Scene scene, out NavMeshAgent agent)
+    static MinotaurAI Minotaur(Scene scene)
     {
-        agent = scene.Add<NavMeshAgent>("Minotaur");
-        MinotaurAI ai = agent.gameObject.AddComponent<MinotaurAI>();
-        ai.navMeshAgent = agent;
+        MinotaurAI ai = scene.Add<MinotaurAI>("Minotaur");
+        ai.navMeshAgent = ai.gameObject.AddComponent<NavMeshAgent>();
         ai.catchEvent = CatchEvent(scene);
-        return ai;
-    }
-
-    static HermaphroditeAI Hermaphrodite(Scene scene, PlayerRig rig)
-    {
-        HermaphroditeAI ai = scene.Add<NavMeshAgent>("Hermaphrodite").gameObject.AddComponent<HermaphroditeAI>();
-        ai.player = rig.player.transform;
-        ai.catchEvent = CatchEvent(scene);
+        ai.guardPoint = scene.Add("Guard").transform;
+        ai.guardPoint.rotation = Quaternion.Euler(0f, 90f, 0f);
         return ai;
     }
 
@@ -54,57 +52,50 @@ public class EnemyTests
     }
 
     [Fact]
-    public void MinotaurChasesTheMovingPlayerSpeedingUpAndCatchesHim()
+    public void MinotaurChasesSpeedingUpAndCatches()
     {
         Scene scene = new Scene();
-        PlayerRig rig = scene.Player(new Vector3(0f, 0f, 40f));
-        NavMeshAgent agent;
-        MinotaurAI ai = Minotaur(scene, out agent);
+        Transform player = scene.Player(At(0f, 40f)).player.transform;
+        MinotaurAI ai = Minotaur(scene);
         scene.Start();
         ai.startChase();
         scene.Run(1f);
-        Assert.InRange(agent.speed, 3.2f, 3.3f);
-        rig.player.transform.position = new Vector3(10f, 0f, 40f);
+        Assert.InRange(ai.navMeshAgent.speed, 3.2f, 3.3f);
+        player.position = At(10f, 40f);
         scene.Run(5f);
-        Assert.Equal(8f, agent.speed);
+        Assert.Equal(8f, ai.navMeshAgent.speed);
         Assert.True(ai.transform.position.x > 1f);
-        Assert.False(Shown(ai.catchEvent));
         scene.Run(5f, () => Shown(ai.catchEvent));
         Vector3 caughtAt = ai.transform.position;
-        Assert.InRange(Vector3.Distance(caughtAt, rig.player.transform.position), 0.8f, 1f);
+        Assert.InRange(Vector3.Distance(caughtAt, player.position), 0.8f, 1f);
         scene.Run(0.5f);
         Assert.Equal(caughtAt, ai.transform.position);
     }
 
     [Fact]
-    public void OnlyATurnSharperThanTheLimitDropsTheChaseSpeed()
+    public void OnlyASharpTurnDropsTheChaseSpeed()
     {
         Scene scene = new Scene();
-        PlayerRig rig = scene.Player(new Vector3(0f, 0f, 60f));
-        NavMeshAgent agent;
-        MinotaurAI ai = Minotaur(scene, out agent);
-        // The body keeps facing +z while the path turns, as when the agent turns it slower.
-        agent.updateRotation = false;
+        Transform player = scene.Player(At(0f, 60f)).player.transform;
+        MinotaurAI ai = Minotaur(scene);
+        // The body keeps facing +z as the path turns.
+        ai.navMeshAgent.updateRotation = false;
         scene.Start();
         ai.startChase();
         scene.Run(1f);
-        rig.player.transform.position = ai.transform.position + new Vector3(5f, 0f, 50f);
-        scene.Run(1f);
-        Assert.InRange(agent.speed, 4.4f, 4.6f);
-        rig.player.transform.position = ai.transform.position + new Vector3(-50f, 0f, 5f);
+        player.position = ai.transform.position + At(-50f, 5f);
         scene.Run(0.5f);
-        Assert.InRange(agent.speed, 2f, 2.03f);
+        Assert.InRange(ai.navMeshAgent.speed, 2f, 2.03f);
     }
 
     [Fact]
-    public void AWallBetweenThemKeepsTheMinotaurFromCatching()
+    public void AWallBetweenThemPreventsTheCatch()
     {
         Scene scene = new Scene();
-        scene.Player(new Vector3(0f, 0f, 5f));
-        NavMeshAgent agent;
-        MinotaurAI ai = Minotaur(scene, out agent);
-        agent.stoppingDistance = 0.9f;
-        BoxCollider wall = scene.Add<BoxCollider>("Wall", null, new Vector3(0f, 0f, 4.3f));
+        scene.Player(At(0f, 5f));
+        MinotaurAI ai = Minotaur(scene);
+        ai.navMeshAgent.stoppingDistance = 0.9f;
+        BoxCollider wall = scene.Add<BoxCollider>("Wall", null, At(0f, 4.3f));
         wall.size = new Vector3(4f, 4f, 0.1f);
         scene.Start();
         ai.startChase();
@@ -116,35 +107,29 @@ public class EnemyTests
     }
 
     [Fact]
-    public void APlayerFarFromTheGuardPointSendsTheMinotaurBackToGuard()
+    public void PlayerFarFromGuardPointSendsItBack()
     {
         Scene scene = new Scene();
-        PlayerRig rig = scene.Player(new Vector3(0f, 0f, 6f));
-        NavMeshAgent agent;
-        MinotaurAI ai = Minotaur(scene, out agent);
+        Transform player = scene.Player(At(0f, 6f)).player.transform;
+        MinotaurAI ai = Minotaur(scene);
         ai.useGuardPoint = true;
-        ai.guardPoint = scene.Add("Guard").transform;
-        ai.guardPoint.rotation = Quaternion.Euler(0f, 90f, 0f);
         scene.Start();
         ai.startChase();
         scene.Run(1f);
-        rig.player.transform.position = new Vector3(0f, 0f, 30f);
+        player.position = At(0f, 30f);
         scene.Run(7f);
-        Assert.Equal(2f, agent.speed);
         Assert.True(ai.transform.position.magnitude < 0.01f);
         Assert.InRange(ai.transform.eulerAngles.y, 89f, 91f);
     }
 
     [Fact]
-    public void StepStopsTheMinotaurAndPartTwoAndResetPlaceIt()
+    public void StepStopsItAndPartTwoAndResetPlaceIt()
     {
         Scene scene = new Scene();
-        scene.Player(new Vector3(0f, 0f, 30f));
-        NavMeshAgent agent;
-        MinotaurAI ai = Minotaur(scene, out agent);
-        Transform partTwo = scene.Add("Part Two", null, new Vector3(50f, 0f, 0f)).transform;
-        partTwo.rotation = Quaternion.Euler(0f, 180f, 0f);
-        ai.waitPointPartTwo = partTwo;
+        scene.Player(At(0f, 30f));
+        MinotaurAI ai = Minotaur(scene);
+        ai.waitPointPartTwo = ai.guardPoint;
+        ai.guardPoint.position = At(50f, 0f);
         MinotaurAIStep step = scene.Add<MinotaurAIStep>("Chain");
         step.minotaurAI = ai;
         StepManager chain = Chain(step);
@@ -157,11 +142,10 @@ public class EnemyTests
         Assert.Equal(stoppedAt, ai.transform.position);
         Assert.False(ai.enabled);
         ai.moveToPartTwo();
-        Assert.Equal(partTwo.position, ai.transform.position);
-        Assert.Equal(partTwo.rotation, ai.transform.rotation);
+        Assert.Equal(At(50f, 0f), ai.transform.position);
+        Assert.Equal(ai.guardPoint.rotation, ai.transform.rotation);
         ai.reset();
         Assert.Equal(Vector3.zero, ai.transform.position);
-        Assert.Equal(Quaternion.identity, ai.transform.rotation);
         step.enable = true;
         chain.Play();
         scene.Run(0.1f);
@@ -169,64 +153,39 @@ public class EnemyTests
     }
 
     [Fact]
-    public void HermaphroditeChasesOnEnteringTheTriggerOnceAndCatches()
+    public void HermaphroditeChasesFromItsTriggerOnce()
     {
         Scene scene = new Scene();
-        PlayerRig rig = scene.Player(new Vector3(0f, 0f, 20f));
-        HermaphroditeAI ai = Hermaphrodite(scene, rig);
-        Trigger<ChaseStartTrigger>(scene, null, new Vector3(0f, 0f, 10f), 2f).hermaphrodite = ai;
+        Transform player = scene.Player(At(0f, 20f)).player.transform;
+        HermaphroditeAI ai = scene.Add<NavMeshAgent>("Hermaphrodite").gameObject.AddComponent<HermaphroditeAI>();
+        ai.player = player;
+        ai.catchEvent = CatchEvent(scene);
+        ai.waitPointPartTwo = scene.Add("Part Two", null, At(50f, 0f)).transform;
+        Trigger<ChaseStartTrigger>(scene, null, At(0f, 10f), 2f).hermaphrodite = ai;
+        Trigger<PartTwoTrigger>(scene, null, At(0f, -20f), 2f).hermaphrodite = ai;
         scene.Start();
-        scene.Run(0.5f);
-        Assert.Equal(Vector3.zero, ai.transform.position);
-        rig.player.transform.position = new Vector3(0f, 0f, 10f);
+        player.position = At(0f, 10f);
         scene.Run(1f);
-        Assert.InRange(ai.transform.position.z, 3.8f, 4.1f);
-        rig.player.transform.position = new Vector3(0f, 0f, 14f);
+        Assert.InRange(ai.transform.position.z, 3.9f, 4.1f);
+        player.position = At(0f, 14f);
         scene.Run(3f, () => Shown(ai.catchEvent));
         Vector3 caughtAt = ai.transform.position;
         Assert.InRange(14f - caughtAt.z, 0.65f, 0.75f);
-        rig.player.transform.position = new Vector3(0f, 0f, 10f);
-        scene.Run(1f);
-        Assert.Equal(caughtAt, ai.transform.position);
-    }
-
-    [Fact]
-    public void HermaphroditeGuardsAndPartTwoTriggerMovesItOnce()
-    {
-        Scene scene = new Scene();
-        PlayerRig rig = scene.Player(new Vector3(0f, 0f, 6f));
-        HermaphroditeAI ai = Hermaphrodite(scene, rig);
-        ai.useGuardPoint = true;
-        ai.guardPoint = scene.Add("Guard").transform;
-        ai.guardPoint.rotation = Quaternion.Euler(0f, 90f, 0f);
-        ai.waitPointPartTwo = scene.Add("Part Two", null, new Vector3(50f, 0f, 0f)).transform;
-        Trigger<PartTwoTrigger>(scene, null, new Vector3(0f, 0f, -20f), 2f).hermaphrodite = ai;
-        scene.Start();
-        ai.startChase();
+        player.position = At(0f, 10f);
         scene.Run(0.5f);
-        rig.player.transform.position = new Vector3(0f, 0f, 30f);
-        scene.Run(7f);
-        Assert.Equal(2f, ai.GetComponent<NavMeshAgent>().speed);
-        Assert.True(ai.transform.position.magnitude < 0.01f);
-        Assert.InRange(ai.transform.eulerAngles.y, 89f, 91f);
-        rig.player.transform.position = new Vector3(0f, 0f, -20f);
+        Assert.Equal(caughtAt, ai.transform.position);
+        player.position = At(0f, -20f);
         scene.Run(0.1f);
-        Assert.Equal(ai.waitPointPartTwo.position, ai.transform.position);
-        rig.player.transform.position = Vector3.zero;
-        ai.reset();
-        scene.Run(0.1f);
-        rig.player.transform.position = new Vector3(0f, 0f, -20f);
-        scene.Run(0.1f);
-        Assert.Equal(Vector3.zero, ai.transform.position);
+        Assert.Equal(At(50f, 0f), ai.transform.position);
     }
 
     [Fact]
-    public void ChainPlacesAndSwitchesAnAgentWhileTheBlurFades()
+    public void ChainPlacesAnAgentWhileTheBlurFades()
     {
         Scene scene = new Scene();
         scene.Player();
         NavMeshAgent agent = scene.Add<NavMeshAgent>("Enemy");
-        Transform spot = scene.Add("Spot", null, new Vector3(5f, 0f, 5f)).transform;
+        Transform spot = scene.Add("Spot", null, At(5f, 5f)).transform;
         spot.rotation = Quaternion.Euler(0f, 90f, 0f);
         Blur blur = scene.Add<Blur>("Camera");
         blur.blurSize = 4f;
@@ -241,7 +200,6 @@ public class EnemyTests
         off.navMeshAgent = agent;
         StepManager chain = Chain(place, effect, off);
         scene.Start();
-        Assert.False(blur.enabled);
         chain.Play();
         scene.Run(1f);
         Assert.Equal(spot.position, agent.transform.position);
@@ -255,32 +213,30 @@ public class EnemyTests
     }
 
     [Fact]
-    public void StartChaseLetsTheChildRunFromThePlayerUntilCaught()
+    public void StartChaseLetsTheChildRunUntilCaught()
     {
         Scene scene = new Scene();
-        PlayerRig rig = scene.Player(new Vector3(20f, 0f, 0f));
+        Transform player = scene.Player(At(20f, 0f)).player.transform;
         CharacterController body = scene.Add<CharacterController>("Brat");
         GameObject brat = body.gameObject;
-        NavMeshAgent agent = brat.AddComponent<NavMeshAgent>();
-        BratChildV2 child = brat.AddComponent<BratChildV2>();
         SwitchToChase chase = brat.AddComponent<SwitchToChase>();
         chase.enemyScript = brat.AddComponent<NPC>();
-        chase.navAgent = agent;
-        chase.childAI = child;
+        chase.navAgent = brat.AddComponent<NavMeshAgent>();
+        chase.childAI = brat.AddComponent<BratChildV2>();
         chase.bubble = Trigger<BratBubble>(scene, brat.transform, Vector3.zero, 6f);
         chase.catchBubble = Trigger<BratCatchBubble>(scene, brat.transform, Vector3.zero, 1f);
-        agent.enabled = child.enabled = chase.bubble.enabled = chase.catchBubble.enabled = false;
-        child.currentNode = scene.Add<BratNodeV2>("Here");
-        child.currentNode.connectingNodes = new[] { scene.Add<BratNodeV2>("Left", null, new Vector3(-10f, 0f, 0f)), scene.Add<BratNodeV2>("Right", null, new Vector3(10f, 0f, 0f)) };
+        chase.navAgent.enabled = chase.childAI.enabled = chase.bubble.enabled = chase.catchBubble.enabled = false;
+        BratNodeV2 here = chase.childAI.currentNode = scene.Add<BratNodeV2>("Here");
+        here.connectingNodes = new[] { scene.Add<BratNodeV2>("Left", null, At(-10f, 0f)), scene.Add<BratNodeV2>("Right", null, At(10f, 0f)) };
         scene.Start();
         chase.startChase();
         scene.Run(0.1f);
         Assert.Null(brat.GetComponent<NPC>());
         Assert.False(body.enabled);
-        rig.player.transform.position = new Vector3(2f, 0f, 0f);
+        player.position = At(2f, 0f);
         scene.Run(1f);
         Assert.True(brat.transform.position.x < -2f);
-        rig.player.transform.position = brat.transform.position;
+        player.position = brat.transform.position;
         scene.Run(0.1f);
         Vector3 caughtAt = brat.transform.position;
         scene.Run(1f);

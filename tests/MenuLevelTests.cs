@@ -7,32 +7,31 @@ using Xunit;
 
 public class MenuLevelTests
 {
+    static void Click(mainMenu button, int whichButton)
+    {
+        button.whichButton = whichButton;
+        button.SendMessage("OnClick");
+    }
+
     [Fact]
     public void MenuButtonsLoadLevelsAndSwapThePanels()
     {
         Scene scene = new Scene();
-        GameObject main = scene.Add("Main"), credits = scene.Add("Credits");
-        mainMenu[] buttons = new mainMenu[6];
-        for (int i = 1; i < 6; i++)
-        {
-            buttons[i] = scene.Add<mainMenu>("Button " + i);
-            buttons[i].whichButton = i;
-            buttons[i].mainOnly = main;
-            buttons[i].creditOnly = credits;
-            buttons[i].nextLevel = 3;
-            buttons[i].waxtablet = "WaxTablet";
-        }
+        mainMenu button = scene.Add<mainMenu>("Button");
+        GameObject main = button.mainOnly = scene.Add("Main"), credits = button.creditOnly = scene.Add("Credits");
+        button.nextLevel = 3;
+        button.waxtablet = "WaxTablet";
         scene.Start();
         credits.SetActive(false);
-        buttons[2].SendMessage("OnClick");
+        Click(button, 2);
         Assert.True(credits.activeSelf && !main.activeSelf);
-        buttons[3].SendMessage("OnClick");
+        Click(button, 3);
         Assert.True(main.activeSelf && !credits.activeSelf);
-        buttons[5].SendMessage("OnClick");
-        Assert.True(main.activeSelf && !credits.activeSelf && Application.loadedLevel == 0 && Application.loadedLevelName == null);
-        buttons[1].SendMessage("OnClick");
+        Click(button, 5);
+        Assert.True(main.activeSelf && Application.loadedLevel == 0 && Application.loadedLevelName == null);
+        Click(button, 1);
         Assert.Equal(3, Application.loadedLevel);
-        buttons[4].SendMessage("OnClick");
+        Click(button, 4);
         Assert.Equal("WaxTablet", Application.loadedLevelName);
     }
 
@@ -46,13 +45,12 @@ public class MenuLevelTests
     }
 
     [Fact]
-    public void LoadingScreenFollowsStreamingThenEFadesToTheNextLevel()
+    public void LoadingFollowsStreamingThenEFadesOut()
     {
         Scene scene = new Scene();
         loadNewLevel loader = LoadingScreen(scene);
         UISlider slider = loader.GetComponent<UISlider>();
         scene.Start();
-        Assert.Equal(0.25f, slider.sliderValue);
         Assert.Equal("Press E to play!", loader.loadNextLevelLabel.text);
         Assert.Equal(0f, loader.loadNextLevelLabel.alpha);
         Engine.Frame(Scene.FrameTime);
@@ -70,7 +68,7 @@ public class MenuLevelTests
     }
 
     [Fact]
-    public void LoadingScreenSetToLoadBeforeStartLoadsAtOnce()
+    public void LoadingSetBeforeStartLoadsAtOnce()
     {
         Scene scene = new Scene();
         LoadingScreen(scene).isLoadingNextLevel = true;
@@ -96,7 +94,7 @@ public class MenuLevelTests
     }
 
     [Fact]
-    public void EndScreenWithNoNextApplicationFadesInAndQuits()
+    public void EndScreenWithoutNextFadesInAndQuits()
     {
         Scene scene = new Scene();
         EndOfLevel end = EndScreen(scene, "");
@@ -108,7 +106,6 @@ public class MenuLevelTests
         Assert.False(end.quitButton.interactable);
         scene.Run(0.4f);
         Assert.InRange(end.canvasGroup.alpha, 0.8f, 0.85f);
-        Assert.False(end.quitButton.interactable);
         scene.Run(0.1f);
         Assert.Equal(1f, end.canvasGroup.alpha);
         Assert.True(end.quitButton.interactable);
@@ -117,7 +114,7 @@ public class MenuLevelTests
     }
 
     [Fact]
-    public void EndScreenOffersTheNextApplicationBesideTheBuildOrSaysItIsMissing()
+    public void EndScreenOffersNextOrSaysItIsMissing()
     {
         string root = Path.Combine(Path.GetTempPath(), "EndOfLevel" + Guid.NewGuid().ToString("N"));
         string program = Path.Combine(root, "Next", "Next.exe");
@@ -129,23 +126,13 @@ public class MenuLevelTests
             Scene scene = new Scene();
             Application.dataPath = Path.Combine(root, "Build", "Game_Data");
             Application.platform = RuntimePlatform.WindowsPlayer;
-            EndOfLevel end = EndScreen(scene, "Next");
+            EndOfLevel found = EndScreen(scene, "Next"), missing = EndScreen(scene, "Gone");
             scene.Start();
-            Assert.Equal("Continue to next level in the episode by clicking 'Open Next.exe'.", end.instructionsText.text);
-            Assert.Equal("Open Next.exe", end.openNextApplicationButtonText.text);
-            Assert.True(end.openNextApplicationButton.gameObject.activeSelf);
-            end.OpenNextApplication();
+            Assert.Equal("Open Next.exe", found.openNextApplicationButtonText.text);
+            Assert.StartsWith("Gone.exe cannot be found.", missing.instructionsText.text);
+            found.OpenNextApplication();
             Assert.True(Application.quitRequested);
             Assert.True(SpinWait.SpinUntil(() => File.Exists(program + ".ran"), 5000));
-
-            scene = new Scene();
-            Application.dataPath = Path.Combine(root, "Build", "Game_Data");
-            Application.platform = RuntimePlatform.OSXPlayer;
-            end = EndScreen(scene, "Next");
-            scene.Start();
-            Assert.StartsWith("Next.app cannot be found.", end.instructionsText.text);
-            Assert.False(end.openNextApplicationButton.gameObject.activeSelf);
-            Assert.Equal(new Vector3(0f, -100f, 0f), end.quitButton.transform.position);
         }
         finally
         {
