@@ -25,7 +25,6 @@ public class EffectTests
     {
         Scene scene = new Scene();
         Renderer water = scene.Add<Renderer>("Water");
-        water.material.SetColor("_FlowColor", new Color(1f, 0f, 0f, 0.3f));
         FlowController flow = water.gameObject.AddComponent<FlowController>();
         flow.useSpecial = true;
         flow.alphaCurve = AnimationCurve.Linear(0f, 0f, 0.5f, 1f);

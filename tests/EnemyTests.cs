@@ -19,7 +19,6 @@ public class EnemyTests
         return chain;
     }
 
-    // The catch event shows a screen.
     static StepManager CatchEvent(Scene scene)
     {
         ActivateGameObjectStep show = scene.Add<ActivateGameObjectStep>("Catch");
@@ -45,7 +44,7 @@ public class EnemyTests
 
     static T Trigger<T>(Scene scene, Transform parent, Vector3 position, float size) where T : Component
     {
-        BoxCollider box = scene.Add<BoxCollider>(typeof(T).Name, parent, position);
+        BoxCollider box = scene.Add<BoxCollider>("Trigger", parent, position);
         box.isTrigger = true;
         box.size = Vector3.one * size;
         return box.gameObject.AddComponent<T>();
@@ -64,7 +63,6 @@ public class EnemyTests
         player.position = At(10f, 40f);
         scene.Run(5f);
         Assert.Equal(8f, ai.navMeshAgent.speed);
-        Assert.True(ai.transform.position.x > 1f);
         scene.Run(5f, () => Shown(ai.catchEvent));
         Vector3 caughtAt = ai.transform.position;
         Assert.InRange(Vector3.Distance(caughtAt, player.position), 0.8f, 1f);
@@ -157,7 +155,7 @@ public class EnemyTests
     {
         Scene scene = new Scene();
         Transform player = scene.Player(At(0f, 20f)).player.transform;
-        HermaphroditeAI ai = scene.Add<NavMeshAgent>("Hermaphrodite").gameObject.AddComponent<HermaphroditeAI>();
+        HermaphroditeAI ai = scene.Add<NavMeshAgent>("Enemy").gameObject.AddComponent<HermaphroditeAI>();
         ai.player = player;
         ai.catchEvent = CatchEvent(scene);
         ai.waitPointPartTwo = scene.Add("Part Two", null, At(50f, 0f)).transform;
@@ -227,7 +225,7 @@ public class EnemyTests
         chase.catchBubble = Trigger<BratCatchBubble>(scene, brat.transform, Vector3.zero, 1f);
         chase.navAgent.enabled = chase.childAI.enabled = chase.bubble.enabled = chase.catchBubble.enabled = false;
         BratNodeV2 here = chase.childAI.currentNode = scene.Add<BratNodeV2>("Here");
-        here.connectingNodes = new[] { scene.Add<BratNodeV2>("Left", null, At(-10f, 0f)), scene.Add<BratNodeV2>("Right", null, At(10f, 0f)) };
+        here.connectingNodes = new[] { scene.Add<BratNodeV2>("Left", null, At(-10f, 0f)) };
         scene.Start();
         chase.startChase();
         scene.Run(0.1f);

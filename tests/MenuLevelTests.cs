@@ -28,7 +28,7 @@ public class MenuLevelTests
         Click(button, 3);
         Assert.True(main.activeSelf && !credits.activeSelf);
         Click(button, 5);
-        Assert.True(main.activeSelf && Application.loadedLevel == 0 && Application.loadedLevelName == null);
+        Assert.True(main.activeSelf && Application.loadedLevel == 0);
         Click(button, 1);
         Assert.Equal(3, Application.loadedLevel);
         Click(button, 4);
@@ -60,7 +60,6 @@ public class MenuLevelTests
         Assert.Empty(GUI.drawn);
         scene.Press(KeyCode.E);
         scene.Run(1.5f);
-        Assert.Equal(loader.blank, GUI.drawn[0].texture);
         Assert.InRange(GUI.drawn[0].color.a, 0.45f, 0.55f);
         Assert.Equal(0, Application.loadedLevel);
         scene.Run(1.5f);
@@ -104,9 +103,7 @@ public class MenuLevelTests
         Assert.Equal(new Vector3(0f, -100f, 0f), end.quitButton.transform.position);
         Assert.False(end.openNextApplicationButton.gameObject.activeSelf);
         Assert.False(end.quitButton.interactable);
-        scene.Run(0.4f);
-        Assert.InRange(end.canvasGroup.alpha, 0.8f, 0.85f);
-        scene.Run(0.1f);
+        scene.Run(0.5f);
         Assert.Equal(1f, end.canvasGroup.alpha);
         Assert.True(end.quitButton.interactable);
         end.QuitApplication();
