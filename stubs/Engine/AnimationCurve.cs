@@ -76,11 +76,6 @@ namespace UnityEngine
             return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, tangent), new Keyframe(timeEnd, valueEnd, tangent, 0f));
         }
 
-        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
-        }
-
         // Hermite between keys, held flat outside them.
         public float Evaluate(float time)
         {
@@ -117,44 +112,6 @@ namespace UnityEngine
             float h01 = -2f * t3 + 3f * t2;
             float h11 = t3 - t2;
             return h00 * k0.value + h10 * dt * k0.outTangent + h01 * k1.value + h11 * dt * k1.inTangent;
-        }
-
-        // Returns the new key's index, or -1 if a key already sits at that time.
-        public int AddKey(float time, float value)
-        {
-            int n = m_Keys.Length;
-            int index = 0;
-            while (index < n && m_Keys[index].time < time)
-            {
-                index++;
-            }
-            if (index < n && m_Keys[index].time == time)
-            {
-                return -1;
-            }
-            float tangent = 0f;
-            if (index > 0 && index < n)
-            {
-                Keyframe prev = m_Keys[index - 1];
-                Keyframe next = m_Keys[index];
-                tangent = (next.value - prev.value) / (next.time - prev.time);
-            }
-            else if (index > 0)
-            {
-                Keyframe prev = m_Keys[index - 1];
-                tangent = (value - prev.value) / (time - prev.time);
-            }
-            else if (index < n)
-            {
-                Keyframe next = m_Keys[index];
-                tangent = (next.value - value) / (next.time - time);
-            }
-            Keyframe[] result = new Keyframe[n + 1];
-            Array.Copy(m_Keys, 0, result, 0, index);
-            result[index] = new Keyframe(time, value, tangent, tangent);
-            Array.Copy(m_Keys, index, result, index + 1, n - index);
-            m_Keys = result;
-            return index;
         }
     }
 }

@@ -134,11 +134,6 @@ namespace UnityEngine
             return values.TryGetValue(key, out value) && value is string ? (string)value : "";
         }
 
-        public static bool HasKey(string key)
-        {
-            return values.ContainsKey(key);
-        }
-
         public static void DeleteAll()
         {
             values.Clear();

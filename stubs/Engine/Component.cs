@@ -30,11 +30,6 @@ namespace UnityEngine
             set { owner.tag = value; }
         }
 
-        public bool CompareTag(string value)
-        {
-            return owner.tag == value;
-        }
-
         public T GetComponent<T>()
         {
             return owner.GetComponent<T>();
@@ -168,25 +163,13 @@ namespace UnityEngine
         {
             isEnabled = value;
         }
-
-        public bool isActiveAndEnabled
-        {
-            get { return isEnabled && owner.activeInHierarchy; }
-        }
     }
 
     public class MonoBehaviour : Behaviour
     {
-        public bool useGUILayout = true;
-
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             return Coroutines.Start(this, routine);
-        }
-
-        public void StopAllCoroutines()
-        {
-            Coroutines.StopAll(this);
         }
 
         public static void print(object message)

@@ -97,11 +97,6 @@ namespace UnityEngine
             return up.Contains("key:" + key);
         }
 
-        public static bool GetMouseButton(int button)
-        {
-            return GetKey(KeyCode.Mouse0 + button);
-        }
-
         public static bool GetMouseButtonDown(int button)
         {
             return GetKeyDown(KeyCode.Mouse0 + button);
@@ -127,20 +122,10 @@ namespace UnityEngine
             get { return down.Count > 0; }
         }
 
-        public static bool anyKey
-        {
-            get { return held.Count > 0; }
-        }
-
         public static float GetAxis(string axisName)
         {
             float value;
             return axes.TryGetValue(axisName, out value) ? value : 0f;
-        }
-
-        public static float GetAxisRaw(string axisName)
-        {
-            return GetAxis(axisName);
         }
     }
 

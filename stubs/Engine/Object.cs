@@ -79,15 +79,6 @@ namespace UnityEngine
             }
         }
 
-        public static void DestroyImmediate(Object o)
-        {
-            Engine.DestroyNow(o);
-        }
-
-        public static void DontDestroyOnLoad(Object o)
-        {
-        }
-
         public static Object Instantiate(Object original)
         {
             return Cloner.Clone(original, null, null);

@@ -162,11 +162,6 @@ namespace UnityEngine
         {
             return System.Array.IndexOf(names, layerName);
         }
-
-        public static string LayerToName(int layer)
-        {
-            return layer >= 0 && layer < names.Length ? names[layer] : "";
-        }
     }
 
     public static class Physics

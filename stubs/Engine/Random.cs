@@ -41,52 +41,6 @@ namespace UnityEngine
 
         public static float value => s_Rng.Next(0, 0x1000001) / 16777216f;
 
-        public static Vector3 insideUnitSphere
-        {
-            get
-            {
-                while (true)
-                {
-                    Vector3 v = new Vector3(Signed(), Signed(), Signed());
-                    if (v.sqrMagnitude <= 1f)
-                    {
-                        return v;
-                    }
-                }
-            }
-        }
-
-        public static Vector3 onUnitSphere
-        {
-            get
-            {
-                while (true)
-                {
-                    Vector3 v = new Vector3(Signed(), Signed(), Signed());
-                    float sqr = v.sqrMagnitude;
-                    if (sqr <= 1f && sqr > 1E-06f)
-                    {
-                        return v / MathF.Sqrt(sqr);
-                    }
-                }
-            }
-        }
-
-        public static Vector2 insideUnitCircle
-        {
-            get
-            {
-                while (true)
-                {
-                    Vector2 v = new Vector2(Signed(), Signed());
-                    if (v.sqrMagnitude <= 1f)
-                    {
-                        return v;
-                    }
-                }
-            }
-        }
-
         public static Quaternion rotation
         {
             get

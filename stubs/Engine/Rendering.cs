@@ -139,11 +139,6 @@ namespace UnityEngine
             pixels[y * width + x] = color;
         }
 
-        public Color GetPixel(int x, int y)
-        {
-            return pixels[y * width + x];
-        }
-
         public void Apply()
         {
         }

@@ -75,7 +75,6 @@ public class CharacterMotor : MonoBehaviour
 
 public class MotionBlur : MonoBehaviour
 {
-    public float blurAmount = 0.8f;
 }
 
 public class Blur : MonoBehaviour

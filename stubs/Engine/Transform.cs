@@ -129,11 +129,6 @@ namespace UnityEngine
             return rotation * direction;
         }
 
-        public Vector3 InverseTransformDirection(Vector3 direction)
-        {
-            return Quaternion.Inverse(rotation) * direction;
-        }
-
         public void Rotate(float x, float y, float z)
         {
             Rotate(new Vector3(x, y, z), Space.Self);
@@ -150,11 +145,6 @@ namespace UnityEngine
             {
                 rotation = turn * rotation;
             }
-        }
-
-        public void Translate(Vector3 translation)
-        {
-            position += TransformDirection(translation);
         }
 
         public void LookAt(Vector3 worldPosition)
@@ -197,18 +187,6 @@ namespace UnityEngine
         public Transform FindChild(string childName)
         {
             return Find(childName);
-        }
-
-        public bool IsChildOf(Transform other)
-        {
-            for (Transform t = this; t != null; t = t.parentTransform)
-            {
-                if (t == other)
-                {
-                    return true;
-                }
-            }
-            return false;
         }
 
         public IEnumerator GetEnumerator()
