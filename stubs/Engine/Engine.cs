@@ -84,6 +84,7 @@ namespace UnityEngine
             PlayerPrefs.DeleteAll();
             Physics.Reset();
             GUI.Reset();
+            AudioSource.played.Clear();
         }
 
         // The enabled behaviours of active objects, as they stand when the pass begins.
@@ -287,10 +288,6 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
-        public static float realtimeSinceStartup
-        {
-            get { return unscaledTime; }
-        }
         public static int frameCount { get; private set; }
         public static float timeScale = 1f;
         public static float fixedDeltaTime = 0.02f;
