@@ -96,7 +96,7 @@ public class PotPuzzleTests
         scene.Run(3 * Scene.FrameTime);
         Input.SetAxis("Mouse X", 0f);
         Input.Release(KeyCode.Space);
-        Assert.Equal(-30f, Mathf.DeltaAngle(0f, puzzle.pot.transform.eulerAngles.y), 1);
+        Assert.Equal(330f, puzzle.pot.transform.eulerAngles.y, 1);
         Drag(shards[1], 1f);
         Assert.Equal(1f, Vector3.Distance(shards[1].center.position, puzzle.center.position), 3);
         foreach (PuzzleShard shard in shards)
