@@ -84,12 +84,12 @@ public class BoardGameTests
 
     private StepManager Fly(bool into)
     {
-        MorrisStep step = scene.Chain<MorrisStep>(into ? "Sit At The Board" : "Leave The Board");
+        MorrisStep step = scene.Add<MorrisStep>(into ? "Sit At The Board" : "Leave The Board");
         step.morrisCamera = board;
         step.guiCamera = panel.transform.parent.camera;
         step.guiPanel = panel;
         step.startMorris = into;
-        return step.GetComponent<StepManager>();
+        return scene.Chain(step);
     }
 
     private bool Closes(boardPosition to, boardPosition from)

@@ -5,6 +5,11 @@ public class CameraActorTests
 {
     private readonly Scene scene = new Scene();
 
+    public static void Near(Vector3 expected, Vector3 actual, float within = 0.01f)
+    {
+        Assert.True(Vector3.Distance(expected, actual) < within, "expected " + expected + ", got " + actual);
+    }
+
     [Fact]
     public void CameraCutPutsTheCameraOnItsTarget()
     {
@@ -13,11 +18,13 @@ public class CameraActorTests
         shot.transform.rotation = Quaternion.Euler(10f, 20f, 0f);
         GameObject chain = scene.Add("Chain");
         chain.AddComponent<CameraCutStep>().go = shot;
-        StepManager manager = Chains.Play(scene, chain);
+        StepManager manager = scene.Chain(chain.GetComponents<Step>());
+        scene.Start();
+        manager.Play();
         Engine.Frame(Scene.FrameTime);
         Assert.False(manager.playingSteps);
-        Chains.Near(shot.transform.position, rig.camera.transform.position);
-        Chains.Near(shot.transform.forward, rig.camera.transform.forward);
+        Near(shot.transform.position, rig.camera.transform.position);
+        Near(shot.transform.forward, rig.camera.transform.forward);
     }
 
     [Fact]
@@ -26,12 +33,14 @@ public class CameraActorTests
         PlayerRig rig = scene.Player();
         GameObject chain = scene.Add("Chain");
         chain.AddComponent<CameraMoveStep>().start = scene.Add("From", null, new Vector3(0f, 0.8f, -8f));
-        StepManager manager = Chains.Play(scene, chain);
+        StepManager manager = scene.Chain(chain.GetComponents<Step>());
+        scene.Start();
+        manager.Play();
         scene.Run(0.25f);
         Assert.Equal(-7f, rig.camera.transform.position.z, 3);
         scene.Run(1f, () => !manager.playingSteps);
         Assert.False(manager.playingSteps);
-        Chains.Near(new Vector3(0f, 0.8f, 0f), rig.camera.transform.position);
+        Near(new Vector3(0f, 0.8f, 0f), rig.camera.transform.position);
     }
 
     [Fact]
@@ -54,8 +63,9 @@ public class CameraActorTests
             move.go = crate;
             move.finish = end.transform;
             move.movement = (MoveStep.Movement)curve;
-            StepManager crateManager = Chains.Link(crateChain);
-            Chains.Play(scene, chain);
+            StepManager crateManager = scene.Chain(crateChain.GetComponents<Step>()), manager = scene.Chain(chain.GetComponents<Step>());
+            scene.Start();
+            manager.Play();
             crateManager.Play();
             for (int quarter = 0; quarter < 2; quarter++)
             {
@@ -65,7 +75,7 @@ public class CameraActorTests
             }
             scene.Run(0.5f, () => !crateManager.playingSteps);
             Assert.False(crateManager.playingSteps);
-            Chains.Near(Vector3.right, crate.transform.forward);
+            Near(Vector3.right, crate.transform.forward);
         }
     }
 
@@ -80,11 +90,13 @@ public class CameraActorTests
         CameraRotateStep match = chain.AddComponent<CameraRotateStep>();
         match.turnToTarget = door.transform;
         match.matchTargetRotation = true;
-        StepManager manager = Chains.Play(scene, chain);
+        StepManager manager = scene.Chain(chain.GetComponents<Step>());
+        scene.Start();
+        manager.Play();
         scene.Run(0.5f);
         Assert.Equal(45f, rig.camera.transform.eulerAngles.y, 1);
         scene.Run(1.6f, () => !manager.playingSteps);
-        Chains.Near(Vector3.back, rig.camera.transform.forward);
+        Near(Vector3.back, rig.camera.transform.forward);
     }
 
     [Fact]
@@ -102,14 +114,15 @@ public class CameraActorTests
         hide.gameObjects = new[] { sign };
         hide.activate = false;
         chain.AddComponent<WaitStep>().totalTime = 1.5f;
-        StepManager manager = Chains.Play(scene, chain);
+        StepManager manager = scene.Chain(chain.GetComponents<Step>());
+        scene.Start();
+        manager.Play();
         Engine.Frame(Scene.FrameTime);
         Assert.False(sign.activeSelf);
         Assert.True(rig.player.transform.eulerAngles.y < 1f);
         scene.Run(1.1f);
         Assert.Equal(90f, rig.player.transform.eulerAngles.y, 2);
-        Chains.Near((face.position - rig.camera.transform.position).normalized, rig.camera.transform.forward);
-        scene.Run(0.5f, () => !manager.playingSteps);
+        Near((face.position - rig.camera.transform.position).normalized, rig.camera.transform.forward);
     }
 
     [Fact]
@@ -127,14 +140,16 @@ public class CameraActorTests
         match.turnToTarget = door.transform;
         match.matchTargetRotation = true;
         match.waitUntilFinished = false;
-        StepManager manager = Chains.Play(scene, chain);
+        StepManager manager = scene.Chain(chain.GetComponents<Step>());
+        scene.Start();
+        manager.Play();
         scene.Run(0.25f);
         Assert.Equal(45f, guard.transform.eulerAngles.y, 1);
         scene.Run(0.5f, () => !manager.playingSteps);
         Assert.False(manager.playingSteps);
-        Chains.Near(Vector3.right, guard.transform.forward, 0.02f);
+        Near(Vector3.right, guard.transform.forward, 0.02f);
         scene.Run(1f);
-        Chains.Near(Vector3.back, cook.transform.forward, 0.02f);
+        Near(Vector3.back, cook.transform.forward, 0.02f);
     }
 
     private CharacterController Walker(GameObject chain, GameObject target)
@@ -163,7 +178,9 @@ public class CameraActorTests
         MoveStepWaypoint last = Waypoint(new Vector3(2f, 5f, 2f), null);
         GameObject chain = scene.Add("Chain");
         CharacterController npc = Walker(chain, Waypoint(new Vector3(2f, 0f, 0f), last).gameObject);
-        StepManager manager = Chains.Play(scene, chain);
+        StepManager manager = scene.Chain(chain.GetComponents<Step>());
+        scene.Start();
+        manager.Play();
         scene.Run(0.2f);
         Assert.Equal(Vector3.zero, npc.transform.position);
         Assert.True(rig.camera.transform.forward.x > 0.05f);
@@ -181,11 +198,12 @@ public class CameraActorTests
         GameObject chain = scene.Add("Chain");
         CharacterController npc = Walker(chain, scene.Add("Ledge", null, new Vector3(0f, 0f, 3f)));
         npc.isGrounded = false;
-        StepManager manager = Chains.Play(scene, chain);
+        StepManager manager = scene.Chain(chain.GetComponents<Step>());
+        scene.Start();
+        manager.Play();
         scene.Run(0.5f);
         // Half of g times t squared, summed over 30 frames.
         Assert.Equal(-9.81f * 465f / 3600f, npc.transform.position.y, 2);
-        scene.Run(1f, () => !manager.playingSteps);
     }
 
     [Fact]
@@ -199,7 +217,9 @@ public class CameraActorTests
         relink.waypoint = gate;
         relink.nextWaypoint = pond;
         CharacterController npc = Walker(chain, gate.gameObject);
-        StepManager manager = Chains.Play(scene, chain);
+        StepManager manager = scene.Chain(chain.GetComponents<Step>());
+        scene.Start();
+        manager.Play();
         scene.Run(4f, () => !manager.playingSteps);
         Assert.False(manager.playingSteps);
         Assert.True(Vector3.Distance(pond.transform.position, npc.transform.position) < 0.2f);
@@ -214,40 +234,12 @@ public class CameraActorTests
             scene.Player();
             GameObject chain = scene.Add("Chain");
             chain.AddComponent<SceneStep>().nextScene = next;
-            StepManager manager = Chains.Play(scene, chain);
+            StepManager manager = scene.Chain(chain.GetComponents<Step>());
+            scene.Start();
+            manager.Play();
             scene.Run(1f, () => !manager.playingSteps);
             Assert.Equal(next == "" ? null : next, Application.loadedLevelName);
             Assert.Equal(next == "", Application.quitRequested);
         }
-    }
-}
-
-public static class Chains
-{
-    /// <summary>Links the steps on the object in the order they were added and adds its StepManager.</summary>
-    public static StepManager Link(GameObject chain)
-    {
-        Step[] steps = chain.GetComponents<Step>();
-        for (int i = 0; i + 1 < steps.Length; i++)
-        {
-            steps[i].nextStep = steps[i + 1];
-        }
-        StepManager manager = chain.AddComponent<StepManager>();
-        manager.initialStep = steps[0];
-        return manager;
-    }
-
-    /// <summary>Links the chain, starts the scene and plays the chain.</summary>
-    public static StepManager Play(Scene scene, GameObject chain)
-    {
-        StepManager manager = Link(chain);
-        scene.Start();
-        manager.Play();
-        return manager;
-    }
-
-    public static void Near(Vector3 expected, Vector3 actual, float within = 0.01f)
-    {
-        Assert.True(Vector3.Distance(expected, actual) < within, "expected " + expected + ", got " + actual);
     }
 }

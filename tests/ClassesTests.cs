@@ -20,7 +20,7 @@ public class ClassesTests
         DialogueStep line = scene.Add<DialogueStep>("Chain");
         line.dialogueClip = AudioClip.Create("Salve", 44100, 1, 44100, false);
         line.text = new[] { "Salve!" };
-        StepManager manager = Chain(line);
+        StepManager manager = scene.Chain(line);
         scene.Start();
         manager.Play();
         scene.Run(0.5f);
@@ -59,7 +59,7 @@ public class ClassesTests
         dark.targetFade = dark.fadeTime = 1f;
         clear.fadeTime = 0.5f;
         dark.waitUntilFaded = clear.waitUntilFaded = true;
-        StepManager manager = Chain(dark, clear);
+        StepManager manager = scene.Chain(dark, clear);
         scene.Start();
         manager.Play();
         float start = Time.time;
@@ -84,7 +84,7 @@ public class ClassesTests
         step.turnToTarget = scene.Add("Target", null, new Vector3(10f, 5f, 0f)).transform;
         step.emote = EmoteState.Point;
         step.turnSpeed = 90f;
-        StepManager manager = Chain(step);
+        StepManager manager = scene.Chain(step);
         scene.Start();
         manager.Play();
         scene.Run(0.5f);
@@ -105,17 +105,16 @@ public class ClassesTests
         hint.trackerManager = scene.Add<TrackerManager>("Trackers");
         GameObject prefabs = new GameObject("Prefabs");
         prefabs.SetActive(false);
-        Image image = scene.Add<Image>("Marker");
-        image.transform.parent = prefabs.transform;
+        Image image = scene.Add<Image>("Marker", prefabs.transform);
         HintTracker marker = image.gameObject.AddComponent<HintTracker>();
         marker.image = image;
         hint.trackerManager.trackerPrefab = marker;
         Transform[] targets = { scene.Add("Door", null, new Vector3(-2f, 1f, 20f)).transform, scene.Add("Key", null, new Vector3(2f, 1f, 20f)).transform };
-        HintTrigger show = Zone<HintTrigger>(scene, null, new Vector3(0f, 0f, 3f), 2f);
+        HintTrigger show = scene.Box<HintTrigger>(new Vector3(0f, 0f, 3f), 2f, true);
         show.hint = "Find the key";
         show.targets = targets;
-        Zone<HideHintTrigger>(scene, null, new Vector3(0f, 0f, 6f), 2f);
-        HintTrigger again = Zone<HintTrigger>(scene, null, new Vector3(0f, 0f, 9f), 2f);
+        scene.Box<HideHintTrigger>(new Vector3(0f, 0f, 6f), 2f, true);
+        HintTrigger again = scene.Box<HintTrigger>(new Vector3(0f, 0f, 9f), 2f, true);
         again.targets = new[] { targets[1] };
         scene.Start();
 
@@ -153,8 +152,8 @@ public class ClassesTests
         brat.currentNode = scene.Add<BratNodeV2>("Node", null, brat.transform.position);
         BratNodeV2 near = scene.Add<BratNodeV2>("Near", null, new Vector3(5f, 0f, 8f)), far = scene.Add<BratNodeV2>("Far", null, new Vector3(-5f, 0f, 18f));
         brat.currentNode.connectingNodes = new[] { near, far };
-        Zone<BratBubble>(scene, brat.transform, brat.transform.position, 12f);
-        Zone<BratCatchBubble>(scene, brat.transform, brat.transform.position, 2f);
+        scene.Box<BratBubble>(brat.transform.position, 12f, true, brat.transform);
+        scene.Box<BratCatchBubble>(brat.transform.position, 2f, true, brat.transform);
         scene.Start();
 
         rig.player.transform.position = new Vector3(0f, 0f, 4f);
@@ -192,27 +191,6 @@ public class ClassesTests
         Assert.Same(wall, undo.vpaintObject);
         Assert.Equal(new[] { Color.red, Color.blue }, undo.colors);
         Assert.Equal(new[] { 0.25f, 1f }, undo.transparency);
-    }
-
-    // Links the steps in turn under a manager on the first step's object.
-    private static StepManager Chain(params Step[] steps)
-    {
-        for (int i = 1; i < steps.Length; i++)
-        {
-            steps[i - 1].nextStep = steps[i];
-        }
-        StepManager manager = steps[0].gameObject.AddComponent<StepManager>();
-        manager.initialStep = steps[0];
-        return manager;
-    }
-
-    // A trigger box of the given size holding a T.
-    private static T Zone<T>(Scene scene, Transform parent, Vector3 position, float size) where T : Component
-    {
-        BoxCollider box = scene.Add<BoxCollider>(typeof(T).Name, parent, position);
-        box.isTrigger = true;
-        box.size = Vector3.one * size;
-        return box.gameObject.AddComponent<T>();
     }
 
     // The alpha of the last full-screen texture drawn.

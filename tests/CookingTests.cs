@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Pointing and Fire1 clicks through a camera, and step chains.</summary>
+/// <summary>Pointing and Fire1 clicks through a camera.</summary>
 public static class Mouse
 {
     public static void Point(Camera camera, Vector3 at)
@@ -16,14 +16,6 @@ public static class Mouse
         Point(camera, at);
         Input.ReleaseButton("Fire1");
         Engine.Frame(Scene.FrameTime);
-    }
-
-    /// <summary>A step on its own object, with the manager that plays it.</summary>
-    public static T Chain<T>(this Scene scene, string name) where T : Step
-    {
-        T step = scene.Add<T>(name);
-        step.gameObject.AddComponent<StepManager>().initialStep = step;
-        return step;
     }
 }
 
@@ -48,9 +40,9 @@ public class CookingTests
         mama.ovenPos = scene.Add("Oven View", null, At(30f)).transform;
         mama.recipePos = scene.Add("Recipe View", null, At(-4f) - Vector3.forward * 3f).transform;
         mama.spice = scene.Add<ParticleSystem>("Spice Dust");
-        CookingStep step = scene.Chain<CookingStep>("Enter Cooking");
+        CookingStep step = scene.Add<CookingStep>("Enter Cooking");
         step.cookCamera = cook.gameObject.AddComponent<cookCam>();
-        enter = step.GetComponent<StepManager>();
+        enter = scene.Chain(step);
         enter.lockPlayerMovement = false;
     }
 
@@ -76,9 +68,9 @@ public class CookingTests
     {
         CookingDone done = scene.Add<CookingDone>("Stove");
         done.placeCount = count;
-        ActivateGameObjectStep show = scene.Chain<ActivateGameObjectStep>("Steam Up");
+        ActivateGameObjectStep show = scene.Add<ActivateGameObjectStep>("Steam Up");
         show.gameObjects = new[] { scene.Add("Steam", done.transform) };
-        done.finishEvent = show.GetComponent<StepManager>();
+        done.finishEvent = scene.Chain(show);
         return show.gameObjects[0];
     }
 
@@ -143,10 +135,10 @@ public class CookingTests
         GameObject steam = Stove(1);
         meltingPot pot = Pot(3f, steam.transform.parent, "Roast", "Salt");
         pot.replacement = scene.Add("Stew");
-        CookingStep leave = scene.Chain<CookingStep>("Leave Cooking");
+        CookingStep leave = scene.Add<CookingStep>("Leave Cooking");
         leave.cookCamera = cook.GetComponent<cookCam>();
         leave.startCooking = false;
-        pot.step = leave.GetComponent<StepManager>();
+        pot.step = scene.Chain(leave);
         Thing("Salt", 5f, null, "spice").AddComponent<Renderer>();
         Cook(steam, pot.replacement, onion.replacement);
         Assert.True(cook.transform.position == mama.tablePos.position && !rig.camera.gameObject.activeSelf && !Screen.lockCursor);
@@ -191,7 +183,6 @@ public class CookingTests
         Click(pot);
         Assert.True(pot.replacement.activeSelf && !pot.gameObject.activeSelf);
         Assert.True(rig.camera.gameObject.activeSelf && !cook.gameObject.activeSelf && Screen.lockCursor);
-        scene.Run(1.1f);
     }
 
     [Fact]
@@ -201,7 +192,7 @@ public class CookingTests
         CookingIngredient carrot = Ingredient("Carrot", -1f);
         CookingIngredient bun = Ingredient("Bun", -3f);
         bun.gameObject.AddComponent<CookingOvenRoasting>();
-        scene.Add<CookingOven>("Oven", null, hand.position).gameObject.AddComponent<BoxCollider>().isTrigger = true;
+        scene.Box<CookingOven>(hand.position, 1f, true);
         GameObject steam = Stove(2);
         meltingPot pot = Pot(1f, steam.transform.parent, "Carrot");
         pot.resultantName = "Soup";
@@ -241,8 +232,7 @@ public class CookingTests
     {
         scene = new Scene();
         rig = scene.Player();
-        CookCamActivator activator = scene.Add<CookCamActivator>("Table Trigger");
-        activator.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+        CookCamActivator activator = scene.Box<CookCamActivator>(Vector3.zero, 1f, true);
         GameObject puzzleCam = activator.puzzleCam = scene.Add("Puzzle Camera");
         scene.Start();
         puzzleCam.SetActive(false);

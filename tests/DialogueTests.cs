@@ -9,11 +9,6 @@ public class DialogueTests
         return AudioClip.Create(name, (int)(seconds * 100), 1, 100, false);
     }
 
-    static float RunToEnd(StepManager chain, float alreadyRun = 0f)
-    {
-        return StepTimingTests.RunToEnd(chain, alreadyRun);
-    }
-
     static int Heard(AudioClip clip)
     {
         return AudioSource.played.Count(c => c == clip);
@@ -114,18 +109,6 @@ public class DialogueTests
         Assert.Equal(0, AudioSource.played.Count(c => c.name == "theme"));
     }
 
-    // A chain of the given steps, played by a manager, for the player rig of the scene.
-    static StepManager Chain(Scene scene, params Step[] steps)
-    {
-        StepManager manager = scene.Add<StepManager>("Chain");
-        for (int i = 0; i + 1 < steps.Length; i++)
-        {
-            steps[i].nextStep = steps[i + 1];
-        }
-        manager.initialStep = steps[0];
-        return manager;
-    }
-
     // A step that switches on a marker, to tell where the chain went on.
     static ActivateGameObjectStep Branch(Scene scene)
     {
@@ -160,7 +143,7 @@ public class DialogueTests
         step.text = "Press any key";
         step.backgroundSprite = scene.Add<UISprite>("Background", step.transform);
         step.textLabel = scene.Add<UILabel>("Text", step.transform);
-        StepManager chain = Chain(scene, step);
+        StepManager chain = scene.Chain(step);
         DialogueBox box = ShownBox(scene);
         UILabel text = step.textLabel;
         Assert.False(text.gameObject.activeSelf);
@@ -178,7 +161,7 @@ public class DialogueTests
         Assert.True(StepManager.IsPlaying);
         scene.Press(KeyCode.Return);
         Assert.InRange(text.alpha, 0.8f, 1f);
-        Assert.InRange(RunToEnd(chain), 0.4f, 0.55f);
+        Assert.InRange(scene.RunToEnd(chain), 0.4f, 0.55f);
         Assert.False(text.gameObject.activeSelf);
     }
 
@@ -191,7 +174,7 @@ public class DialogueTests
         step.objectionLabel = scene.Add<UILabel>("Objection Label", step.transform);
         step.objectionSound = Clip("objection");
         Step next = Branch(scene);
-        StepManager chain = Chain(scene, step, next);
+        StepManager chain = scene.Chain(step, next);
         DialogueBox box = ShownBox(scene);
 
         chain.Play();
@@ -199,7 +182,7 @@ public class DialogueTests
         Assert.Equal(1, Heard(step.objectionSound));
         Assert.Equal("", box.dialogueLabel.text);
         Assert.Equal(-400f, box.transform.position.y);
-        Assert.InRange(RunToEnd(chain), 0.98f, 1.05f);
+        Assert.InRange(scene.RunToEnd(chain), 0.98f, 1.05f);
         Assert.Equal(0f, step.objectionLabel.alpha);
         Assert.True(Taken(next));
     }
@@ -239,7 +222,7 @@ public class DialogueTests
     {
         Scene scene = new Scene();
         TestimonyStep step = Testimony(scene);
-        StepManager chain = Chain(scene, step);
+        StepManager chain = scene.Chain(step);
         scene.Start();
         UILabel line = step.dialogueBox.dialogueLabel;
         UISprite indicator = step.testimonyIndicators[0];
@@ -258,7 +241,7 @@ public class DialogueTests
         Assert.Equal(1, Heard(step.objectionSound));
         Assert.False(step.musicPlayer.IsPlaying);
         Assert.False(indicator.gameObject.activeSelf);
-        Assert.InRange(RunToEnd(chain), 0.95f, 1.05f);
+        Assert.InRange(scene.RunToEnd(chain), 0.95f, 1.05f);
         Assert.Equal(0f, step.objectionLabel.alpha);
         Assert.True(Taken(step.objectionSteps[1]));
         Assert.False(Taken(step.objectionSteps[0]));
@@ -269,13 +252,13 @@ public class DialogueTests
     {
         Scene scene = new Scene();
         TestimonyStep step = Testimony(scene);
-        StepManager chain = Chain(scene, step);
+        StepManager chain = scene.Chain(step);
         scene.Start();
 
         chain.Play();
         Assert.Equal("One.", Page(scene, step, KeyCode.LeftArrow));
         Assert.Equal("One.", Page(scene, step, KeyCode.Space));
-        RunToEnd(chain);
+        scene.RunToEnd(chain);
         scene.Run(0.1f);
         Assert.Equal(1, Heard(step.objectionMusic[0]));
         Assert.True(Taken(step.objectionSteps[0]));
@@ -284,14 +267,13 @@ public class DialogueTests
         Assert.Equal("Two.", Page(scene, step, KeyCode.RightArrow));
         Assert.Equal("Three.", Page(scene, step, KeyCode.RightArrow));
         Assert.Equal("Three.", Page(scene, step, KeyCode.Space));
-        RunToEnd(chain);
+        scene.RunToEnd(chain);
         scene.Run(0.1f);
         Assert.Equal(1, Heard(step.objectionMusic[2]));
         Assert.True(Taken(step.objectionSteps[2]));
 
         chain.Play();
         Assert.Equal("One.", Page(scene, step, KeyCode.Space));
-        RunToEnd(chain);
     }
 
     [Fact]
@@ -308,7 +290,7 @@ public class DialogueTests
             scene.Add<UILabel>("Label", step.choiceButtons[i].transform);
         }
         step.choiceSteps = new Step[] { Branch(scene), Branch(scene) };
-        StepManager chain = Chain(scene, step);
+        StepManager chain = scene.Chain(step);
         scene.Start();
         GameObject second = step.choiceButtons[1].gameObject;
         Assert.False(second.activeSelf);
@@ -319,7 +301,7 @@ public class DialogueTests
         Assert.False(Screen.lockCursor);
         second.SendMessage("OnClick");
         step.choiceButtons[0].SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
-        RunToEnd(chain);
+        scene.RunToEnd(chain);
         Assert.False(second.activeSelf);
         Assert.True(Screen.lockCursor);
         Assert.True(Taken(step.choiceSteps[1]));
@@ -344,7 +326,7 @@ public class DialogueTests
         step.background = scene.Add<UISprite>("Background", step.transform);
         step.choiceSteps = new Step[16];
         step.choiceSteps[5] = Branch(scene);
-        StepManager chain = Chain(scene, step);
+        StepManager chain = scene.Chain(step);
         DialogueBox box = Box(scene);
         scene.Start();
         GameObject button = step.choiceButton.gameObject;
@@ -363,7 +345,7 @@ public class DialogueTests
         Assert.True(button.activeSelf);
         step.choiceCheckboxes[2].isChecked = true;
         button.SendMessage("OnClick");
-        RunToEnd(chain);
+        scene.RunToEnd(chain);
         Assert.False(button.activeSelf);
         Assert.False(step.choiceCheckboxes[0].gameObject.activeSelf);
         Assert.True(Taken(step.choiceSteps[5]));
@@ -395,7 +377,7 @@ public class DialogueTests
         lines.buffer = 0.5f;
         DialogueStep after = Dialogue(scene, 1f, "After", "Later");
         after.waitUntilFinished = false;
-        StepManager chain = Chain(scene, SnackBar(scene, subtitles, true), lines, SnackBar(scene, subtitles, false), after);
+        StepManager chain = scene.Chain(SnackBar(scene, subtitles, true), lines, SnackBar(scene, subtitles, false), after);
         scene.Start();
         UILabel text = subtitles.text;
 
@@ -414,7 +396,7 @@ public class DialogueTests
         Assert.Equal("Three", text.text);
         scene.Run(1f);
         Assert.False(text.gameObject.activeSelf);
-        Assert.InRange(RunToEnd(chain, 3.1f), 3.48f, 3.55f);
+        Assert.InRange(scene.RunToEnd(chain, 3.1f), 3.48f, 3.55f);
         Assert.Equal("After", text.text);
         scene.Run(0.6f);
         Assert.Equal("Later", text.text);
@@ -432,13 +414,13 @@ public class DialogueTests
         Subtitles(scene);
         DialogueStep step = Dialogue(scene, 5f, "Hello");
         step.dialogueClip = Clip("voice", 2f);
-        StepManager chain = Chain(scene, step);
+        StepManager chain = scene.Chain(step);
         scene.Start();
 
         chain.Play();
         Assert.Equal(1, Heard(step.dialogueClip));
         Assert.True(GameObject.Find("Dialogue Player").audio.isPlaying);
-        Assert.InRange(RunToEnd(chain), 1.98f, 2.05f);
+        Assert.InRange(scene.RunToEnd(chain), 1.98f, 2.05f);
     }
 
     [Fact]
@@ -456,7 +438,7 @@ public class DialogueTests
         step.turnToTarget = rig.camera.transform;
         step.lookAtSpeaker = true;
         step.totalLookAtTime = 1f;
-        StepManager chain = Chain(scene, step);
+        StepManager chain = scene.Chain(step);
         scene.Start();
         Transform body = rig.player.transform;
 
@@ -472,7 +454,7 @@ public class DialogueTests
         Assert.InRange(body.eulerAngles.y, 44.9f, 45.1f);
         Assert.InRange(rig.camera.transform.eulerAngles.x, 349f, 350f);
         Assert.InRange(rig.camera.transform.eulerAngles.y, 44.9f, 45.1f);
-        Assert.InRange(RunToEnd(chain, 1.05f), 1.73f, 1.8f);
+        Assert.InRange(scene.RunToEnd(chain, 1.05f), 1.73f, 1.8f);
     }
 
     // Moves the mouse for one frame.
@@ -498,7 +480,7 @@ public class DialogueTests
         GameObject label = scene.Add("Take That", step.transform);
         step.takeThatLabel = label.AddComponent<UILabel>();
         step.takeThatSound = Clip("take that");
-        StepManager chain = Chain(scene, step);
+        StepManager chain = scene.Chain(step);
         scene.Start();
 
         rig.player.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
@@ -513,7 +495,7 @@ public class DialogueTests
         scene.Press(KeyCode.Mouse0);
         Assert.True(label.activeSelf);
         Assert.Equal(1, Heard(step.takeThatSound));
-        Assert.InRange(RunToEnd(chain), 0.95f, 1f);
+        Assert.InRange(scene.RunToEnd(chain), 0.95f, 1f);
         Assert.False(label.activeSelf);
         Assert.False(Screen.lockCursor);
     }
@@ -536,7 +518,7 @@ public class DialogueTests
         step.rightCameraRotation = scene.Add("Right").transform;
         step.rightCameraRotation.rotation = Quaternion.Euler(0f, 10f, 0f);
         step.totalShakeTime = 0.4f;
-        StepManager chain = Chain(scene, step);
+        StepManager chain = scene.Chain(step);
         scene.Start();
 
         chain.Play();
@@ -548,7 +530,7 @@ public class DialogueTests
         scene.Run(0.6f);
         Assert.True(chain.playingSteps);
         scene.Press(KeyCode.E);
-        Assert.InRange(RunToEnd(chain), 0.45f, 0.52f);
+        Assert.InRange(scene.RunToEnd(chain), 0.45f, 0.52f);
         Assert.True(Quaternion.Angle(cam.rotation, Quaternion.identity) < 0.01f);
         scene.Run(1.1f);
         Assert.Equal(0f, prompt.alpha);

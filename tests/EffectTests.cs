@@ -71,7 +71,7 @@ public class EffectTests
         scene.Player();
         EnableMotionBlurStep step = scene.Add<EnableMotionBlurStep>("Chain");
         step.blur = scene.Add<MotionBlur>("Camera");
-        StepManager chain = EnemyTests.Chain(step);
+        StepManager chain = scene.Chain(step);
         scene.Start();
         chain.Play();
         scene.Run(0.1f);

@@ -8,23 +8,12 @@ public class EnemyTests
         return new Vector3(x, 0f, z);
     }
 
-    internal static StepManager Chain(params Step[] steps)
-    {
-        for (int i = 1; i < steps.Length; i++)
-        {
-            steps[i - 1].nextStep = steps[i];
-        }
-        StepManager chain = steps[0].gameObject.AddComponent<StepManager>();
-        chain.initialStep = steps[0];
-        return chain;
-    }
-
     static StepManager CatchEvent(Scene scene)
     {
         ActivateGameObjectStep show = scene.Add<ActivateGameObjectStep>("Catch");
         show.gameObjects = new[] { scene.Add("Caught", show.transform) };
         show.gameObjects[0].SetActive(false);
-        return Chain(show);
+        return scene.Chain(show);
     }
 
     static bool Shown(StepManager catchEvent)
@@ -40,14 +29,6 @@ public class EnemyTests
         ai.guardPoint = scene.Add("Guard").transform;
         ai.guardPoint.rotation = Quaternion.Euler(0f, 90f, 0f);
         return ai;
-    }
-
-    static T Trigger<T>(Scene scene, Transform parent, Vector3 position, float size) where T : Component
-    {
-        BoxCollider box = scene.Add<BoxCollider>("Trigger", parent, position);
-        box.isTrigger = true;
-        box.size = Vector3.one * size;
-        return box.gameObject.AddComponent<T>();
     }
 
     [Fact]
@@ -130,7 +111,7 @@ public class EnemyTests
         ai.guardPoint.position = At(50f, 0f);
         MinotaurAIStep step = scene.Add<MinotaurAIStep>("Chain");
         step.minotaurAI = ai;
-        StepManager chain = Chain(step);
+        StepManager chain = scene.Chain(step);
         scene.Start();
         ai.startChase();
         scene.Run(1f);
@@ -159,8 +140,8 @@ public class EnemyTests
         ai.player = player;
         ai.catchEvent = CatchEvent(scene);
         ai.waitPointPartTwo = scene.Add("Part Two", null, At(50f, 0f)).transform;
-        Trigger<ChaseStartTrigger>(scene, null, At(0f, 10f), 2f).hermaphrodite = ai;
-        Trigger<PartTwoTrigger>(scene, null, At(0f, -20f), 2f).hermaphrodite = ai;
+        scene.Box<ChaseStartTrigger>(At(0f, 10f), 2f, true).hermaphrodite = ai;
+        scene.Box<PartTwoTrigger>(At(0f, -20f), 2f, true).hermaphrodite = ai;
         scene.Start();
         player.position = At(0f, 10f);
         scene.Run(1f);
@@ -196,7 +177,7 @@ public class EnemyTests
         effect.totalTime = 2f;
         NavMeshAgentStep off = place.gameObject.AddComponent<NavMeshAgentStep>();
         off.navMeshAgent = agent;
-        StepManager chain = Chain(place, effect, off);
+        StepManager chain = scene.Chain(place, effect, off);
         scene.Start();
         chain.Play();
         scene.Run(1f);
@@ -221,8 +202,8 @@ public class EnemyTests
         chase.enemyScript = brat.AddComponent<NPC>();
         chase.navAgent = brat.AddComponent<NavMeshAgent>();
         chase.childAI = brat.AddComponent<BratChildV2>();
-        chase.bubble = Trigger<BratBubble>(scene, brat.transform, Vector3.zero, 6f);
-        chase.catchBubble = Trigger<BratCatchBubble>(scene, brat.transform, Vector3.zero, 1f);
+        chase.bubble = scene.Box<BratBubble>(Vector3.zero, 6f, true, brat.transform);
+        chase.catchBubble = scene.Box<BratCatchBubble>(Vector3.zero, 1f, true, brat.transform);
         chase.navAgent.enabled = chase.childAI.enabled = chase.bubble.enabled = chase.catchBubble.enabled = false;
         BratNodeV2 here = chase.childAI.currentNode = scene.Add<BratNodeV2>("Here");
         here.connectingNodes = new[] { scene.Add<BratNodeV2>("Left", null, At(-10f, 0f)) };

@@ -5,23 +5,15 @@ using Xunit;
 
 public class HintPopupTests
 {
-    // A UI object: its graphic (and RectTransform) first, then its place in the hierarchy.
-    public static T UI<T>(string name, Transform parent) where T : Component
-    {
-        T made = new GameObject(name).AddComponent<T>();
-        made.transform.parent = parent;
-        return made;
-    }
-
     // The hint display, its HintTracker prefab (image at alpha 0.8) kept out of play.
     static Hint MakeHint(Scene scene)
     {
         Hint hint = scene.Add<Hint>("Hint");
-        hint.hintText = UI<Text>("Hint Text", hint.transform);
+        hint.hintText = scene.Add<Text>("Hint Text", hint.transform);
         hint.trackerManager = scene.Add<TrackerManager>("Trackers", hint.transform);
         GameObject prefabs = new GameObject("Prefabs");
         prefabs.SetActive(false);
-        Image image = UI<Image>("HintTracker", prefabs.transform);
+        Image image = scene.Add<Image>("HintTracker", prefabs.transform);
         image.color = new Color(1f, 1f, 1f, 0.8f);
         HintTracker prefab = image.gameObject.AddComponent<HintTracker>();
         prefab.image = image;
@@ -36,40 +28,20 @@ public class HintPopupTests
         return hint.trackerManager.GetComponentsInChildren<Image>().Where(i => i.transform.position == spot).Select(i => i.color.a).DefaultIfEmpty(0f).Max();
     }
 
-    static T Trigger<T>(Scene scene, Vector3 position) where T : Component
-    {
-        GameObject go = scene.Add("Trigger", null, position);
-        go.AddComponent<BoxCollider>().isTrigger = true;
-        return go.AddComponent<T>();
-    }
-
-    // Adds a step to the chain, after its last one.
-    public static T Then<T>(StepManager chain) where T : Step
-    {
-        T step = chain.gameObject.AddComponent<T>();
-        Step[] steps = chain.GetComponents<Step>();
-        chain.initialStep = steps[0];
-        if (steps.Length > 1)
-        {
-            steps[steps.Length - 2].nextStep = step;
-        }
-        return step;
-    }
-
     [Fact]
     public void TimedAndCountedTriggersShowLaterThenHideTriggerFadesOut()
     {
         Scene scene = new Scene();
         PlayerRig rig = scene.Player();
         Hint hint = MakeHint(scene);
-        HintTrigger timed = Trigger<HintTrigger>(scene, Vector3.zero);
+        HintTrigger timed = scene.Box<HintTrigger>(Vector3.zero, 1f, true);
         timed.hint = "Look up";
         timed.time = 1f;
         timed.disableOnTrigger = true;
-        HintTrigger counted = Trigger<HintTrigger>(scene, new Vector3(10f, 0f, 0f));
+        HintTrigger counted = scene.Box<HintTrigger>(new Vector3(10f, 0f, 0f), 1f, true);
         counted.hint = "Find two shards";
         counted.count = 2;
-        Trigger<HideHintTrigger>(scene, new Vector3(20f, 0f, 0f));
+        scene.Box<HideHintTrigger>(new Vector3(20f, 0f, 0f), 1f, true);
         scene.Start();
 
         scene.Run(0.9f);
@@ -103,16 +75,17 @@ public class HintPopupTests
         Transform a = scene.Add("A", null, new Vector3(-2f, 1f, 5f)).transform;
         Transform b = scene.Add("B", null, new Vector3(0f, 1f, 5f)).transform;
         Transform c = scene.Add("C", null, new Vector3(2f, 1f, 5f)).transform;
-        StepManager manager = scene.Add<StepManager>("Chain");
-        ShowHintStep show = Then<ShowHintStep>(manager);
+        GameObject chain = scene.Add("Chain");
+        ShowHintStep show = chain.AddComponent<ShowHintStep>();
         show.hint = "Pick one";
         show.targets = new[] { a, b };
-        Then<WaitStep>(manager).totalTime = 1f;
-        Then<TrackHintTargetsStep>(manager).targets = new[] { b, c };
-        Then<WaitStep>(manager).totalTime = 1f;
-        Then<HideTrackerStep>(manager).target = c;
-        Then<WaitStep>(manager).totalTime = 1f;
-        Then<HideHintStep>(manager);
+        chain.AddComponent<WaitStep>().totalTime = 1f;
+        chain.AddComponent<TrackHintTargetsStep>().targets = new[] { b, c };
+        chain.AddComponent<WaitStep>().totalTime = 1f;
+        chain.AddComponent<HideTrackerStep>().target = c;
+        chain.AddComponent<WaitStep>().totalTime = 1f;
+        chain.AddComponent<HideHintStep>();
+        StepManager manager = scene.Chain(chain.GetComponents<Step>());
         scene.Start();
 
         manager.Play();
@@ -167,16 +140,17 @@ public class HintPopupTests
         prompt.sprites = new[] { scene.Add<UISprite>("Icon", prompt.transform) };
         prompt.labels = new[] { scene.Add<UILabel>("Line 1", prompt.transform), scene.Add<UILabel>("Line 2", prompt.transform) };
         prompt.labels[1].text = "to open";
-        StepManager manager = scene.Add<StepManager>("Chain");
-        GUIPromptStep on = Then<GUIPromptStep>(manager);
+        GameObject chain = scene.Add("Chain");
+        GUIPromptStep on = chain.AddComponent<GUIPromptStep>();
         on.guiPrompt = prompt;
         on.isDisplaying = true;
         on.promptText = new[] { "Press E", "", "dropped" };
         on.target = door;
-        Then<WaitStep>(manager).totalTime = 1.5f;
-        GUIPromptStep off = Then<GUIPromptStep>(manager);
+        chain.AddComponent<WaitStep>().totalTime = 1.5f;
+        GUIPromptStep off = chain.AddComponent<GUIPromptStep>();
         off.guiPrompt = prompt;
         off.target = door;
+        StepManager manager = scene.Chain(chain.GetComponents<Step>());
         scene.Start();
 
         manager.Play();
@@ -229,9 +203,9 @@ public class HintPopupTests
     {
         Scene scene = new Scene();
         Popup popup = scene.Add<Popup>("Popup");
-        popup.popupBackground = UI<Image>("Background", popup.transform);
+        popup.popupBackground = scene.Add<Image>("Background", popup.transform);
         popup.popupBackground.rectTransform.sizeDelta = new Vector2(300f, 100f);
-        popup.popupText = UI<Text>("Text", popup.transform);
+        popup.popupText = scene.Add<Text>("Text", popup.transform);
         popup.popupText.rectTransform.sizeDelta = new Vector2(260f, 60f);
         popup.delayTimer = new Timer(0.5f);
         int finished = 0;

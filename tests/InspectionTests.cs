@@ -52,9 +52,9 @@ public class InspectionTests
         Engine.Frame(Scene.FrameTime);
     }
 
-    static void Send(StepManager chain, InspectionModeTutorial target, string message)
+    static void Send(GameObject chain, InspectionModeTutorial target, string message)
     {
-        SendMessageStep step = HintPopupTests.Then<SendMessageStep>(chain);
+        SendMessageStep step = chain.AddComponent<SendMessageStep>();
         step.messageTarget = target.gameObject;
         step.message = message;
     }
@@ -126,8 +126,9 @@ public class InspectionTests
         Scene scene = new Scene();
         PlayerRig rig = scene.Player();
         InspectionDisplay display = MakeDisplay(scene, rig);
-        StepManager manager = scene.Add<StepManager>("Chain");
-        HintPopupTests.Then<WaitStep>(manager).totalTime = 1f;
+        WaitStep wait = scene.Add<WaitStep>("Chain");
+        wait.totalTime = 1f;
+        StepManager manager = scene.Chain(wait);
         scene.Start();
         scene.Press(KeyCode.Tab);
         scene.Run(0.3f);
@@ -159,15 +160,16 @@ public class InspectionTests
         tutorial.tutorialTwoText2 = "to read";
         tutorial.tutorialThreeText1 = "Tab";
         tutorial.tutorialThreeText2 = "to leave";
-        StepManager manager = scene.Add<StepManager>("Chain");
-        Send(manager, tutorial, "TutorialOne");
-        HintPopupTests.Then<WaitStep>(manager).totalTime = 1f;
-        Send(manager, tutorial, "TutorialTwo");
-        Send(manager, tutorial, "ActivateInspectionMode");
-        HintPopupTests.Then<WaitStep>(manager).totalTime = 1f;
-        Send(manager, tutorial, "TutorialThree");
-        HintPopupTests.Then<WaitStep>(manager).totalTime = 1f;
-        Send(manager, tutorial, "DeactivateInspectionMode");
+        GameObject chain = scene.Add("Chain");
+        Send(chain, tutorial, "TutorialOne");
+        chain.AddComponent<WaitStep>().totalTime = 1f;
+        Send(chain, tutorial, "TutorialTwo");
+        Send(chain, tutorial, "ActivateInspectionMode");
+        chain.AddComponent<WaitStep>().totalTime = 1f;
+        Send(chain, tutorial, "TutorialThree");
+        chain.AddComponent<WaitStep>().totalTime = 1f;
+        Send(chain, tutorial, "DeactivateInspectionMode");
+        StepManager manager = scene.Chain(chain.GetComponents<Step>());
         scene.Start();
 
         manager.Play();
@@ -201,9 +203,7 @@ public class InspectionTests
     {
         Scene scene = new Scene();
         PlayerRig rig = scene.Player();
-        GameObject area = scene.Add("WASD Area", null, new Vector3(10f, 0f, 0f));
-        area.AddComponent<BoxCollider>().isTrigger = true;
-        WASDTutorial wasd = area.AddComponent<WASDTutorial>();
+        WASDTutorial wasd = scene.Box<WASDTutorial>(new Vector3(10f, 0f, 0f), 1f, true);
         wasd.icon1 = scene.Add<UISprite>("W Icon");
         wasd.icon2 = scene.Add<UISprite>("S Icon");
         wasd.fadeDuration = 0.5f;
@@ -215,7 +215,7 @@ public class InspectionTests
         scene.Run(2.1f);
         Assert.Empty(GUI.drawn);
 
-        rig.player.transform.position = area.transform.position;
+        rig.player.transform.position = wasd.transform.position;
         scene.Run(0.25f);
         Assert.InRange(wasd.icon1.alpha, 0.4f, 0.6f);
         scene.Run(0.3f);

@@ -5,34 +5,16 @@ namespace PlayerJobs;
 
 static class PlayerBuild
 {
-    // A chain of one step, wired as a scene has it.
-    public static T Chain<T>(this Scene scene, out StepManager manager) where T : Step
-    {
-        GameObject go = scene.Add("Chain");
-        manager = go.AddComponent<StepManager>();
-        T step = go.AddComponent<T>();
-        manager.initialStep = step;
-        return step;
-    }
-
     // A chain that adds one to the returned counter each time it plays.
     public static Counter Counted(this Scene scene, out StepManager manager)
     {
         Counter counter = scene.Add<Counter>("Counter");
-        SendMessageStep send = scene.Chain<SendMessageStep>(out manager);
+        SendMessageStep send = scene.Add<SendMessageStep>("Chain");
         send.messageTarget = counter.gameObject;
         send.message = "Add";
         send.messageValue = 1f;
+        manager = scene.Chain(send);
         return counter;
-    }
-
-    public static T Box<T>(this Scene scene, Vector3 position, float size, bool trigger = false) where T : Component
-    {
-        T component = scene.Add<T>(typeof(T).Name, null, position);
-        BoxCollider box = component.gameObject.AddComponent<BoxCollider>();
-        box.size = Vector3.one * size;
-        box.isTrigger = trigger;
-        return component;
     }
 
     public static void Place(this PlayerRig rig, float x, float z = 0f)
@@ -54,9 +36,9 @@ public class PlayerItemTests
     {
         Scene scene = new Scene();
         PlayerRig rig = scene.Player();
-        StepManager lockFeet, lockHead;
-        scene.Chain<LockPlayerStep>(out lockFeet).lockHead = false;
-        scene.Chain<LockPlayerStep>(out lockHead).lockMovement = false;
+        LockPlayerStep feetOnly = scene.Add<LockPlayerStep>("Chain"), headOnly = scene.Add<LockPlayerStep>("Chain");
+        feetOnly.lockHead = headOnly.lockMovement = false;
+        StepManager lockFeet = scene.Chain(feetOnly), lockHead = scene.Chain(headOnly);
         lockFeet.lockPlayerMovement = lockFeet.lockPlayerHead = lockHead.lockPlayerMovement = lockHead.lockPlayerHead = false;
         scene.Start();
         Input.SetAxis("Vertical", 1f);
@@ -78,9 +60,10 @@ public class PlayerItemTests
     {
         Scene scene = new Scene();
         PlayerRig rig = scene.Player();
-        StepManager chain;
-        scene.Chain<MovementSpeedStep>(out chain).characterMotor = rig.motor;
-        chain.initialStep.GetComponent<MovementSpeedStep>().speed = 6f;
+        MovementSpeedStep speed = scene.Add<MovementSpeedStep>("Chain");
+        speed.characterMotor = rig.motor;
+        speed.speed = 6f;
+        StepManager chain = scene.Chain(speed);
         scene.Start();
         chain.Play();
         scene.Run(0.1f);
@@ -123,8 +106,9 @@ public class PlayerItemTests
     {
         Scene scene = new Scene();
         PlayerRig rig = scene.Player();
-        StepManager chain;
-        scene.Chain<CharacterControllerActivateStep>(out chain).characterController = rig.controller;
+        CharacterControllerActivateStep stop = scene.Add<CharacterControllerActivateStep>("Chain");
+        stop.characterController = rig.controller;
+        StepManager chain = scene.Chain(stop);
         scene.Start();
         chain.Play();
         scene.Run(0.1f);
@@ -138,10 +122,10 @@ public class PlayerItemTests
     {
         Scene scene = new Scene();
         PlayerRig rig = scene.Player();
-        Item cup = scene.Box<Item>(new Vector3(0f, 0.8f, 0.6f), 0.2f);
+        Item cup = scene.Box<Item>(new Vector3(0f, 0.8f, 0.6f), 0.2f, false);
         cup.itemName = "Cup";
-        cup.itemDestination = scene.Box<ItemDestination>(new Vector3(4f, 0.8f, 0.6f), 0.2f);
-        ItemDestination other = scene.Box<ItemDestination>(new Vector3(2f, 0.8f, 0.6f), 0.2f);
+        cup.itemDestination = scene.Box<ItemDestination>(new Vector3(4f, 0.8f, 0.6f), 0.2f, false);
+        ItemDestination other = scene.Box<ItemDestination>(new Vector3(2f, 0.8f, 0.6f), 0.2f, false);
         Counter pickedUp = scene.Counted(out cup.pickUpStepManager), placed = scene.Counted(out cup.triggeredStepManager);
         scene.Start();
         scene.Run(1f);
@@ -176,12 +160,12 @@ public class PlayerItemTests
     {
         Scene scene = new Scene();
         PlayerRig rig = scene.Player();
-        Item cup = scene.Box<Item>(new Vector3(0f, 0.8f, 0.6f), 0.2f);
-        StepManager forbid, allow;
-        scene.Chain<ItemStep>(out forbid).item = cup;
-        forbid.initialStep.GetComponent<ItemStep>().canPickUp = false;
-        forbid.playingSteps = true;
-        scene.Chain<ItemStep>(out allow).item = cup;
+        Item cup = scene.Box<Item>(new Vector3(0f, 0.8f, 0.6f), 0.2f, false);
+        ItemStep forbidding = scene.Add<ItemStep>("Chain"), allowing = scene.Add<ItemStep>("Chain");
+        forbidding.item = allowing.item = cup;
+        forbidding.canPickUp = false;
+        scene.Chain(forbidding).playingSteps = true;
+        StepManager allow = scene.Chain(allowing);
         scene.Start();
         scene.Press(KeyCode.Mouse0);
         Assert.Equal("", rig.PromptText);
@@ -198,14 +182,14 @@ public class PlayerItemTests
     {
         Scene scene = new Scene();
         PlayerRig rig = scene.Player();
-        NPC npc = scene.Box<NPC>(new Vector3(0f, 0.8f, 0.6f), 0.2f);
+        NPC npc = scene.Box<NPC>(new Vector3(0f, 0.8f, 0.6f), 0.2f, false);
         npc.prompt = "Talk";
         StepManager first, second, given;
         Counter firstCount = scene.Counted(out first), secondCount = scene.Counted(out second), givenCount = scene.Counted(out given);
         npc.events = new[] { first, second };
         npc.eventIndex = 1;
-        Item cup = scene.Box<Item>(new Vector3(3f, 0.8f, 0.6f), 0.2f);
-        cup.itemDestination = scene.Box<ItemDestination>(new Vector3(6f, 0.8f, 0.6f), 0.2f);
+        Item cup = scene.Box<Item>(new Vector3(3f, 0.8f, 0.6f), 0.2f, false);
+        cup.itemDestination = scene.Box<ItemDestination>(new Vector3(6f, 0.8f, 0.6f), 0.2f, false);
         npc.items = new[] { cup };
         npc.itemEvents = new[] { given };
         npc.takeItem = new[] { true };
@@ -227,12 +211,12 @@ public class PlayerItemTests
     {
         Scene scene = new Scene();
         PlayerRig rig = scene.Player(new Vector3(3f, 0f, 0f));
-        NPC npc = scene.Box<NPC>(new Vector3(0f, 0.8f, 0.6f), 0.2f);
+        NPC npc = scene.Box<NPC>(new Vector3(0f, 0.8f, 0.6f), 0.2f, false);
         StepManager talk, given;
         Counter talked = scene.Counted(out talk), gave = scene.Counted(out given);
         npc.events = new[] { talk };
-        Item cup = scene.Box<Item>(new Vector3(3f, 0.8f, 0.6f), 0.2f);
-        npc.items = new[] { scene.Box<Item>(new Vector3(9f, 0f, 0f), 0.2f), cup };
+        Item cup = scene.Box<Item>(new Vector3(3f, 0.8f, 0.6f), 0.2f, false);
+        npc.items = new[] { scene.Box<Item>(new Vector3(9f, 0f, 0f), 0.2f, false), cup };
         npc.itemEvents = new[] { talk, given };
         npc.takeItem = new[] { true, false };
         scene.Start();
@@ -248,17 +232,18 @@ public class PlayerItemTests
     {
         Scene scene = new Scene();
         PlayerRig rig = scene.Player();
-        NPC npc = scene.Box<NPC>(new Vector3(0f, 0.8f, 0.6f), 0.2f);
+        NPC npc = scene.Box<NPC>(new Vector3(0f, 0.8f, 0.6f), 0.2f, false);
         npc.prompt = "Talk";
         npc.canInteract = false;
-        StepManager first, second, wake, mute;
+        StepManager first, second;
         Counter firstCount = scene.Counted(out first), secondCount = scene.Counted(out second);
         npc.events = new[] { first, second };
-        NPCEventIndexStep set = scene.Chain<NPCEventIndexStep>(out wake);
+        NPCEventIndexStep set = scene.Add<NPCEventIndexStep>("Chain"), silence = scene.Add<NPCEventIndexStep>("Chain");
         set.npcs = new[] { npc };
         set.eventIndexes = new[] { 7 };
-        scene.Chain<NPCEventIndexStep>(out mute).npcs = new[] { npc };
-        mute.initialStep.GetComponent<NPCEventIndexStep>().canInteract = false;
+        silence.npcs = new[] { npc };
+        silence.canInteract = false;
+        StepManager wake = scene.Chain(set), mute = scene.Chain(silence);
         scene.Start();
         scene.Press(KeyCode.E);
         Assert.Equal("", rig.PromptText);

@@ -50,30 +50,29 @@ public class PotPuzzleTests
         TrackerManager trackers = hint.trackerManager = hint.gameObject.AddComponent<TrackerManager>();
         GameObject prefabs = new GameObject("Prefabs");
         prefabs.SetActive(false);
-        Image image = new GameObject("Tracker").AddComponent<Image>();
-        image.transform.parent = prefabs.transform;
+        Image image = scene.Add<Image>("Tracker", prefabs.transform);
         image.gameObject.AddComponent<HintTracker>().image = image;
         trackers.trackerPrefab = image.GetComponent<HintTracker>();
         NPC bibulus = puzzle.startNPC = scene.Add<NPC>("Bibulus", null, new Vector3(0f, 0.8f, 9.2f));
         bibulus.gameObject.AddComponent<BoxCollider>();
         bibulus.canInteract = false;
         Transform objective = scene.Add("ObjectiveTarget", bibulus.transform, new Vector3(0f, 2f, 9.2f)).transform;
-        SendMessageStep ask = scene.Chain<SendMessageStep>("Ask For The Vase");
+        SendMessageStep ask = scene.Add<SendMessageStep>("Ask For The Vase");
         ask.messageTarget = puzzle.gameObject;
         ask.message = "StartPuzzle";
-        ask.GetComponent<StepManager>().lockPlayerMovement = ask.GetComponent<StepManager>().lockPlayerHead = false;
-        bibulus.events = new[] { null, ask.GetComponent<StepManager>() };
+        StepManager asking = scene.Chain(ask);
+        asking.lockPlayerMovement = asking.lockPlayerHead = false;
+        bibulus.events = new[] { null, asking };
         puzzle.hideBibulusHintTrigger = scene.Add<HideHintTrigger>("Hide Hint", null, Vector3.back * 30f);
-        Transform[] pickups = Enumerable.Range(2, 6).Select(z => scene.Add<PuzzleShardPickup>("Shard Pickup", null, Vector3.forward * z)).Select(pickup =>
+        Transform[] pickups = Enumerable.Range(2, 6).Select(z => scene.Box<PuzzleShardPickup>(Vector3.forward * z, 1f, true)).Select(pickup =>
         {
-            pickup.gameObject.AddComponent<BoxCollider>().isTrigger = true;
             pickup.potPuzzle = puzzle;
             return pickup.transform;
         }).ToArray();
-        ActivateGameObjectStep thanks = scene.Chain<ActivateGameObjectStep>("Thanks");
+        ActivateGameObjectStep thanks = scene.Add<ActivateGameObjectStep>("Thanks");
         thanks.gameObjects = new[] { scene.Add("Door") };
         thanks.activate = false;
-        puzzle.finishEvent = thanks.GetComponent<StepManager>();
+        puzzle.finishEvent = scene.Chain(thanks);
         scene.Start();
         hint.ShowHint("Find the six vase shards", pickups);
         scene.Run(0.5f);

@@ -85,6 +85,39 @@ public sealed class Scene
         Engine.Frame(FrameTime);
     }
 
+    /// <summary>Links the steps in turn, played by a manager on the first step's object.</summary>
+    public StepManager Chain(params Step[] steps)
+    {
+        for (int i = 1; i < steps.Length; i++)
+        {
+            steps[i - 1].nextStep = steps[i];
+        }
+        StepManager manager = steps[0].gameObject.AddComponent<StepManager>();
+        manager.initialStep = steps[0];
+        return manager;
+    }
+
+    /// <summary>Runs frames until the chain ends; the seconds it took, counting those already run.</summary>
+    public float RunToEnd(StepManager chain, float alreadyRun = 0f)
+    {
+        float seconds = alreadyRun;
+        while (chain.playingSteps && seconds < 20f)
+        {
+            Engine.Frame(FrameTime);
+            seconds += FrameTime;
+        }
+        return seconds;
+    }
+
+    /// <summary>A T on a new object with a box collider of the given size, a trigger or a solid.</summary>
+    public T Box<T>(Vector3 position, float size, bool trigger, Transform parent = null) where T : Component
+    {
+        BoxCollider box = Add<BoxCollider>(typeof(T).Name, parent, position);
+        box.size = Vector3.one * size;
+        box.isTrigger = trigger;
+        return box.gameObject.AddComponent<T>();
+    }
+
     /// <summary>
     /// The player as its prefab wires it: controller, Player with its motor, mouse look on the body and
     /// on the main camera, the camera's InteractionCamera and hand, and the main prompt.

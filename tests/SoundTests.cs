@@ -20,13 +20,6 @@ public class SoundTests
         return source;
     }
 
-    private T Trigger<T>(float z) where T : Component
-    {
-        GameObject zone = scene.Add(typeof(T).Name, null, new Vector3(0f, 0f, z));
-        zone.AddComponent<BoxCollider>().isTrigger = true;
-        return zone.AddComponent<T>();
-    }
-
     [Fact]
     public void AudioPlayerFadesInFromSilenceThenCrossFades()
     {
@@ -89,7 +82,9 @@ public class SoundTests
         PlayMusicStep step = chain.AddComponent<PlayMusicStep>();
         step.audioClip = Clip("Town");
         step.transitionTime = 2f;
-        StepManager manager = Chains.Play(scene, chain);
+        StepManager manager = scene.Chain(chain.GetComponents<Step>());
+        scene.Start();
+        manager.Play();
         Engine.Frame(Scene.FrameTime);
         Assert.False(manager.playingSteps);
         scene.Run(1f);
@@ -108,7 +103,9 @@ public class SoundTests
         PlaySoundStep sound = chain.AddComponent<PlaySoundStep>();
         sound.audioClip = Clip("Bell");
         sound.audioSource = radio;
-        Chains.Play(scene, chain);
+        StepManager manager = scene.Chain(chain.GetComponents<Step>());
+        scene.Start();
+        manager.Play();
         scene.Run(0.5f);
         Assert.True(radio.isPlaying);
         scene.Press(KeyCode.Escape);
@@ -126,7 +123,9 @@ public class SoundTests
         AudioSource radio = Layer("Radio", 1f);
         GameObject chain = scene.Add("Chain");
         chain.AddComponent<AudioSourceActivateStep>().audioSource = radio;
-        Chains.Play(scene, chain);
+        StepManager manager = scene.Chain(chain.GetComponents<Step>());
+        scene.Start();
+        manager.Play();
         Engine.Frame(Scene.FrameTime);
         Assert.False(radio.isPlaying);
     }
@@ -142,7 +141,9 @@ public class SoundTests
         reverb.reverbPreset = AudioReverbPreset.Cave;
         reverb.reverbLevel = 200f;
         reverb.lfReference = 300f;
-        Chains.Play(scene, chain);
+        StepManager manager = scene.Chain(chain.GetComponents<Step>());
+        scene.Start();
+        manager.Play();
         Engine.Frame(Scene.FrameTime);
         Assert.Equal(AudioReverbPreset.Cave, filter.reverbPreset);
         Assert.Equal(new[] { 200f, 300f }, new[] { filter.reverbLevel, filter.lFReference });
@@ -153,7 +154,7 @@ public class SoundTests
     {
         scene.Player();
         AudioSource drums = Layer("Drums", 0f), strings = Layer("Strings", 1f);
-        MusicTrigger trigger = Trigger<MusicTrigger>(0f);
+        MusicTrigger trigger = scene.Box<MusicTrigger>(Vector3.zero, 1f, true);
         trigger.increaseVolume = new[] { drums };
         trigger.increaseVolumeValues = new[] { 0.8f };
         trigger.decreaseVolume = new[] { strings };
@@ -176,7 +177,7 @@ public class SoundTests
         MusicManager manager = scene.Add<MusicManager>("Music Manager");
         manager.volume = 0.5f;
         AudioSource choir = Layer("Choir", 0.8f, manager.transform);
-        MusicTrigger trigger = Trigger<MusicTrigger>(10f);
+        MusicTrigger trigger = scene.Box<MusicTrigger>(new Vector3(0f, 0f, 10f), 1f, true);
         trigger.increaseVolume = new[] { choir };
         trigger.increaseVolumeValues = new[] { 1f };
         trigger.fadeTime = 1f;
@@ -194,7 +195,7 @@ public class SoundTests
     {
         PlayerRig rig = scene.Player();
         AudioSource day = Layer("Day", 1f), night = Layer("Night", 0f);
-        LayerTrigger dusk = Trigger<LayerTrigger>(10f);
+        LayerTrigger dusk = scene.Box<LayerTrigger>(new Vector3(0f, 0f, 10f), 1f, true);
         dusk.layerIn = new[] { night };
         dusk.layerInVolume = new[] { 0.8f };
         dusk.layerOut = new[] { day };
@@ -223,7 +224,7 @@ public class SoundTests
         scene.Player();
         AudioSource horn = Layer("Horn", 1f);
         horn.playOnAwake = false;
-        MusicStart start = Trigger<MusicStart>(0f);
+        MusicStart start = scene.Box<MusicStart>(Vector3.zero, 1f, true);
         start.clips = new[] { horn };
         start.delay = 0.5f;
         scene.Start();
@@ -254,8 +255,8 @@ public class SoundTests
         fade.fadeDuration = 1f;
         fade.minVolume = 0.2f;
         fade.maxVolume = 0.8f;
-        Trigger<MusicFadeOut>(0f).musicFade = fade;
-        MusicFadeIn fadeIn = Trigger<MusicFadeIn>(20f);
+        scene.Box<MusicFadeOut>(Vector3.zero, 1f, true).musicFade = fade;
+        MusicFadeIn fadeIn = scene.Box<MusicFadeIn>(new Vector3(0f, 0f, 20f), 1f, true);
         fadeIn.musicFade = fade;
         scene.Start();
         scene.Run(1.1f);
@@ -297,12 +298,10 @@ public class SoundTests
         SurfaceSoundEffect splash = puddle.AddComponent<SurfaceSoundEffect>();
         splash.footstepSounds = new[] { Clip("Splash 1"), Clip("Splash 2") };
         puddle.AddComponent<SurfaceParticleEffect>().effect = scene.Add("Droplets");
-        BoxCollider sole = scene.Add<BoxCollider>("Foot");
-        sole.isTrigger = true;
-        Foot foot = sole.gameObject.AddComponent<Foot>();
+        Foot foot = scene.Box<Foot>(Vector3.zero, 1f, true);
         scene.Start();
         Assert.Contains(Assert.Single(AudioSource.played), splash.footstepSounds);
         Assert.InRange(foot.audio.pitch, 0.95f, 1.05f);
-        Chains.Near(sole.transform.position, GameObject.Find("Droplets(Clone)").transform.position);
+        CameraActorTests.Near(foot.transform.position, GameObject.Find("Droplets(Clone)").transform.position);
     }
 }

@@ -4,34 +4,19 @@ using Xunit;
 // Steps whose chain is played again must take their full time on every run.
 public class StepTimingTests
 {
-    // Runs frames until the chain ends; the seconds it took, counting those already run.
-    public static float RunToEnd(StepManager manager, float alreadyRun = 0f)
-    {
-        float seconds = alreadyRun;
-        while (manager.playingSteps && seconds < 20f)
-        {
-            Engine.Frame(Scene.FrameTime);
-            seconds += Scene.FrameTime;
-        }
-        return seconds;
-    }
-
     [Fact]
     public void TurningStepsTakeTheirTimeOnEveryRun()
     {
         Scene scene = new Scene();
         PlayerRig rig = scene.Player();
         Transform target = scene.Add("Target", null, new Vector3(5f, 0.8f, 0f)).transform;
-        StepManager rotateChain = scene.Add<StepManager>("Rotate Chain");
-        CameraRotateStep rotate = rotateChain.gameObject.AddComponent<CameraRotateStep>();
+        CameraRotateStep rotate = scene.Add<CameraRotateStep>("Rotate Chain");
         rotate.turnToTarget = target;
         rotate.totalTime = 0.5f;
-        rotateChain.initialStep = rotate;
-        StepManager lookChain = scene.Add<StepManager>("Look Chain");
-        PlayerLookAtStep look = lookChain.gameObject.AddComponent<PlayerLookAtStep>();
+        PlayerLookAtStep look = scene.Add<PlayerLookAtStep>("Look Chain");
         look.turnToTarget = target;
         look.totalTime = 0.5f;
-        lookChain.initialStep = look;
+        StepManager rotateChain = scene.Chain(rotate), lookChain = scene.Chain(look);
         scene.Start();
 
         Transform cam = rig.camera.transform;
@@ -42,7 +27,7 @@ public class StepTimingTests
             chain.Play();
             scene.Run(0.25f);
             Assert.InRange(Vector3.Angle(cam.forward, Vector3.right), 30f, 60f);
-            Assert.InRange(RunToEnd(chain, 0.25f), 0.48f, 0.55f);
+            Assert.InRange(scene.RunToEnd(chain, 0.25f), 0.48f, 0.55f);
             Assert.True(Vector3.Angle(cam.forward, Vector3.right) < 0.5f);
         }
     }
@@ -53,19 +38,18 @@ public class StepTimingTests
         Scene scene = new Scene();
         scene.Player();
         SubtitleManager subtitles = DialogueTests.Subtitles(scene);
-        StepManager chain = scene.Add<StepManager>("Chain");
-        DialogueStep dialogue = chain.gameObject.AddComponent<DialogueStep>();
+        DialogueStep dialogue = scene.Add<DialogueStep>("Chain");
         dialogue.text = new[] { "Welcome." };
         dialogue.totalTime = 1f;
         dialogue.buffer = 0.5f;
-        chain.initialStep = dialogue;
+        StepManager chain = scene.Chain(dialogue);
         scene.Start();
 
         for (int run = 0; run < 2; run++)
         {
             chain.Play();
             Assert.Equal("Welcome.", subtitles.text.text);
-            Assert.InRange(RunToEnd(chain), 1.48f, 1.55f);
+            Assert.InRange(scene.RunToEnd(chain), 1.48f, 1.55f);
         }
     }
 }

@@ -15,7 +15,7 @@ public class TriggerDoorTests
         BoxCollider near = player.player.gameObject.AddComponent<BoxCollider>();
         near.size = Vector3.one * 3f;
         near.isTrigger = true;
-        NPC npc = scene.Box<NPC>(new Vector3(0f, 0f, 1.5f), 1f);
+        NPC npc = scene.Box<NPC>(new Vector3(0f, 0f, 1.5f), 1f, false);
         return z =>
         {
             npc.transform.position = new Vector3(0f, 0f, z + 1.5f);
@@ -35,8 +35,9 @@ public class TriggerDoorTests
         Scene scene = new Scene();
         PlayerRig rig;
         Talker(scene, out rig);
-        StepManager chain;
-        scene.Chain<WaitStep>(out chain).totalTime = 1f;
+        WaitStep wait = scene.Add<WaitStep>("Chain");
+        wait.totalTime = 1f;
+        StepManager chain = scene.Chain(wait);
         scene.Start();
         scene.Run(0.3f);
         Assert.Equal(1f, GUI.drawn.Single().color.a);
@@ -70,12 +71,12 @@ public class TriggerDoorTests
     {
         Scene scene = new Scene();
         PlayerRig rig = scene.Player(new Vector3(5f, 0f, 0f));
-        scene.Box<Item>(new Vector3(0f, 0.8f, 0.6f), 0.2f);
-        StepManager chain, off;
-        scene.Chain<ActivateInteractionsStep>(out chain).activateInteractions = true;
-        chain.initialStep.nextStep = chain.gameObject.AddComponent<WaitStep>();
-        ((WaitStep)chain.initialStep.nextStep).totalTime = 1f;
-        scene.Chain<ActivateInteractionsStep>(out off);
+        scene.Box<Item>(new Vector3(0f, 0.8f, 0.6f), 0.2f, false);
+        ActivateInteractionsStep on = scene.Add<ActivateInteractionsStep>("Chain");
+        on.activateInteractions = true;
+        WaitStep wait = on.gameObject.AddComponent<WaitStep>();
+        wait.totalTime = 1f;
+        StepManager chain = scene.Chain(on, wait), off = scene.Chain(scene.Add<ActivateInteractionsStep>("Chain"));
         off.disableInteractions = false;
         scene.Start();
         chain.Play();
@@ -95,7 +96,7 @@ public class TriggerDoorTests
         PlayerRig rig = scene.Player();
         SpatialStepTrigger zone = scene.Box<SpatialStepTrigger>(new Vector3(0f, 0f, 10f), 2f, true);
         zone.onEnter = true;
-        zone.item = scene.Box<Item>(new Vector3(0f, 0.8f, 0.6f), 0.2f);
+        zone.item = scene.Box<Item>(new Vector3(0f, 0.8f, 0.6f), 0.2f, false);
         Counter played = scene.Counted(out zone.triggeredStepManager);
         scene.Start();
         rig.Place(0f, 10f);
@@ -140,11 +141,11 @@ public class TriggerDoorTests
         Scene scene = new Scene();
         scene.Player(new Vector3(0f, 0f, -10f));
         DoorFurnitureTrigger door = Door(scene);
-        GameObject cart = scene.Box<BoxCollider>(Vector3.zero, 1f).gameObject;
-        StepManager chain;
-        TagStep tag = scene.Chain<TagStep>(out chain);
+        GameObject cart = scene.Box<BoxCollider>(Vector3.zero, 1f, false).gameObject;
+        TagStep tag = scene.Add<TagStep>("Chain");
         tag.tagTargets = new[] { cart };
         tag.tag = "DoorOpener";
+        StepManager chain = scene.Chain(tag);
         scene.Start();
         scene.Run(1f);
         Assert.True(PlayerBuild.Turned(door.leftDoor, 0f));
@@ -205,8 +206,9 @@ public class TriggerDoorTests
         DoorFurnitureTrigger door = Door(scene);
         door.canOpen = false;
         scene.Add<AssetStreamerManager>("Streamer").areas = 30;
-        StepManager chain;
-        scene.Chain<DoorStep>(out chain).door = door;
+        DoorStep step = scene.Add<DoorStep>("Chain");
+        step.door = door;
+        StepManager chain = scene.Chain(step);
         scene.Start();
         scene.Run(0.4f);
         Assert.True(PlayerBuild.Turned(door.leftDoor, 0f));
@@ -254,7 +256,7 @@ public class TriggerDoorTests
         Scene scene = new Scene();
         PlayerRig rig = scene.Player();
         rig.camera.gameObject.AddComponent<InteractScript>();
-        DoorOpen door = scene.Box<DoorOpen>(new Vector3(0f, 0.8f, 2f), 1f);
+        DoorOpen door = scene.Box<DoorOpen>(new Vector3(0f, 0.8f, 2f), 1f, false);
         door.openRotation = new Vector3(0f, 80f, 0f);
         scene.Start();
         Fire(scene);
@@ -269,7 +271,7 @@ public class TriggerDoorTests
         Scene scene = new Scene();
         PlayerRig rig = scene.Player(new Vector3(0f, 0f, -1f));
         rig.camera.gameObject.AddComponent<InteractScript>();
-        inspectActivate inspect = scene.Box<inspectActivate>(new Vector3(0f, 0.8f, 3f), 1f);
+        inspectActivate inspect = scene.Box<inspectActivate>(new Vector3(0f, 0.8f, 3f), 1f, false);
         inspect.gameObject.AddComponent<Rigidbody>().isKinematic = true;
         inspect.go = scene.Add("Note");
         scene.Start();
