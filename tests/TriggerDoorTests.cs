@@ -162,14 +162,7 @@ public class TriggerDoorTests
         DoorFurnitureTrigger door = Door(scene);
         scene.Start();
         Assert.False(door.roomFurniture.activeSelf);
-        rig.Place(0f);
-        scene.Run(3f);
-        Assert.True(PlayerBuild.Turned(door.leftDoor, -90f) && PlayerBuild.Turned(door.rightDoor, 90f));
-        Assert.True(door.roomFurniture.activeSelf);
-        rig.Place(0f, 5f);
-        scene.Run(3f);
-        Assert.True(PlayerBuild.Turned(door.leftDoor, 0f) && PlayerBuild.Turned(door.rightDoor, 0f));
-        Assert.False(door.roomFurniture.activeSelf);
+        WalkThrough(scene, rig, door.leftDoor, door.rightDoor, door.roomFurniture);
     }
 
     [Fact]
@@ -232,14 +225,21 @@ public class TriggerDoorTests
         door.roomFurniture = scene.Add("Furniture");
         scene.Start();
         door.roomFurniture.SetActive(false);
+        WalkThrough(scene, rig, door.leftDoor, door.rightDoor, door.roomFurniture);
+    }
+
+    // The player walks into the doorway, where both doors swing open and the furniture shows, then
+    // on through, after which they shut and the furniture hides.
+    private static void WalkThrough(Scene scene, PlayerRig rig, Transform left, Transform right, GameObject furniture)
+    {
         rig.Place(0f);
         scene.Run(3f);
-        Assert.True(PlayerBuild.Turned(door.leftDoor, -90f) && PlayerBuild.Turned(door.rightDoor, 90f));
-        Assert.True(door.roomFurniture.activeSelf);
+        Assert.True(PlayerBuild.Turned(left, -90f) && PlayerBuild.Turned(right, 90f));
+        Assert.True(furniture.activeSelf);
         rig.Place(0f, 5f);
         scene.Run(3f);
-        Assert.True(PlayerBuild.Turned(door.leftDoor, 0f) && PlayerBuild.Turned(door.rightDoor, 0f));
-        Assert.False(door.roomFurniture.activeSelf);
+        Assert.True(PlayerBuild.Turned(left, 0f) && PlayerBuild.Turned(right, 0f));
+        Assert.False(furniture.activeSelf);
     }
 
     private static void Fire(Scene scene)
