@@ -46,6 +46,12 @@ public class ClassesTests
         Assert.Single(AudioSource.played);
         scene.Run(2f, () => !manager.playingSteps);
         Assert.False(manager.playingSteps);
+
+        // A step that waits for a click frees the cursor; a pause there gives it back free.
+        Screen.lockCursor = false;
+        scene.Press(KeyCode.Escape);
+        scene.Press(KeyCode.Escape);
+        Assert.False(Screen.lockCursor);
     }
 
     [Fact]

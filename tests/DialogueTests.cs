@@ -74,11 +74,11 @@ public class DialogueTests
         Assert.Equal("Hi, \nyou \nthere.", label.text);
         Assert.InRange(Heard(box.blipMaleClip), 3, 9);
 
-        box.Display("Ann", "Second line here.");
-        scene.Run(0.1f);
+        box.Display("Ann", "[ff0000]Says[-] it all.");
+        scene.Run(1f, () => label.text.EndsWith(" "));
         scene.Press(KeyCode.Mouse0);
         Assert.True(box.IsFinishedTyping);
-        Assert.Equal("Second line here.", label.text);
+        Assert.Equal("[ff0000]Says[-] it all.", label.text);
 
         box.Hide();
         Assert.Equal(0f, label.alpha);

@@ -2,7 +2,8 @@ using UnityEngine;
 using System;
 
 /// <summary>
-/// Toggles the pause with the pause key: stops time, frees the cursor and shows the menu.
+/// Toggles the pause with the pause key: stops time, frees the cursor and shows the menu. A resume
+/// puts back the cursor lock that was there when the pause began.
 /// </summary>
 public class PauseMenu : MonoBehaviour
 {
@@ -10,6 +11,7 @@ public class PauseMenu : MonoBehaviour
 	public KeyCode pauseKey = KeyCode.Escape;
 	public GameObject menu;
 	private bool isPaused;
+	private bool wasLocked;
 
 	public event Action<bool> Paused;
 
@@ -36,7 +38,10 @@ public class PauseMenu : MonoBehaviour
 	{
 		isPaused = pause;
 		Time.timeScale = pause ? 0f : 1f;
-		Screen.lockCursor = !pause;
+		if (pause) {
+			wasLocked = Screen.lockCursor;
+		}
+		Screen.lockCursor = !pause && wasLocked;
 		if (menu) {
 			menu.SetActive(pause);
 		}
