@@ -253,10 +253,14 @@ public class AudioPlayer : MonoBehaviour
 		audioSource.time = audioTime;
 	}
 	
+	/// <summary>
+	/// Also ends a fade in progress, so no next clip starts after it.
+	/// </summary>
 	public void Stop()
 	{
 		audioTime = 0;
 		audioSource.Stop();
+		state = State.Playing;
 	}
 	
 	public void PlayOneShot(AudioClip clip)

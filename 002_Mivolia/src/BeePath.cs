@@ -19,11 +19,14 @@ public class BeePath : MonoBehaviour
         pos = new Vector3(pos.x, pos.y, 0);
 
         // Slerp at six times deltaTime eases toward the travel direction instead of snapping each
-        // frame.
-        Quaternion rotation = Quaternion.Slerp(transform.rotation,
-            Quaternion.LookRotation(pos.normalized, transform.up), Time.deltaTime * 6);
+        // frame; standing still keeps the heading.
+        if (pos != Vector3.zero)
+        {
+            Quaternion rotation = Quaternion.Slerp(transform.rotation,
+                Quaternion.LookRotation(pos.normalized, transform.up), Time.deltaTime * 6);
 
-        transform.rotation = rotation;
+            transform.rotation = rotation;
+        }
         lastPos = transform.position;
     }
 }

@@ -16,13 +16,13 @@ public class CookingDone : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Received through SendMessageUpwards from children; finishEvent plays on the count reaching
-	/// zero and again on every later call, since the count keeps falling.
+	/// Received through SendMessageUpwards from children; finishEvent plays once, on the count
+	/// reaching zero.
 	/// </summary>
 	void ObjectPlaced()
 	{
 		placeCount--;
-		if( placeCount <= 0)
+		if( placeCount == 0)
 		{
             UnityEngine.Debug.Log("Cooking is now Finished");
             finishEvent.Play();

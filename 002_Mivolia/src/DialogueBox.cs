@@ -369,13 +369,16 @@ public class DialogueBox : MonoBehaviour {
 			blipClip = blipFemaleClip;
 		curBlipTime = totalBlipTime;
 		
-		// From Hidden the box slides in first; if already shown it types at once; mid-slide it
-		// keeps sliding and then types the new line.
+		// From Hidden the box slides in first; if already shown it types at once (an empty line
+		// shows at once); sliding out it turns back; sliding in it keeps sliding and then types the
+		// new line.
 		if (state == State.Hidden) {
 			speakerBackgroundSprite.alpha = backgroundAlpha;
 			dialogueBackgroundSprite.alpha = backgroundAlpha;
 			state = State.HideToDisplay;
-		} else  if (state == State.DisplayingDialogue) {
+		} else if (state == State.DisplayToHide) {
+			state = State.HideToDisplay;
+		} else  if (state == State.DisplayingDialogue && dialogue.Length > 0) {
 			state = State.TypingDialogue;
 		}
 	}

@@ -158,9 +158,12 @@ public class DialogueStep : Step
 	
 	public override bool UpdateStep()
 	{
-		// In non-blocking mode Update drives the dialogue and the sequence moves on at once.
+		// In non-blocking mode Update drives the dialogue and the sequence moves on at once; the
+		// pause handler stays until Dialogue ends.
 		if (!waitUntilFinished) {
-			PauseMenu.Instance.Paused -= OnPause;
+			if (!isPlaying) {
+				PauseMenu.Instance.Paused -= OnPause;
+			}
 			return true;
 		} else {
 			return Dialogue();
@@ -218,6 +221,7 @@ public class DialogueStep : Step
 			curLookAtTime += Time.deltaTime;
 			if (curLookAtTime >= totalLookAtTime) {
 				// Snaps to the exact final view so rounding in the ease leaves no offset.
+				curLookAtTime = totalLookAtTime;
 				player.transform.rotation = Quaternion.Euler(0, finishLookAtRot.eulerAngles.y, 0); 
 				cam.transform.rotation = Quaternion.Euler(finishLookAtRot.eulerAngles.x, player.transform.eulerAngles.y, 0);
 				isLookingAtSpeaker = true;

@@ -26,8 +26,8 @@ public class DiceThrowControl : MonoBehaviour
 	{
 		anim = GetComponent<Animator>();
 		// Holds the hash of the recover state, not the throw state. The dice are released once the
-		// Animator has moved on into the recover state.
-		throwstate = Animator.StringToHash(recoverAnimationName);
+		// Animator has moved on into the recover state; nameHash is the full path on layer 0.
+		throwstate = Animator.StringToHash("Base Layer." + recoverAnimationName);
 	}
 	
 	void Update () 

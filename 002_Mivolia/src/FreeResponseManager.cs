@@ -146,11 +146,11 @@ public class FreeResponseManager : MonoBehaviour {
 		// Sets the tablet to the minimum scale to start with
 		tablet.transform.localScale = Vector3.one * rotateSmallTabletScale;
 
-		if (PlayerPrefs.GetString("PlayerName") != null)
+		if (PlayerPrefs.GetString("PlayerName") != "")
 			playerName = PlayerPrefs.GetString("PlayerName");
-		if (PlayerPrefs.GetString("PlayerID") != null)
+		if (PlayerPrefs.GetString("PlayerID") != "")
 			playerID = PlayerPrefs.GetString("PlayerID");
-		if (PlayerPrefs.GetString("PlayerEmail") != null)
+		if (PlayerPrefs.GetString("PlayerEmail") != "")
 			playerEmail = PlayerPrefs.GetString("PlayerEmail");
 	}
 	
@@ -500,11 +500,16 @@ public class FreeResponseManager : MonoBehaviour {
 			print("WWW Ok!: " + web.text);
 		} else {
 			print("WWW Error: " + web.error);
+			// The player is told, and can confirm again or cancel.
+			submissionLabel.text = "Your answers could not be submitted.\nPlease try again.";
+			confirmSubmissionButton.gameObject.SetActive(true);
+			cancelSubmissionButton.gameObject.SetActive(true);
 		}
 	}
 
 	void SubmitAnswers() {
-		// The confirmation message appears right away and does not wait for the server's reply.
+		// The confirmation message appears right away and does not wait for the server's reply; a
+		// failed reply replaces it.
 		StartCoroutine(submitForm());
 
 		Debug.Log("Answers submitted!");

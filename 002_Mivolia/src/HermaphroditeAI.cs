@@ -99,9 +99,10 @@ public class HermaphroditeAI : MonoBehaviour
 			{
 				animator.SetFloat("MoveVector", 0f);
 			}
-			// Once near the guard point, the enemy eases its facing toward the point's rotation.
-			yRot = Mathf.Lerp(yRot, guardPoint.rotation.eulerAngles.y, Time.deltaTime);
-			transform.rotation = Quaternion.Euler(transform.rotation.x, yRot, transform.rotation.z);
+			// Once near the guard point, the enemy eases its facing from its current heading toward
+			// the point's rotation, the short way round.
+			yRot = Mathf.LerpAngle(transform.eulerAngles.y, guardPoint.rotation.eulerAngles.y, Time.deltaTime);
+			transform.rotation = Quaternion.Euler(transform.eulerAngles.x, yRot, transform.eulerAngles.z);
 		}
 	}
 	
@@ -134,6 +135,8 @@ public class HermaphroditeAI : MonoBehaviour
 		}
 		currentState = HermaphroState.Chase;
 		navMeshAgent.speed = chaseSpeed;
+		// A catch left the agent stopped; a new destination alone does not move it.
+		navMeshAgent.Resume();
 		navMeshAgent.SetDestination(player.position);
 		currentDestination = player.position;
 	}
@@ -161,12 +164,14 @@ public class HermaphroditeAI : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Only position and rotation are restored; state and agent are unchanged.
+	/// Only position and rotation are restored, with the agent disabled as in moveToPartTwo; the
+	/// state is unchanged.
 	/// </summary>
 	public void reset()
 	{
+		navMeshAgent.enabled = false;
 		transform.position = startPos;
 		transform.rotation = startRot;
-		
+		navMeshAgent.enabled = true;
 	}
 }

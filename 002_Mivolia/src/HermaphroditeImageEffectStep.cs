@@ -37,6 +37,7 @@ public class HermaphroditeImageEffectStep : Step
 		blur.enabled = true;
 		// The blur size at start is the peak value, so it is captured before fading.
 		maxBlurSize = blur.blurSize; 
+		time = 0f;
 		active = true;
 	}
 	

@@ -202,9 +202,11 @@ public class Hint : MonoBehaviour
     {
         nextHint = hint;
         nextTargets = targets;
-        // Count restarts from zero so earlier increments do not count toward this hint.
+        // Count restarts from zero so earlier increments do not count toward this hint, and a
+        // running timer is cleared so it cannot show it first.
         currentCount = 0;
         targetCount = count;
+        timer.Reset(0f);
     }
 
     public void HideHint()

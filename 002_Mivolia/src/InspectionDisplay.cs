@@ -135,9 +135,13 @@ public class InspectionDisplay : MonoBehaviour {
 					}
 				}
 		    }
+		    else if(highlightedContextInfo) {
+				highlightedContextInfo.DisableHighlight();
+				highlightedContextInfo = null;
+		    }
 			if(isDisplaying){
-				// fadeTime goes from 0 to fadeDuration and is turned into a 0..1 fade below; if
-				// fadeDuration is 0 that division is not a usable number.
+				// fadeTime goes from 0 to fadeDuration and is turned into a 0..1 fade below; a
+				// fadeDuration of 0 shows and hides at once.
 				fadeTime = Mathf.Clamp(fadeTime + Time.deltaTime, 0.0f, fadeDuration);
 				dragPanel.Scroll(Input.GetAxis("Mouse ScrollWheel"));
 				
@@ -153,10 +157,14 @@ public class InspectionDisplay : MonoBehaviour {
 			isDisplaying = false;
 			fadeTime = 0.0f;
 			scrollAlphaTime = 0.0f;
+			if(highlightedContextInfo) {
+				highlightedContextInfo.DisableHighlight();
+				highlightedContextInfo = null;
+			}
 		}
 		// With fadeDuration 0.5 and fadeTime 0.25, fade is 0.5, so the background is drawn at half
 		// its original alpha.
-		float fade = fadeTime/fadeDuration;
+		float fade = fadeDuration > 0.0f ? fadeTime/fadeDuration : (isDisplaying ? 1.0f : 0.0f);
 		
 		// The text is cleared only once the panel is fully faded out, so it stays readable while
 		// fading.
@@ -179,14 +187,14 @@ public class InspectionDisplay : MonoBehaviour {
 			if(isDisplaying && enableScrollTutorial) {
 				Debug.Log("Should Display");
 				scrollAlphaTime = Mathf.Clamp(scrollAlphaTime + Time.deltaTime, 0.0f, fadeDuration);
-				scrollTutorial.alpha = scrollAlphaTime/fadeDuration;
+				scrollTutorial.alpha = fadeDuration > 0.0f ? scrollAlphaTime/fadeDuration : 1.0f;
 				// The tutorial fade is tied back to the panel fade at this point, so the two
 				// finish together.
 				scrollAlphaTime = fadeTime;
 			}
 			else {
 				scrollAlphaTime = Mathf.Clamp(scrollAlphaTime - Time.deltaTime, 0.0f, fadeDuration);
-				scrollTutorial.alpha = scrollAlphaTime/fadeDuration;
+				scrollTutorial.alpha = fadeDuration > 0.0f ? scrollAlphaTime/fadeDuration : 0.0f;
 			}
 		}
 		else {

@@ -20,8 +20,8 @@ public class InstructionStep : Step {
 	}
 	private State state;
 
-	// Use this for initialization
-	void Start () {
+	// Runs on activation, so it hides the step before any StartStep; a Start could run after it.
+	void Awake () {
 		if (!dialogueBox)
 			dialogueBox = (DialogueBox)FindObjectOfType(typeof(DialogueBox));
 
@@ -30,11 +30,13 @@ public class InstructionStep : Step {
 		textLabel.alpha = 0f;
 		textLabel.gameObject.SetActive(false);
 
-		// A step's Start may run after its StartStep, so all setup is repeated there.
 		state = State.FadingIn;
 	}
 
 	public override void StartStep () {
+		// The box may have been active only after this object woke.
+		if (!dialogueBox)
+			dialogueBox = (DialogueBox)FindObjectOfType(typeof(DialogueBox));
 		// Hides the dialogue box so the full-screen text stands alone.
 		dialogueBox.HideImmediately();
 		backgroundSprite.gameObject.SetActive(true);

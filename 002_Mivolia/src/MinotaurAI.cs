@@ -145,10 +145,10 @@ public class MinotaurAI : MonoBehaviour
 		{
 			if (animator) animator.SetFloat("MoveVector", 0.0f);
 
-			// Lerp by deltaTime eases the yaw toward the guard point's facing once within 1 unit
-			// of it.
-			yRot = Mathf.Lerp(yRot, guardPoint.rotation.eulerAngles.y, Time.deltaTime);
-			transform.rotation = Quaternion.Euler(transform.rotation.x, yRot, transform.rotation.z);
+			// Lerp by deltaTime eases the yaw from the current heading toward the guard point's
+			// facing, the short way round, once within 1 unit of it.
+			yRot = Mathf.LerpAngle(transform.eulerAngles.y, guardPoint.rotation.eulerAngles.y, Time.deltaTime);
+			transform.rotation = Quaternion.Euler(transform.eulerAngles.x, yRot, transform.eulerAngles.z);
 		}
 	}
 	private void switchToWait()
@@ -173,6 +173,8 @@ public class MinotaurAI : MonoBehaviour
 		this.navMeshAgent.speed = this.startChaseSpeed;
 		currentSpeed = this.startChaseSpeed;
 		
+		// A catch or Stop left the agent stopped; a new destination alone does not move it.
+		navMeshAgent.Resume();
 		navMeshAgent.SetDestination(player.position);
 		currentDestination = player.position;
 	}
@@ -201,12 +203,15 @@ public class MinotaurAI : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Only position and rotation are restored; state and agent path are left as they are.
+	/// Only position and rotation are restored, with the agent disabled as in moveToPartTwo; the
+	/// state is left as it is.
 	/// </summary>
 	public void reset()
 	{
+		this.navMeshAgent.enabled = false;
 		transform.position = startPos;
 		transform.rotation = startRot;
+		this.navMeshAgent.enabled = true;
 	}
 
 	public void Stop()

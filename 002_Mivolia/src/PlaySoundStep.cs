@@ -19,8 +19,9 @@ public class PlaySoundStep : Step
 
     public override void StartStep()
     {
-        // Subscribes on every start; the handler removes itself only on a pause when the source
-        // has stopped.
+        // Subscribes once however often the step starts; the handler removes itself on a pause
+        // when the source has stopped.
+        PauseMenu.Instance.Paused -= OnPause;
         PauseMenu.Instance.Paused += OnPause;
 
         if (useDefaultVolume == true)

@@ -25,7 +25,7 @@ public class SimpleOclussionCulling : MonoBehaviour
 	// Update is called once per frame
 	void Update()
 	{
-		// Looked up lazily; a trigger event before the first Update would find player unset.
+		// Looked up lazily; a trigger event before the first Update looks it up itself.
 		if (player == null)
 		{
 			player = GameObject.FindGameObjectWithTag("Player").transform;
@@ -46,6 +46,10 @@ public class SimpleOclussionCulling : MonoBehaviour
 	// The player enters the collider
 	void OnTriggerEnter()
 	{
+		if (player == null)
+		{
+			player = GameObject.FindGameObjectWithTag("Player").transform;
+		}
 		// Entering or leaving the trigger while facing between 100 and 200 degrees of yaw hides
 		// the objects; any other heading shows them, so which way the player faces decides the
 		// result, not which side they leave by.

@@ -39,6 +39,7 @@ public class StepManager : MonoBehaviour
         // A manager with playingSteps set in the inspector starts its chain on Start.
         if (playingSteps == true)
         {
+            playingSteps = false;
             Play();
         }
     }
@@ -74,10 +75,13 @@ public class StepManager : MonoBehaviour
 
     public void Play()
     {
+        // A Play while the chain runs restarts it without adding to the shared count, so one Stop
+        // ends it.
+        if (playingSteps == false)
+        {
+            playingStepManagerCount += 1;
+        }
         playingSteps = true;
-        // Play and Stop must pair up; calling Play twice adds two to the shared count while one
-        // Stop removes only one.
-        playingStepManagerCount += 1;
 
         if (lockPlayerMovement == true)
         {

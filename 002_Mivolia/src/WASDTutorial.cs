@@ -39,8 +39,9 @@ public class WASDTutorial : MonoBehaviour
 	private void OnGUI()
 	{
 		if(initialFadeInTime > 0){
-			// OnGUI can run more than once per frame, and each call subtracts deltaTime.
-			initialFadeInTime -= Time.deltaTime;
+			// OnGUI can run more than once per frame, so only the repaint subtracts deltaTime.
+			if(Event.current.type == EventType.Repaint)
+				initialFadeInTime -= Time.deltaTime;
 			if(initialFadeInTime < 0.0f)
 				initialFadeInTime = 0.0f;
 			

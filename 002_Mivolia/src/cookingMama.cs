@@ -131,7 +131,7 @@ public class cookingMama : MonoBehaviour
         }
 
         // Space alternates table and oven views and also flips table, so it shares that flag with
-        // the recipe zoom.
+        // the recipe zoom; from the recipe it goes back to the table.
         if (Input.GetKeyDown(KeyCode.Space))
         {
             if (table)
@@ -146,6 +146,8 @@ public class cookingMama : MonoBehaviour
             start = transform;
             st = transform.position;
             table = !table;
+            // Space never lands on the recipe, so it also leaves the recipe zoom.
+            zoomedIntoRecipe = false;
             shldLerp = true;
             lerpTimer = 2.0f;
         }
@@ -164,8 +166,10 @@ public class cookingMama : MonoBehaviour
 			// put back item in original place
 			if(grabbedItem != null)
 			{
-				grabbedItem.position = origPos;
-				grabbedItem = null;
+				if(currentItem != null)
+					ResetCurrentItem();
+				else
+					toggleKnife(false);
 			}
 		}
 /////////////////////////////////////////////////RAYCAST CHECK//////////////////////////////////////////////////////////////
@@ -299,7 +303,7 @@ public class cookingMama : MonoBehaviour
                     spiceEnabled = false;
                     // Only the item's own marker accepts it; clicking any other place does
                     // nothing.
-                    if (currentItem && currentItem.marker.transform == rh.transform)
+                    if (currentItem && currentItem.marker != null && currentItem.marker.transform == rh.transform)
                     {
                        
 
@@ -339,8 +343,9 @@ public class cookingMama : MonoBehaviour
                         if (mPot.findIngredient(nameToCompare))
                         {
                             // An accepted item is moved into the pot and queued to report
-                            // ObjectPlaced when it arrives; endless-supply items stay in hand.
-                            if (currentItem && !currentItem.endlessSupply)
+                            // ObjectPlaced when it arrives; endless-supply items, and a held item
+                            // when a spice was added, stay in hand.
+                            if (currentItem && !currentItem.endlessSupply && !spiceEnabled)
                             {
                                 currentItem.SetDeathQueue();
                                 currentItem.transform.parent = rh.transform;

@@ -29,6 +29,7 @@ public class headLook : MonoBehaviour {
 		if (player == null) {
 			player = GameObject.FindGameObjectWithTag("Player");
 		}
+		if (player == null) return;
 		// is the player within 3m of us?
 		if (Vector3.Distance(player.transform.position, transform.position) < 3 ) {
 			// Aims at the main camera, not the player object, raised by headOffset.
@@ -42,9 +43,11 @@ public class headLook : MonoBehaviour {
 		// Factor 4 times deltaTime: at 60 fps each frame closes about 6.7% of the gap, which
 		// smooths the head turn.
 		currentLook = Vector3.Lerp(currentLook, target, Time.deltaTime*4);
+	}
 
+	// The animator takes look-at settings only from its IK pass; out of range the head relaxes.
+	void OnAnimatorIK(int layerIndex) {
 		anim.SetLookAtPosition(currentLook);
-		anim.SetLookAtWeight (weight);
-
+		anim.SetLookAtWeight (look ? weight : 0f);
 	}
 }

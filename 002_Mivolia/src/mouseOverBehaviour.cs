@@ -230,10 +230,12 @@ public class mouseOverBehaviour : MonoBehaviour
 				//To see if you got three in a row array 1
 				if (checkEastWest("E")==true)
 				{
-					// Enemy checks use else-if, so at most one line is flagged per enemy
-					// placement.
+					// A placement closing both lines flags both, as for the player, with one
+					// removal.
 					morrisStatus = gameStatus.enemyRemoving;
 					winningArrays[boardScript.array1-1] = true;
+					if (checkNorthSouth("E")==true)
+						winningArrays[boardScript.array2-1] = true;
 					Debug.Log("Enemy East/West 3 in row");
 					
 					int debugLogger1 = boardScript.array1-1;
@@ -465,8 +467,8 @@ public class mouseOverBehaviour : MonoBehaviour
 				
 				bool Done = false;
 				
-				//going through each enemy chip (which is 9 pieces)
-				for (int i = (++lastEnemyMoved % 9); i <= lastEnemyMoved; i = (i+1) % 9) 
+				//going through each enemy chip (which is 9 pieces), each once
+				for (int i = (++lastEnemyMoved % 9), n = 0; n < 9; i = (i+1) % 9, n++) 
 				{
 					if (Done == true)
 					{

@@ -1,6 +1,7 @@
 // Stand-in for the engine's animation and navigation: a plain replacement so the game's scripts run
-// outside the engine. The Animator keeps parameters and the state the host puts it in; the agent
-// walks straight to its destination, with no mesh.
+// outside the engine. The Animator keeps parameters and the state the host puts it in, and takes
+// look-at settings only from its scripts' OnAnimatorIK; the agent walks straight to its destination,
+// with no mesh, and holds its object at its own position.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -18,6 +19,7 @@ namespace UnityEngine
     {
         private readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         private int stateHash;
+        private bool inIK;
         public Avatar avatar;
 
         public Vector3 lookAtPosition { get; private set; }
@@ -36,15 +38,24 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Puts the animator in the named state, as its controller would.</summary>
+        /// <summary>Puts the animator in the named state, as its controller would; a bare name is in "Base Layer".</summary>
         public void Play(string stateName)
         {
-            stateHash = StringToHash(stateName);
+            stateHash = StringToHash(stateName.Contains(".") ? stateName : "Base Layer." + stateName);
         }
 
+        /// <summary>nameHash is the hash of the state's full path, as "Base Layer.Idle".</summary>
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             return new AnimatorStateInfo { nameHash = stateHash };
+        }
+
+        // The frame's IK pass: the object's scripts get OnAnimatorIK(0), the one place look-at settings take.
+        internal void AnimatorIK()
+        {
+            inIK = true;
+            Messages.Send(new[] { gameObject }, "OnAnimatorIK", 0, SendMessageOptions.DontRequireReceiver);
+            inIK = false;
         }
 
         private T Get<T>(string name)
@@ -85,12 +96,18 @@ namespace UnityEngine
 
         public void SetLookAtPosition(Vector3 position)
         {
-            lookAtPosition = position;
+            if (inIK)
+            {
+                lookAtPosition = position;
+            }
         }
 
         public void SetLookAtWeight(float weight)
         {
-            lookAtWeight = weight;
+            if (inIK)
+            {
+                lookAtWeight = weight;
+            }
         }
     }
 
@@ -100,6 +117,8 @@ namespace UnityEngine
         public float stoppingDistance;
         public bool updateRotation = true;
         private Vector3 target;
+        private Vector3 position;
+        private bool stopped;
 
         public bool hasPath { get; private set; }
         public Vector3 velocity { get; private set; }
@@ -122,27 +141,41 @@ namespace UnityEngine
             return true;
         }
 
+        /// <summary>Halts the agent; a new destination does not move it again until Resume.</summary>
         public void Stop()
         {
-            hasPath = false;
+            stopped = true;
             velocity = Vector3.zero;
+        }
+
+        public void Resume()
+        {
+            stopped = false;
+        }
+
+        // An agent switched on starts afresh where its object stands.
+        private void OnEnable()
+        {
+            position = transform.position;
         }
 
         private void OnDisable()
         {
-            Stop();
+            hasPath = stopped = false;
+            velocity = Vector3.zero;
         }
 
+        // The agent moves its own position and puts its object there, over any move made to the object.
         private void Update()
         {
-            if (!hasPath)
+            if (!hasPath || stopped)
             {
+                transform.position = position;
                 return;
             }
-            Vector3 position = transform.position;
             Vector3 next = Vector3.MoveTowards(position, target, speed * Time.deltaTime);
             velocity = Time.deltaTime > 0f ? (next - position) / Time.deltaTime : Vector3.zero;
-            transform.position = next;
+            transform.position = position = next;
             Vector3 heading = new Vector3(velocity.x, 0f, velocity.z);
             if (updateRotation && heading.sqrMagnitude > 1e-6f)
             {

@@ -14,7 +14,7 @@ namespace UnityEngine
         private static readonly List<KeyValuePair<Object, float>> pendingDestroy = new List<KeyValuePair<Object, float>>();
         private static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
 
-        /// <summary>Runs one frame: Start, trigger messages, Update, coroutines, LateUpdate, OnGUI, then the frame's destroys.</summary>
+        /// <summary>Runs one frame: Start, trigger messages, Update, coroutines, the animators' IK pass, LateUpdate, OnGUI, then the frame's destroys.</summary>
         public static void Frame(float deltaTime)
         {
             Time.Advance(deltaTime);
@@ -36,6 +36,13 @@ namespace UnityEngine
                 }
             }
             Coroutines.Step();
+            foreach (Behaviour b in Running())
+            {
+                if (b is Animator && Live(b))
+                {
+                    ((Animator)b).AnimatorIK();
+                }
+            }
             foreach (Behaviour b in Running())
             {
                 if (b.started && Live(b))

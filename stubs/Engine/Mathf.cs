@@ -133,6 +133,14 @@ namespace UnityEngine
 
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
 
+        /// <summary>Lerp in degrees, the short way round.</summary>
+        public static float LerpAngle(float a, float b, float t)
+        {
+            float delta = (b - a) % 360f;
+            delta = delta > 180f ? delta - 360f : (delta < -180f ? delta + 360f : delta);
+            return a + delta * Clamp01(t);
+        }
+
         public static float MoveTowards(float current, float target, float maxDelta)
         {
             if (Abs(target - current) <= maxDelta)
