@@ -52,6 +52,13 @@ public class ClassesTests
         scene.Press(KeyCode.Escape);
         scene.Press(KeyCode.Escape);
         Assert.False(Screen.lockCursor);
+
+        // A line the chain does not wait for still pauses.
+        line.waitUntilFinished = false;
+        manager.Play();
+        Engine.Frame(Scene.FrameTime);
+        scene.Press(KeyCode.Escape);
+        Assert.False(voice.isPlaying);
     }
 
     [Fact]

@@ -63,14 +63,14 @@ public class CookingTests
         return new Vector3(x, 5f, 10f);
     }
 
-    // A CookingDone whose event shows the steam, its child.
+    // A CookingDone whose event shows the steam, its child, and leaves the player locked.
     private GameObject Stove(int count)
     {
         CookingDone done = scene.Add<CookingDone>("Stove");
         done.placeCount = count;
         ActivateGameObjectStep show = scene.Add<ActivateGameObjectStep>("Steam Up");
         show.gameObjects = new[] { scene.Add("Steam", done.transform) };
-        done.finishEvent = scene.Chain(show);
+        (done.finishEvent = scene.Chain(show)).lockPlayerMovement = false;
         return show.gameObjects[0];
     }
 
@@ -138,8 +138,9 @@ public class CookingTests
         CookingStep leave = scene.Add<CookingStep>("Leave Cooking");
         leave.cookCamera = cook.GetComponent<cookCam>();
         leave.startCooking = false;
-        pot.step = scene.Chain(leave);
+        (pot.step = scene.Chain(leave)).lockPlayerMovement = false;
         Thing("Salt", 5f, null, "spice").AddComponent<Renderer>();
+        CookingIngredient bread = Ingredient("Bread", 7f);
         Cook(steam, pot.replacement, onion.replacement);
         Assert.True(cook.transform.position == mama.tablePos.position && !rig.camera.gameObject.activeSelf && !Screen.lockCursor);
         Input.SetAxis("Vertical", 1f);
@@ -156,6 +157,10 @@ public class CookingTests
         Click(recipe.transform);
         scene.Run(2f);
         Assert.Equal(mama.tablePos.position, cook.transform.position);
+        // Space from the recipe goes back to the table, where clicks pick up again.
+        Click(recipe.transform);
+        scene.Press(KeyCode.Space);
+        scene.Run(2f);
 
         Assert.Equal("Knife", Hover(-3f));
         Click(mama.knife);
@@ -179,10 +184,14 @@ public class CookingTests
         Click(pot);
         scene.Run(3f);
         Assert.True(meat.transform.position == pot.transform.position && steam.activeSelf);
+        // Salt given while the bread is held leaves the bread in hand, so it splashes.
+        Click(bread);
         Mouse.Click(cook, At(5f));
         Click(pot);
-        Assert.True(pot.replacement.activeSelf && !pot.gameObject.activeSelf);
+        Assert.True(pot.replacement.activeSelf && !pot.gameObject.activeSelf && bread.effect.isPlaying);
         Assert.True(rig.camera.gameObject.activeSelf && !cook.gameObject.activeSelf && Screen.lockCursor);
+        scene.Run(0.5f);
+        Assert.True(rig.player.transform.position.z > 0f);
     }
 
     [Fact]
@@ -207,6 +216,11 @@ public class CookingTests
         Assert.True(bun.renderer.material.GetFloat("_Blend") > 0f);
         Click(pot);
         Assert.True(bun.effect.isPlaying);
+        // Escape sends the held carrot home.
+        Click(carrot);
+        scene.Press(KeyCode.Escape);
+        scene.Run(3f);
+        Assert.Equal(At(-1f), carrot.transform.position);
         Click(carrot);
         Click(pot);
         scene.Run(4f);

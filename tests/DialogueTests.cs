@@ -103,10 +103,16 @@ public class DialogueTests
         scene.Run(0.3f);
         Assert.True(box.advanceArrowSprite.alpha > 0.5f);
 
+        // A line given while the box slides out brings it back.
+        box.Hide();
+        scene.Run(0.5f);
         box.Display("Ann", "{m1}Go.");
         scene.Run(1f, () => box.IsFinishedTyping);
         Assert.Equal("Go.", box.dialogueLabel.text);
         Assert.Equal(0, AudioSource.played.Count(c => c.name == "theme"));
+        box.Display("Ann", "");
+        Engine.Frame(Scene.FrameTime);
+        Assert.True(box.IsFinishedTyping);
     }
 
     // A step that switches on a marker, to tell where the chain went on.
@@ -139,19 +145,23 @@ public class DialogueTests
     {
         Scene scene = new Scene();
         scene.Player();
-        InstructionStep step = scene.Add<InstructionStep>("Instruction");
+        InstructionStep step = scene.Add<InstructionStep>("Instruction", scene.Add("UI").transform);
         step.text = "Press any key";
         step.backgroundSprite = scene.Add<UISprite>("Background", step.transform);
         step.textLabel = scene.Add<UILabel>("Text", step.transform);
-        StepManager chain = scene.Chain(step);
+        // The step before it switches it on in the same frame, so it starts before its Start.
+        step.gameObject.SetActive(false);
+        ActivateGameObjectStep show = scene.Add<ActivateGameObjectStep>("Show");
+        show.gameObjects = new[] { step.gameObject };
+        StepManager chain = scene.Chain(Branch(scene), show, step);
         DialogueBox box = ShownBox(scene);
         UILabel text = step.textLabel;
-        Assert.False(text.gameObject.activeSelf);
 
         chain.Play();
+        scene.Run(0.2f);
         Assert.Equal(-400f, box.transform.position.y);
         Assert.Equal("", box.dialogueLabel.text);
-        scene.Run(0.2f);
+        Assert.True(text.gameObject.activeSelf);
         Assert.Equal("Press any key", text.text);
         Assert.InRange(text.alpha, 0.3f, 0.6f);
         scene.Press(KeyCode.Space);

@@ -94,6 +94,9 @@ public class EffectTests
         Assert.InRange(Vector3.Angle(bee.forward, Vector3.up), 20f, 80f);
         scene.Run(6f);
         Assert.True(Vector3.Angle(bee.forward, Vector3.up) < 1f);
+        // Stopped at the path's end, it keeps its heading.
+        scene.Run(8f);
+        Assert.True(Vector3.Angle(bee.forward, Vector3.up) < 1f);
     }
 
     static Rigidbody[] Dice()

@@ -49,6 +49,10 @@ public class EnemyTests
         Assert.InRange(Vector3.Distance(caughtAt, player.position), 0.8f, 1f);
         scene.Run(0.5f);
         Assert.Equal(caughtAt, ai.transform.position);
+        player.position = At(10f, 50f);
+        ai.startChase();
+        scene.Run(0.5f);
+        Assert.True(ai.transform.position.z > caughtAt.z + 0.5f);
     }
 
     [Fact]
@@ -129,6 +133,9 @@ public class EnemyTests
         chain.Play();
         scene.Run(0.1f);
         Assert.True(ai.enabled);
+        ai.startChase();
+        scene.Run(0.5f);
+        Assert.InRange(ai.transform.position.z, 1.1f, 1.25f);
     }
 
     [Fact]
@@ -153,9 +160,22 @@ public class EnemyTests
         player.position = At(0f, 10f);
         scene.Run(0.5f);
         Assert.Equal(caughtAt, ai.transform.position);
+        ai.startChase();
+        scene.Run(0.25f);
+        Assert.True(ai.transform.position.z < caughtAt.z - 0.5f);
+        ai.reset();
+        Engine.Frame(Scene.FrameTime);
+        Assert.Equal(Vector3.zero, ai.transform.position);
         player.position = At(0f, -20f);
         scene.Run(0.1f);
         Assert.Equal(At(50f, 0f), ai.transform.position);
+        // Sent back to guard, it turns from its heading (south) toward the point's (east).
+        ai.guardPoint = scene.Add("Guard", null, At(50f, -4f)).transform;
+        ai.guardPoint.rotation = Quaternion.Euler(0f, 90f, 0f);
+        ai.useGuardPoint = true;
+        ai.startChase();
+        scene.Run(2.5f);
+        Assert.InRange(ai.transform.eulerAngles.y, 100f, 175f);
     }
 
     [Fact]

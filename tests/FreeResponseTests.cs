@@ -59,6 +59,17 @@ public class FreeResponseTests
             Assert.False(manager.submissionLabel.gameObject.activeSelf);
             Assert.False(manager.confirmSubmissionButton.gameObject.activeSelf);
             Click(manager, submit, "Submit");
+            // A server that cannot be reached is reported, and Confirm comes back to try again.
+            string live = manager.serverURL;
+            manager.serverURL = "http://127.0.0.1:1/addAnswers.php";
+            Click(manager, manager.confirmSubmissionButton, "ConfirmSubmission");
+            for (int i = 0; i < 500 && !manager.cancelSubmissionButton.gameObject.activeSelf; i++)
+            {
+                Engine.Frame(Scene.FrameTime);
+                Thread.Sleep(10);
+            }
+            Assert.StartsWith("Your answers could not be submitted.", manager.submissionLabel.text);
+            manager.serverURL = live;
             Click(manager, manager.confirmSubmissionButton, "ConfirmSubmission");
             Assert.StartsWith("Your answers have been submitted.", manager.submissionLabel.text);
             Assert.False(manager.confirmSubmissionButton.gameObject.activeSelf);

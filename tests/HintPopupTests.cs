@@ -64,6 +64,12 @@ public class HintPopupTests
         Assert.InRange(hint.hintText.color.a, 0.1f, 0.9f);
         scene.Run(0.2f);
         Assert.Equal(0f, hint.hintText.color.a);
+
+        // A hint queued by count takes the place of one queued by time, timer and all.
+        hint.ShowHint("Soon", 0.5f);
+        hint.ShowHint("Find three", 3);
+        scene.Run(1f);
+        Assert.Equal(0f, hint.hintText.color.a);
     }
 
     [Fact]

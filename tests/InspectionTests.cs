@@ -107,6 +107,8 @@ public class InspectionTests
         scene.Press(KeyCode.Q);
         scene.Run(0.6f);
         Assert.Equal(1f, title.alpha);
+        Look(rig, 180f);
+        Assert.Equal(new Color(0f, 1f, 1f, 0.1f), chestLook.GetColor("_OutlineColor"));
         Look(rig, -45f);
         scene.Press(KeyCode.Q);
         scene.Run(0.6f);
@@ -126,12 +128,14 @@ public class InspectionTests
         Scene scene = new Scene();
         PlayerRig rig = scene.Player();
         InspectionDisplay display = MakeDisplay(scene, rig);
+        display.fadeDuration = 0f;
         WaitStep wait = scene.Add<WaitStep>("Chain");
         wait.totalTime = 1f;
         StepManager manager = scene.Chain(wait);
         scene.Start();
         scene.Press(KeyCode.Tab);
         scene.Run(0.3f);
+        Assert.Equal(0f, display.title.alpha);
 
         manager.Play();
         scene.Run(0.3f);

@@ -28,6 +28,8 @@ public class SequenceTests
         scene.Start();
 
         manager.Play();
+        // Played again, as a stay trigger does, it still ends with one Stop.
+        manager.Play();
         Assert.True(StepManager.IsPlaying);
         Input.SetAxis("Vertical", 1f);
         Input.SetAxis("Mouse X", 1f);

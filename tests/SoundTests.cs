@@ -70,6 +70,12 @@ public class SoundTests
         music.PlayOneShot(town);
         music.PlayOneShot(town, scene.Add<AudioSource>("Radio"));
         Assert.Equal(new[] { town, forest, town, town }, AudioSource.played);
+        // A stop while fading out to the next clip starts no clip.
+        music.Play(town, 1f);
+        music.Play(forest, 1f);
+        music.Stop();
+        scene.Run(1.2f);
+        Assert.False(source.isPlaying);
     }
 
     [Fact]

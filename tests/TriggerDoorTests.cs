@@ -304,7 +304,11 @@ public class TriggerDoorTests
         PlayerRig rig = scene.Player(new Vector3(0f, 0f, -5f));
         SimpleOclussionCulling zone = scene.Box<SimpleOclussionCulling>(Vector3.zero, 2f, true);
         zone.objects = new[] { scene.Add("Hall") };
+        // A zone the player starts in shows its objects on the first frame.
+        SimpleOclussionCulling porch = scene.Box<SimpleOclussionCulling>(new Vector3(0f, 0f, -5f), 2f, true);
+        porch.objects = new[] { scene.Add("Porch") };
         scene.Start();
+        Assert.True(porch.objects[0].activeSelf);
         Assert.False(zone.objects[0].activeSelf);
         rig.Place(0f);
         Assert.True(zone.objects[0].activeSelf);

@@ -34,9 +34,6 @@ public class InstructionStep : Step {
 	}
 
 	public override void StartStep () {
-		// The box may have been active only after this object woke.
-		if (!dialogueBox)
-			dialogueBox = (DialogueBox)FindObjectOfType(typeof(DialogueBox));
 		// Hides the dialogue box so the full-screen text stands alone.
 		dialogueBox.HideImmediately();
 		backgroundSprite.gameObject.SetActive(true);
