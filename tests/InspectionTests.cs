@@ -120,6 +120,14 @@ public class InspectionTests
         Assert.Equal(Color.red, vaseLook.color);
         scene.Run(0.3f);
         Assert.Equal(0f, Overlay(display));
+
+        // Switched off and on again over the vase, the view highlights it afresh.
+        Look(rig, 0f);
+        int before = AudioSource.played.Count;
+        scene.Press(KeyCode.Tab);
+        scene.Press(KeyCode.Tab);
+        scene.Press(KeyCode.Tab);
+        Assert.Equal(new[] { Activate, Highlight, Activate, Activate, Highlight }, AudioSource.played.Skip(before));
     }
 
     [Fact]
