@@ -71,8 +71,7 @@ public class FlowController : MonoBehaviour
                 
                 delta1 = delta2;
                 // Negative speed drives delta2 below zero, so the curve is sampled by magnitude.
-                var delta = delta2 < 0f ? delta2 * -1f : delta2;
-                color.a = alphaCurve.Evaluate(delta);
+                color.a = alphaCurve.Evaluate(delta2 < 0f ? delta2 * -1f : delta2);
             }
             else
             {
