@@ -153,8 +153,6 @@ public class CookingIngredient : MonoBehaviour
         {
             // Ease-out: amt = 1 - r³ with r the remaining fraction, so at half time the item is
             // already 87.5% of the way.
-            float t = 1.0f - (itemTimer / maxitemTimer);
-            
             itemTimer -= Time.deltaTime;
 
             float amt = itemTimer / maxitemTimer;

@@ -22,8 +22,7 @@ public class RotateStep : Step
 	{
 		if (this.active)
 		{
-			bool finished = this.Rotate();
-			if (finished)
+			if (this.Rotate())
 			{
 				this.active = false;
 			}
@@ -52,8 +51,7 @@ public class RotateStep : Step
 	{
 		if (waitUntilFinished)
 		{
-			bool finished = Rotate();
-			return finished;
+			return Rotate();
 		}
 		else
 		{
