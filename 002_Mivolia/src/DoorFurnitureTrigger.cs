@@ -158,7 +158,7 @@ public class DoorFurnitureTrigger : MonoBehaviour
 		{
 			// An openKey of 0 (KeyCode.None) opens on contact with no key press. A DoorOpener
 			// always opens.
-			if((col.tag == "Player" && (openKey == 0 || Input.GetKeyDown(openKey))) || col.tag == "DoorOpener")
+			if((col.tag == "Player" && (openKey == KeyCode.None || Input.GetKeyDown(openKey))) || col.tag == "DoorOpener")
 			{
 				hideFurniture = false; //show new furniture
 				ShowFurniture();
