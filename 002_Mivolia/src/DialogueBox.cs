@@ -233,15 +233,15 @@ public class DialogueBox : MonoBehaviour {
 							}
 						
 							// get rest of line that has already been printed
-							string unprocessedText = dialogueLabel.processedText;
+							string processedText = dialogueLabel.processedText;
 							// Scans back to the last newline in the label's processed text to find
 							// the current line.
-							int lastNewLine = unprocessedText.Length-1;
-							while (lastNewLine >= 0 && unprocessedText[lastNewLine] != '\n') {
+							int lastNewLine = processedText.Length-1;
+							while (lastNewLine >= 0 && processedText[lastNewLine] != '\n') {
 								lastNewLine--;
 							}
 							lastNewLine++;
-							string curLine = unprocessedText.Substring(lastNewLine, unprocessedText.Length-lastNewLine);
+							string curLine = processedText.Substring(lastNewLine, processedText.Length-lastNewLine);
 						
 							// Combine rest of line with new word
 							string newLine = curLine + curWord;

@@ -20,14 +20,14 @@ public class DiceThrowControl : MonoBehaviour
 	private bool recovering;
 	private GameObject die1; 
 	private GameObject die2;
-	private int throwstate;
+	private int recoverStateHash;
 	
 	void Start ()
 	{
 		anim = GetComponent<Animator>();
-		// Holds the hash of the recover state, not the throw state. The dice are released once the
-		// Animator has moved on into the recover state; nameHash is the full path on layer 0.
-		throwstate = Animator.StringToHash("Base Layer." + recoverAnimationName);
+		// The dice are released once the Animator has moved on into the recover state; nameHash is
+		// the full path on layer 0.
+		recoverStateHash = Animator.StringToHash("Base Layer." + recoverAnimationName);
 	}
 	
 	void Update () 
@@ -63,7 +63,7 @@ public class DiceThrowControl : MonoBehaviour
 	{
 		// Stays in throwing until layer 0 reaches that state, so the dice spawn exactly once per
 		// throw.
-		if(anim.GetCurrentAnimatorStateInfo(0).nameHash == throwstate)
+		if(anim.GetCurrentAnimatorStateInfo(0).nameHash == recoverStateHash)
 		{
 			die1 = Instantiate(die, wrist.position, wrist.rotation) as GameObject;
 			// Cross(up, right) is the die's local -forward axis. With throwForce 0.2 this die gets

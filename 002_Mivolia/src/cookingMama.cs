@@ -226,10 +226,10 @@ public class cookingMama : MonoBehaviour
                 ///////////////////////////////////////KNIFING///////////////////////////////////////////////////////////
                 if (knifeEnabled)
                 {
-                    Knifed knife = rh.transform.GetComponent<Knifed>();
-                    if (knife != null)
+                    Knifed knifedItem = rh.transform.GetComponent<Knifed>();
+                    if (knifedItem != null)
                     {
-                        knife.knifed();
+                        knifedItem.knifed();
                         return;
                     }
                 }
@@ -359,7 +359,7 @@ public class cookingMama : MonoBehaviour
                             }
                         }
                         // The effect plays only when the item is still held, that is when it was
-                        // rejected or has endless supply.
+                        // rejected, has endless supply or a spice was added.
                         if (currentItem)
                             currentItem.doEffect(rh.point);
 

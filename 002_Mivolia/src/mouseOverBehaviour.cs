@@ -18,12 +18,12 @@ public class mouseOverBehaviour : MonoBehaviour
 	public GameObject[] checkNorthSouthGameObjects;
 
 	//To keep track of how many pieces are left
-	private int temp1;
+	private int nextPlayerChip;
 	/// <summary>
-	/// temp1 and temp2 index the next unplaced chip in playerChips and enemyChips. Each goes up
-	/// once per placement, nine times in all, so both arrays need at least nine chips.
+	/// nextPlayerChip and nextEnemyChip index the next unplaced chip in playerChips and enemyChips.
+	/// Each goes up once per placement, nine times in all, so both arrays need at least nine chips.
 	/// </summary>
-	private int temp2;
+	private int nextEnemyChip;
 	
 	private int playerPieces = 9;
 	private int enemyPieces = 9;
@@ -159,10 +159,10 @@ public class mouseOverBehaviour : MonoBehaviour
 
 				// The coroutine clears OKTOMOVE before its first yield, so every branch waits
 				// until the slide ends. The rest of this block still runs this frame.
-				StartCoroutine(moveTowardsPosition(potentialBoardPiece.transform, playerChips[temp1]));
-				playerPositionScript = playerChips[temp1].GetComponent<playerPosition>();
+				StartCoroutine(moveTowardsPosition(potentialBoardPiece.transform, playerChips[nextPlayerChip]));
+				playerPositionScript = playerChips[nextPlayerChip].GetComponent<playerPosition>();
 				playerPositionScript.boardSpot = potentialBoardPiece;
-				temp1 += 1;
+				nextPlayerChip += 1;
 				playerPhaseOne -= 1;
 				boardScript.Vacancy = "P";
 				playerPositionScript.isPlaced = true;
@@ -219,10 +219,10 @@ public class mouseOverBehaviour : MonoBehaviour
 				} while (boardScript.Vacancy != "V");
 				
 
-				StartCoroutine(moveTowardsPosition(randomBoardChip.transform, enemyChips[temp2]));
-				playerPositionScript = enemyChips[temp2].GetComponent<playerPosition>();
+				StartCoroutine(moveTowardsPosition(randomBoardChip.transform, enemyChips[nextEnemyChip]));
+				playerPositionScript = enemyChips[nextEnemyChip].GetComponent<playerPosition>();
 				playerPositionScript.boardSpot = randomBoardChip.transform.gameObject;
-				temp2 += 1;
+				nextEnemyChip += 1;
 				enemyPhaseOne -= 1;
 				boardScript.Vacancy = "E";
 				playerPositionScript.isPlaced = true;
