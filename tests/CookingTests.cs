@@ -244,16 +244,28 @@ public class CookingTests
     [Fact]
     public void PuzzleCameraSwitchesInsideTheTriggerAndOnARayAtAPuzzle()
     {
-        scene = new Scene();
-        rig = scene.Player();
+        Kitchen();
         CookCamActivator activator = scene.Box<CookCamActivator>(Vector3.zero, 1f, true);
-        GameObject puzzleCam = activator.puzzleCam = scene.Add("Puzzle Camera");
+        GameObject puzzleCam = activator.puzzleCam = cook.gameObject;
+        CookingIngredient carrot = Ingredient("Carrot", -1f);
+        meltingPot pot = Pot(1f, null, "Carrot");
+        pot.playercam = rig.player.gameObject;
+        pot.replacement = scene.Add("Soup");
+        CookingStep leave = scene.Add<CookingStep>("Leave Cooking");
+        leave.cookCamera = cook.GetComponent<cookCam>();
+        leave.startCooking = false;
+        (pot.step = scene.Chain(leave)).lockPlayerMovement = false;
         scene.Start();
-        puzzleCam.SetActive(false);
+        pot.replacement.SetActive(false);
         Mouse.Click(rig.camera, Vector3.forward);
         Assert.True(puzzleCam.activeSelf && !rig.player.gameObject.activeSelf && !Screen.lockCursor);
         scene.Press(KeyCode.Escape);
         Assert.True(!puzzleCam.activeSelf && rig.player.gameObject.activeSelf && Screen.lockCursor);
+        // Cooking entered at the counter ends with the soup and the player back.
+        Mouse.Click(rig.camera, Vector3.forward);
+        Click(carrot);
+        Click(pot);
+        Assert.True(pot.replacement.activeSelf && !puzzleCam.activeSelf && rig.player.gameObject.activeSelf && Screen.lockCursor);
 
         activator.gameObject.SetActive(false);
         objectCheck check = rig.camera.gameObject.AddComponent<objectCheck>();

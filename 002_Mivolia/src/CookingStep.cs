@@ -81,8 +81,8 @@ public class CookingStep : Step
             finishPos = playerCamera.transform.position;
             finishRot = playerCamera.transform.rotation;
             
-            // The player may move again, as the entry locked it.
-            player.LockMovement(false);
+            // The player may move again if the entry locked it; at the counter it is hidden and free.
+            if (player != null) player.LockMovement(false);
             // Locking comes before the flight, while the entry path unlocks at both start and end.
             Screen.lockCursor = true;
         }
