@@ -251,6 +251,7 @@ public class CookingTests
         meltingPot pot = Pot(1f, null, "Carrot");
         pot.playercam = rig.player.gameObject;
         pot.replacement = scene.Add("Soup");
+        pot.finalEffect = scene.Add<ParticleSystem>("Burst");
         CookingStep leave = scene.Add<CookingStep>("Leave Cooking");
         leave.cookCamera = cook.GetComponent<cookCam>();
         leave.startCooking = false;
@@ -265,7 +266,7 @@ public class CookingTests
         Mouse.Click(rig.camera, Vector3.forward);
         Click(carrot);
         Click(pot);
-        Assert.True(pot.replacement.activeSelf && !puzzleCam.activeSelf && rig.player.gameObject.activeSelf && Screen.lockCursor);
+        Assert.True(pot.replacement.activeSelf && pot.finalEffect.isPlaying && !puzzleCam.activeSelf && rig.player.gameObject.activeSelf && Screen.lockCursor);
 
         activator.gameObject.SetActive(false);
         objectCheck check = rig.camera.gameObject.AddComponent<objectCheck>();
