@@ -107,6 +107,15 @@ public class CookingTests
         return pot;
     }
 
+    // The pot's chain that flies back out of the kitchen.
+    private void Leave(meltingPot pot)
+    {
+        CookingStep leave = scene.Add<CookingStep>("Leave Cooking");
+        leave.cookCamera = cook.GetComponent<cookCam>();
+        leave.startCooking = false;
+        (pot.step = scene.Chain(leave)).lockPlayerMovement = false;
+    }
+
     private string Hover(float x)
     {
         Mouse.Point(cook, At(x));
@@ -135,10 +144,7 @@ public class CookingTests
         GameObject steam = Stove(1);
         meltingPot pot = Pot(3f, steam.transform.parent, "Roast", "Salt");
         pot.replacement = scene.Add("Stew");
-        CookingStep leave = scene.Add<CookingStep>("Leave Cooking");
-        leave.cookCamera = cook.GetComponent<cookCam>();
-        leave.startCooking = false;
-        (pot.step = scene.Chain(leave)).lockPlayerMovement = false;
+        Leave(pot);
         Thing("Salt", 5f, null, "spice").AddComponent<Renderer>();
         CookingIngredient bread = Ingredient("Bread", 7f);
         Cook(steam, pot.replacement, onion.replacement);
@@ -252,10 +258,7 @@ public class CookingTests
         pot.playercam = rig.player.gameObject;
         pot.replacement = scene.Add("Soup");
         pot.finalEffect = scene.Add<ParticleSystem>("Burst");
-        CookingStep leave = scene.Add<CookingStep>("Leave Cooking");
-        leave.cookCamera = cook.GetComponent<cookCam>();
-        leave.startCooking = false;
-        (pot.step = scene.Chain(leave)).lockPlayerMovement = false;
+        Leave(pot);
         scene.Start();
         pot.replacement.SetActive(false);
         Mouse.Click(rig.camera, Vector3.forward);
